@@ -1,0 +1,14 @@
+namespace Lorderix.API.Cards
+{
+    public sealed class JoinPartyRequest : ServerRequest
+    {
+        public JoinPartyRequest(int[] cardIds)
+        {
+            // The whole id array is sent under card_ids.
+            RequestParameter.Set("card_ids", cardIds);
+        }
+         
+        public override string RequestPath { get { return "/cards/join_party"; } }
+        public override MethodType MethodType { get { return MethodType.POST; } }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace Lorderix.API.CharacterRooms
+{
+	/// <summary>
+	/// Reply carrying the line shown after a touch.
+	/// </summary>
+	public sealed class GetTouchMessageResponse : ServerResponse
+	{
+		public GetTouchMessageResponse() { }
+
+		public CharacterRoomMessage Message { get; private set; }
+
+		protected override void AfterInitialize(Dictionary<string, object> dictionary)
+		{
+			// The message key is required.
+			this.Message = ConvertTo<CharacterRoomMessage>(dictionary.GetValue(ValueKey.Message));
+		}
+
+		private static class ValueKey
+		{
+			public const string Message = "message";
+		}
+	}
+}

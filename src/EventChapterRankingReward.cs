@@ -1,0 +1,9 @@
+namespace Lorderix
+{
+	/// <summary>
+	/// No behavior beyond the generated base.
+	/// </summary>
+	public class EventChapterRankingReward : EventChapterRankingRewardBase
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Lorderix
+{
+    /// <summary>
+    /// Typed wrapper over the quest task record.
+    /// </summary>
+    public class QuestTask : QuestTaskBase
+    {
+    }
+}

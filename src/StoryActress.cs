@@ -1,0 +1,9 @@
+namespace Lorderix
+{
+    /// <summary>
+    /// Typed wrapper over the story actress record.
+    /// </summary>
+    public class StoryActress : StoryActressBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lorderix
+{
+    /// <summary>
+    /// Typed wrapper over the synchronize skill record.
+    /// </summary>
+    public class SynchronizeSkill : SynchronizeSkillBase
+    {
+    }
+}

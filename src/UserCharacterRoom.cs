@@ -1,0 +1,9 @@
+namespace Lorderix
+{
+    /// <summary>
+    /// Typed wrapper over the user character room record.
+    /// </summary>
+    public sealed class UserCharacterRoom : UserCharacterRoomBase
+    {
+    }
+}

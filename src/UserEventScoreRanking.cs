@@ -1,0 +1,9 @@
+namespace Lorderix
+{
+    /// <summary>
+    /// Typed wrapper over the event score ranking record.
+    /// </summary>
+    public class UserEventScoreRanking: UserEventScoreRankingBase
+    {
+    }
+}

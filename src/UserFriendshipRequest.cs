@@ -1,0 +1,9 @@
+namespace Lorderix
+{
+    /// <summary>
+    /// Typed wrapper over the friendship request record.
+    /// </summary>
+    public class UserFriendshipRequest : UserFriendshipRequestBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lorderix
+{
+    /// <summary>
+    /// Typed wrapper over the gacha ticket record.
+    /// </summary>
+    public class UserGachaTicket : UserGachaTicketBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lorderix
+{
+    /// <summary>
+    /// Typed wrapper over the impression points record.
+    /// </summary>
+    public class UserImpressionPt : UserImpressionPtBase
+    {
+    }
+}
