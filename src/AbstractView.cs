@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Lorderix.Views.Parts;
 
 namespace Lorderix
 {

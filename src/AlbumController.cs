@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Lorderix.API.Albums;
 using Lorderix.Albums;
 using Lorderix.Tutorials;
-using Lorderix.Ctrls;
 using UnityEngine.UI;
 
 namespace Lorderix

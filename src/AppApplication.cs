@@ -67,7 +67,7 @@ namespace Lorderix
                 ControllerParameter param = null;
                 if (initialController  is TitleController)
                 {
-                    param = TitleController.GenerateParameter(isInitialLogin: true);
+                    param = TitleController.GenerateParameter(initialize: true);
                 }
                 // If the appear transition does not complete, the half-started screen is destroyed
                 // rather than left on display.
@@ -103,7 +103,7 @@ namespace Lorderix
                         ServerConsts.AssetBundleVersion.Value,
                         _response.VariantLevel,
                         _response.InitialLoadAssets,
-                        completed: (succeeded) =>
+                        completion: (succeeded) =>
                         {
                             // Runs whether asset setup succeeded or not; the succeeded flag is not
                             // checked.
@@ -119,7 +119,7 @@ namespace Lorderix
                                 }
                             });
                         },
-                        progressCallback: progress =>
+                        onProgressCallback: progress =>
                         {
                             Debug.Log(progress);
                         });
@@ -208,9 +208,9 @@ namespace Lorderix
         public static void SwitchController(
             Type controllerType,
             ControllerParameter controllerParameter,
-            Action<IController> completion,
-            Action<IControllerTransitionStatus> failed,
-            Loading.LoadingViewType loadingViewTye
+            Action<IController> completion = null,
+            Action<IControllerTransitionStatus> failed = null,
+            Loading.LoadingViewType loadingViewTye = Loading.LoadingViewType.FullScreen
         )
         {
             SingletonInstance<Loading>.SharedInstance.Show(loadingViewTye);
@@ -254,7 +254,7 @@ namespace Lorderix
             SwitchController(typeof(T), controllerParameter, onSuccess, onFailed, loadingViewTye);
         }
 
-        public static void SwitchController<T>(ControllerParameter controllerParameter) where T : IController
+        public static void SwitchController<T>(ControllerParameter controllerParameter = null) where T : IController
         {
             SwitchController(
                 typeof(T),
@@ -306,7 +306,7 @@ namespace Lorderix
             }, loadingViewTye);
         }
         
-        public static void AddSubController<T>(ControllerParameter controllerParameter, Action<T> completion) where T : AppSceneSubController
+        public static void AddSubController<T>(ControllerParameter controllerParameter = null, Action<T> completion = null) where T : AppSceneSubController
         {
             AddSubController<T>(controllerParameter, completion, Loading.LoadingViewType.Default);
         }

@@ -1,5 +1,4 @@
 using GameKit;
-using Localization = global::Localization;
 using System.Linq;
 using UnityEngine;
 

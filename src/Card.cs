@@ -114,7 +114,7 @@ namespace Lorderix
 			return GetHalfsizeFrameImageAsset(this.Id,evolved,special);
 		}
 
-		public static Asset GetHalfsizeFrameImageAsset(int id, bool evolved, bool special)
+		public static Asset GetHalfsizeFrameImageAsset(int id, bool evolved, bool special = false)
 		{
 			return AssetManager.SharedInstance.GetAsset (UrlUtil.Combine (ServerConsts.WebResourceBaseURL, 
 				                                                         "/images/card/halfsize/frame/", 
@@ -174,7 +174,7 @@ namespace Lorderix
 		/// Square and rect images are bundle codes, not web paths, so their folders are joined with
 		/// plain slashes.
 		/// </summary>
-		public static Asset GetSquareFrameImageAsset(int id,bool evolved, bool special)
+		public static Asset GetSquareFrameImageAsset(int id,bool evolved = false, bool special = false)
 		{
 			return AssetManager.SharedInstance.GetAsset("image/card/square/frame/content/" + EvolvedFolder(evolved) + "/" + SpecialFolder(special) + "/" + id.ToString() + ".png.unity3d");
 		}
@@ -202,7 +202,7 @@ namespace Lorderix
 		/// </summary>
 		/// <param name="id">Identifier.</param>
 		/// <param name="evolved">If set to <c>true</c> evolved.</param>
-		public static Asset GetTransparentImageAsset(int id, bool evolved)
+		public static Asset GetTransparentImageAsset(int id, bool evolved = false)
 		{
 			// Transparent images have no special/normal folder; only the evolved folder varies.
 			return AssetManager.SharedInstance.GetAsset("image/card/fullsize/transparent/" + EvolvedFolder(evolved) + "/" + id.ToString() + ".png.unity3d");

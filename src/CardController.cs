@@ -2,10 +2,8 @@ using GameKit;
 using UnityEngine;
 using Lorderix.Cards;
 using Lorderix.Tutorials;
-using Lorderix.Ctrls;
 using Lorderix.Structures;
 using UnityEngine.UI;
-using Lorderix.GameStatus;
 using System;
 using Lorderix.API.Cards;
 

@@ -4,9 +4,7 @@ using UnityEngine.UI;
 using Lorderix.API.Stories;
 using Lorderix.Cards;
 using Lorderix.Settings;
-using Lorderix.Ctrls;
 using Lorderix.Tutorials;
-using Lorderix.GameStatus;
 using System;
 
 namespace Lorderix

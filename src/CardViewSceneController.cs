@@ -23,7 +23,7 @@ namespace Lorderix
 		/// The callback is run on back only if the card view reported a change, so callers see at
 		/// most one modified album per visit.
 		/// </summary>
-		public static ControllerParameter GenerateParameter(int cardId, Action<ViewAlbum> onModifiedCallback)
+		public static ControllerParameter GenerateParameter(int cardId, Action<ViewAlbum> onModifiedCallback = null)
 		{
 			return new ControllerParameter {
 				{ "card_id", cardId },

@@ -2,7 +2,6 @@ using System;
 
 namespace Lorderix
 {
-	using Lorderix.Loading;
 	using GameKit;
 
 	public class Chapter : ChapterBase, ICachableEntity

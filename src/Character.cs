@@ -29,7 +29,7 @@ namespace Lorderix
 			return Live2dAsset.CreateDefault (assetCode, initialMotion, initialExpression);
 		}
 
-		public static Live2dAsset CreateMiniLive2dAsset (string id, string costume, string initialMotion=null)
+		public static Live2dAsset CreateMiniLive2dAsset (string id, string costume = "default", string initialMotion=null)
 		{
 			string assetCode = GetLive2dAssetCode (id.ToString(), costume);
 

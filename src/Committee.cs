@@ -1,6 +1,5 @@
 namespace Lorderix
 {
-	using Lorderix.Loading;
 	using GameKit;
 
 	public class Committee : CommitteeBase

@@ -33,7 +33,7 @@ namespace Lorderix
             get { return Service<AudioPlayService>.SharedInstance.CurrentBGM; } 
 	    }
 
-	    public static void PlaySEAsync(Asset asset, float volume)
+	    public static void PlaySEAsync(Asset asset, float volume = 1f)
         {
             if (asset == null)
                 return;
@@ -45,12 +45,12 @@ namespace Lorderix
             } );
         }
 
-	    public static void PlaySE(AudioClip audioClip, float volume)
+	    public static void PlaySE(AudioClip audioClip, float volume = 1f)
 	    {
             Service<AudioPlayService>.SharedInstance.PlaySE(audioClip, volume, 0f);
 	    }
 
-        public static void PlayVoiceAsync(Asset asset, float volume, Action onStartPlaying = null)
+        public static void PlayVoiceAsync(Asset asset, float volume = 1f, Action onStartPlaying = null)
         {
             if (asset == null)
             {

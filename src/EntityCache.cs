@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GameKit;
-using GameKit.Iteration;
 
 namespace Lorderix
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using GameKit;
-using Lorderix.API.Data;
 using Lorderix.API.Event.LimitedCards;
 using Lorderix.EventLimitedCardLists;
 

@@ -2,7 +2,6 @@ using System;
 using Lorderix.EventRules;
 using UnityEngine;
 using GameKit;
-using Lorderix.API.Data;
 using Lorderix.API.Events;
 
 namespace Lorderix

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityRandom = UnityEngine.Random;
 
 using Lorderix.Gachas;
-using Lorderix.Loading;
+using static Lorderix.Loading;
 using Lorderix.SpriteStudio;
 using Lorderix.Cards;
 

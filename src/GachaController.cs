@@ -278,7 +278,7 @@ namespace Lorderix
 		private void OnClickedCardsButton(int gachaId)
 		{
 			var request = new GetBallCardsIndexRequest(gachaId);
-			this.CommunicateServer<GetBallCardsIndexResponse>(request, (GetBallCardsIndexResponse response) =>
+			CommunicateServer<GetBallCardsIndexResponse>(request, (GetBallCardsIndexResponse response) =>
 			{
 				this._cardsView.Show(gachaId, response);
 			});

@@ -7,7 +7,6 @@ using Lorderix.API.Gachas;
 using Lorderix.Cards;
 using Lorderix.Gachas;
 using Lorderix.Structures;
-using Lorderix.SubControllers.Stories;
 using Lorderix.Tutorials;
 using UnityEngine;
 using UnityEngine.UI;
@@ -88,7 +87,7 @@ namespace Lorderix
                 _ticketImage.gameObject.SetActive(true);
                 _ticketOrPtAmountText.text = _gacha.TicketAmount.ToString() + "枚";
             }
-            else if (_gacha.Gacha.CostType == Gachas.Gacha.GachaCostType.PT) {
+            else if (_gacha.Gacha.CostType == GachaCostType.Point) {
                 _amountFrameImage.gameObject.SetActive(true);
                 _ptImage.gameObject.SetActive(true);
                 _ticketImage.gameObject.SetActive(false);

@@ -47,7 +47,7 @@ namespace Lorderix
 		/// The initialExpression argument is not used here; null is passed on, so LoadAsync never
 		/// loads an opening expression for a default asset.
 		/// </summary>
-		public static Live2dAsset CreateDefault(string assetCode, string initialMotion, string initialExpression)
+		public static Live2dAsset CreateDefault(string assetCode, string initialMotion, string initialExpression = null)
 		{
 			var asset = new Live2dAsset(assetCode, initialMotion, null);
 			asset._physicsName = "live2d/physics/default_physics.json.unity3d";

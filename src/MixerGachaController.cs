@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using GameKit;
 using Lorderix.MixerGachas;
-using Lorderix.SubControllers.Stories;
 using Lorderix.Tutorials;
 
 namespace Lorderix

@@ -72,7 +72,7 @@ namespace Lorderix
         /// <param name="message">メッセージ</param>
         /// <param name="callback">OKボタン押下時の処理</param>
         /// <param name="sizeType">ダイアログボックスのサイズ</param>
-        public static void ShowOK(string caption, string message, Action callback, SizeType sizeType = SizeType.S)
+        public static void ShowOK(string caption, string message, Action callback = null, SizeType sizeType = SizeType.S)
         {
             var asset = SingletonInstance<AssetManager>.SharedInstance.GetAsset("Prefabs/Common/ModalDialog/OK");
             Loading.LoadingViewType _invisibleViewType = Loading.LoadingViewType.Invisible;

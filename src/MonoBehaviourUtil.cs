@@ -5,7 +5,7 @@ namespace Lorderix
 {
     public static class MonoBehaviourUtil
     {
-        public static void DelayMethod(MonoBehaviour obj, System.Action action, int delayFrameCount)
+        public static void DelayMethod(this MonoBehaviour obj, System.Action action, int delayFrameCount)
         {
             // The coroutine belongs to obj, so disabling or destroying it cancels the pending
             // action.

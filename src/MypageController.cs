@@ -1,6 +1,5 @@
 using Lorderix.API;
 using Lorderix.API.MyPages;
-using Lorderix.API.Tutorials;
 using Lorderix.CharacterRooms;
 using Lorderix.LoginBonuses;
 using Lorderix.Mypages;
@@ -155,7 +154,7 @@ namespace Lorderix
                     {
                         // Character id 0 together with loginBonus true is what requests the login
                         // bonus result shown later in onAppear.
-                        var request = new IndexRequest(characterId: 0, loginBonus: true);
+                        var request = new IndexRequest(characterId: 0, checkLoginBonus: true);
                         CommunicateServerOnWillAppear<IndexResponse>(request, response =>
                         {
                             _characterId = response.Character.Id;
@@ -214,7 +213,7 @@ namespace Lorderix
                         {
                             Hide();
                             var parameter = LoginBonusAnimationController.GenerateParameter(_loginBonusResult,
-                                completion: () =>
+                                onComplete: () =>
                                 {
                                     _mainView.SpeakMessage();
                                 });

@@ -23,7 +23,7 @@ namespace Lorderix
             return count;
         }
 
-        public static List<T> GetItems<T>(List<T> list, int page, int countPerPage)
+        public static List<T> GetItems<T>(this List<T> list, int page, int countPerPage)
         {
             // page is zero-based. 10 items at 4 per page, page 2: offset 8, count min(4, 2) = 2.
             var offset = countPerPage * page;

@@ -45,7 +45,7 @@ namespace Lorderix
 			}
 		}
 
-		public string GetNearestHitAreaName(Vector3 screenPos, float maxDistance)
+		public string GetNearestHitAreaName(Vector3 screenPos, float maxDistance = float.MaxValue)
 		{
 			if (_groupImageMap == null)
 			{

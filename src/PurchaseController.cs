@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using GameKit;
-using Holoville.HOTween;
-using LorderixPlus;
 using Lorderix.Purchases;
 using Lorderix.API;
 using Lorderix.API.Purchase;

@@ -1,18 +1,14 @@
 using System.Collections;
 using System.Collections.Generic;
 using GameKit;
-using LorderixPlus;
 using Lorderix.Animation;
 using Lorderix.API;
 using Lorderix.API.Quests;
 using Lorderix.API.Tutorials;
 using Lorderix.Quests;
 using Lorderix.Structures.Quests;
-using Lorderix.Structures.Generic;
 using Lorderix.Structures;
 using Lorderix.Tutorials;
-using UI;
-using UI.Battle;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,8 +1,6 @@
 using GameKit;
 using Lorderix.API;
 using Lorderix.API.Debug;
-using Live2D.Cubism.Framework.Json;
-using Live2D.Cubism.Rendering;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -10,7 +10,7 @@ namespace Lorderix
 {
     public class ServerCommunicator
     {
-        public static void Load<T>( ServerRequest request, System.Action<T> onSucceeded, System.Action<T> onFailed, System.Action<T> onInterrupted ) where T : ServerResponse, new()
+        public static void Load<T>( ServerRequest request, System.Action<T> onSuccess, System.Action<T> onFailed = null, System.Action<T> onInterrupted = null ) where T : ServerResponse, new()
         {
             var rest = new GKHttpClient( request.URL );
 
@@ -25,7 +25,7 @@ namespace Lorderix
                 switch ( result )
                 {
                     case NetworkErrorHandler.Result.Success:
-                        onSucceeded?.Invoke( _res );
+                        onSuccess?.Invoke( _res );
                         break;
 
                     case NetworkErrorHandler.Result.Failue:

@@ -1,7 +1,6 @@
 using System;
 using GameKit;
 using Lorderix.Cards;
-using Lorderix.MasterData;
 
 namespace Lorderix
 {

@@ -11,14 +11,14 @@ namespace Lorderix
     public static class SpriteStudioUtil
     {
         /// <summary>
-        /// folderName picks both the bundle and the folder inside it; prefabName picks the prefab
+        /// path picks both the bundle and the folder inside it; prefabName picks the prefab
         /// file.
         /// </summary>
-        public static AsyncTask GetAssetBundlePrefabAsync( string folderName, string prefabName, Action<GameObject> callback )
+        public static AsyncTask GetAssetBundlePrefabAsync( string path, string prefabName, Action<GameObject> completion )
         {
-            string assetPath    = $"assets/lorderix2_resources/asset_bundle/sprite_studio/{folderName}/prefab/{prefabName}.prefab";
-            Asset asset         = SingletonInstance<AssetManager>.SharedInstance.GetAsset( "sprite_studio/"+ folderName + ".unity3d" );
-            return asset.GetObjectAsync<GameObject>( assetPath, callback );
+            string assetPath    = $"assets/lorderix2_resources/asset_bundle/sprite_studio/{path}/prefab/{prefabName}.prefab";
+            Asset asset         = SingletonInstance<AssetManager>.SharedInstance.GetAsset( "sprite_studio/"+ path + ".unity3d" );
+            return asset.GetObjectAsync<GameObject>( assetPath, completion );
         }
 
         public static IEnumerator WaitLoadingCoroutine( List<AsyncTask> loadingTasks )

@@ -8,11 +8,8 @@ using Lorderix.API.Stories;
 using Lorderix.Scripts;
 using Lorderix.Scripts.Commands;
 using Lorderix.Stories;
-using Lorderix.Stories.Models;
-using Lorderix.Stories.Refrectors;
 using Lorderix.Structures;
 using UnityEngine;
-using Player = Lorderix.Stories.Models.Player;
 
 namespace Lorderix
 {

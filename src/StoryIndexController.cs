@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lorderix.API.Data;
 using UnityEngine;
 using GameKit;
 using Lorderix.API.Stories;

@@ -1,4 +1,3 @@
-using Lorderix.Util.Modal;
 using GameKit;
 namespace Lorderix
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Linq;
 using GameKit;
-using GameKit.Iteration;
 using Lorderix.API.Communities;
 using Lorderix.API.Friendships;
-using Lorderix.API.Settings;
-using Lorderix.IO.Networking;
 using Lorderix.Structures;
 using Lorderix.Talks;
 using Lorderix.Tutorials;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using GameKit;
-using Lorderix.Scripts.Commands.Talk;
+using static Lorderix.Scripts.Commands.Talk;
 
 namespace Lorderix
 {
@@ -50,7 +50,7 @@ namespace Lorderix
         /// With Out, the text is stored but never typed; the callback runs once the window has slid
         /// away.
         /// </summary>
-        public void Set(string speaker, string text, BalloonType balloon, SlideAnimationType slide, Action callback)
+        public void Set(string speaker, string text, BalloonType balloon, SlideAnimationType slide, Action callback = null)
         {
             gameObject.SetActive(true);
             // Balloon switching is skipped when either balloon is unassigned, leaving both as they

@@ -134,7 +134,7 @@ namespace Lorderix
         {
             var request = new TutorialResetRequest();
             
-            CommunicateServer<EmptyResponse>(request, response =>
+            CommunicateServer<API.EmptyResponse>(request, response =>
             {
                 ModalDialog.ShowOK("完了", "リセットしました" ,null , ModalDialog.SizeType.S);
             });

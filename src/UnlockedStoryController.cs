@@ -24,12 +24,12 @@ namespace Lorderix
 		{
 			return GenerateParameter(new List<Story> { story }, readNextStory, onComplete);
 		}
-		public static ControllerParameter GenerateParameter(List<Story> stories, Action readNextStory, Action onComplete)
+		public static ControllerParameter GenerateParameter(List<Story> stories, Action readNextStory = null, Action completion = null)
 		{
 			var controllerParameter = new ControllerParameter();
 			controllerParameter["stories"] = stories;
 			controllerParameter["read_next_story"] = readNextStory;
-			controllerParameter["on_complete"] = onComplete;
+			controllerParameter["on_complete"] = completion;
 			return controllerParameter;
 		}
 

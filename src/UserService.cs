@@ -1,6 +1,4 @@
 using GameKit;
-using Lorderix.API.Session;
-using Lorderix.Structures.Facilities;
 
 namespace Lorderix
 {

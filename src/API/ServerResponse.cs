@@ -88,6 +88,16 @@ namespace Lorderix.API
 
         protected abstract void AfterInitialize( Dictionary<string, object> data );
 
+        protected static T ConvertTo<T>( object obj ) where T : Entity, new()
+        {
+            return Entity.ConvertTo<T>( obj );
+        }
+
+        protected static List<T> ConvertToList<T>( object list ) where T : Entity, new()
+        {
+            return Entity.ConvertToList<T>( list );
+        }
+
         private void SetCommonInfos( Dictionary<string, object> dictionary )
         {
             this.AppStatusCode = ( AppStatus.Code )dictionary.GetValue<int>( ServerResponse.ValueKey.AppStatusCode );

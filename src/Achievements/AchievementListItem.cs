@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Lorderix.Structures;
-using Lorderix.Structures.Facilities;
-using Lorderix.Structures.StatusAddingEffects;
 
 namespace Lorderix.Achievements
 {

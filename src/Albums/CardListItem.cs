@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Lorderix.Structures;
-using Lorderix.Structures.StatusAddingEffects;
 
 namespace Lorderix.Albums
 {

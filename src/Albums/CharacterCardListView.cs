@@ -218,7 +218,7 @@ namespace Lorderix.Albums
 			// The selection is read again inside the response callback for the count and the item
 			// updates, so it must stay unchanged until the server answers.
 			var request = new JoinPartyRequest(_selectedCardIds.ToArray());
-			AppSceneController.CommunicateServer(request, response =>
+			AppSceneController.CommunicateServer<JoinPartyResponse>(request, response =>
 			{
 				var sb = new System.Text.StringBuilder();
 				sb.Append(_selectedCardIds.Count);

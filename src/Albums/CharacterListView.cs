@@ -55,7 +55,7 @@ namespace Lorderix.Albums
 				};
 				
 				var request = new GetCharactersRequest();
-				AppSceneController.CommunicateServer(request, response =>
+				AppSceneController.CommunicateServer<GetCharactersResponse>(request, response =>
 				{
 					_characters = response.Characters;
 					// The click handler is stored only when the server answers, so a character tap

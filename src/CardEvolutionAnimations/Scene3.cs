@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Lorderix.SpriteStudio;
+using Controller = Lorderix.SpriteStudio.Controller;
 using GameKit;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Lorderix.Cards;
-using Lorderix.Structures.ViewCard;
+using static Lorderix.Structures.ViewCard;
 
 namespace Lorderix.CardSorts
 {

@@ -72,7 +72,7 @@ namespace Lorderix.CardViews
                     continue;
                 }
                 var voice = response.Voices[i];
-                if (response.VoiceStatusMap[voice.Id] == VoiceStatus.Locked)
+                if (response.VoiceStatusMap[voice.Id] == CharacterRooms.PlayableVoiceStatus.Locked)
                 {
                     // Locked voices keep their old listener, which stays harmless only because the
                     // button is not interactable.

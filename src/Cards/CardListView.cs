@@ -239,7 +239,7 @@ namespace Lorderix.Cards
 		{
 			var removeCardIds = _selectedCardIds.ToArray();
 			var request = new UnjoinPartyRequest(removeCardIds);
-			AppSceneController.CommunicateServer(request, response =>
+			AppSceneController.CommunicateServer<UnjoinPartyResponse>(request, response =>
 			{
 				var sb = new System.Text.StringBuilder();
 				sb.Append("選択した");

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GameKit;
 using Lorderix.API.CharacterRooms;
-using Lorderix.CommonSystems.Memories;
 using Lorderix.Structures;
 using Lorderix.Tutorials;
 

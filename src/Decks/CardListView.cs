@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameKit;
 using System.Linq;
-using Lorderix.API.Decks.BlockCards;
 using Lorderix.Structures;
 
 namespace Lorderix.Decks

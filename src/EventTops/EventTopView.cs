@@ -185,8 +185,8 @@ namespace Lorderix.EventTops
             };
             var parameter = StoryIndexController.GenerateParameter(
                 viewType: StoryIndices.ViewType.StoryList,
-                controllerParameter: storyIndexControllerParam,
-                returnControllerType: typeof(EventTopController)
+                viewParameters: storyIndexControllerParam,
+                nextControlType: typeof(EventTopController)
             );
 
             AppApplication.SwitchController<StoryIndexController>(parameter);
@@ -194,7 +194,7 @@ namespace Lorderix.EventTops
 
         public void OnClickedMissionIndexButton()
         {
-            var parameter = RaidMissionIndexController.GenerateParameter(returnControllerType:typeof(EventTopController));
+            var parameter = RaidMissionIndexController.GenerateParameter(nextControlType:typeof(EventTopController));
             AppApplication.SwitchController<RaidMissionIndexController>(parameter);
         }
 

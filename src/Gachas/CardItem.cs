@@ -34,7 +34,7 @@ namespace Lorderix.Gachas
         {
             // The list always requests the non-special, non-icon frame image, unlike the draw
             // results, which pass their own special flag.
-            _cardIcon.RequestedAsset = Card.GetSquareFrameImageAsset(card.Card.Id, isIcon: false, special: false);
+            _cardIcon.RequestedAsset = Card.GetSquareFrameImageAsset(card.Card.Id, evolved: false, special: false);
             _cardName.text = card.Card.Name;
             _Physical.text = card.MaxAtWithoutAdvantage.ToString("#,0");
             _Intellect.text = card.MaxDfWithoutAdvantage.ToString("#,0");

@@ -43,7 +43,7 @@ namespace Lorderix.Gachas
         /// <param name="onLongPress"> 長押し時 </param>
         public void Show(int cardId, bool newCard, bool albumCard, int limitBreak, bool special, Action onClick, Action onLongPress)
         {
-            _cardImage.RequestedAsset = Card.GetSquareFrameImageAsset(cardId, isIcon: false, special: special);
+            _cardImage.RequestedAsset = Card.GetSquareFrameImageAsset(cardId, evolved: false, special: special);
 
             _newIcon.gameObject.SetActive(newCard);
 

@@ -72,7 +72,7 @@ namespace GameKit
 			return variantAsset.GetMainAssetAsync(completion, type);
 		}
 
-		public AsyncTask GetMainAssetAsync<T>(Action<T> completion) where T : UnityEngine.Object
+		public AsyncTask GetMainAssetAsync<T>(Action<T> completion = null) where T : UnityEngine.Object
 		{
 			if (completion != null)
 			{

@@ -107,7 +107,7 @@ namespace GameKit {
             return Create().Run(routine, completion);
         }
 
-        public static AsyncTask RunMainThreadCoroutine(IEnumerator routine, Action completion) {
+        public static AsyncTask RunMainThreadCoroutine(IEnumerator routine, Action completion = null) {
             return Create ().RunMainThread(routine, completion);
         }
 

@@ -81,7 +81,7 @@ namespace GameKit {
             Replace(typeof(T), controllerParameter, completedAction, failedAction);
         }
 
-        public void Replace<T>(ControllerParameter controllerParameter, Action<IControllerTransitionStatus> failedAction) where T : IController {
+        public void Replace<T>(ControllerParameter controllerParameter, Action<IControllerTransitionStatus> failedAction = null) where T : IController {
             Replace<T>(controllerParameter, null, failedAction);
         }
 

@@ -180,7 +180,7 @@ namespace Lorderix.Live2d
         /// 指定したモーションを再生する
         /// </summary>
         /// <param name="motionName"></param>
-        public void StartMotionAsync(string motionName, MotionPriority priority, System.Action completion)
+        public void StartMotionAsync(string motionName, MotionPriority priority = MotionPriority.Normal, System.Action completion = null)
         {
             // A new request stops any pending load, so only the latest motion is started here.
             if (_playMotionTask != null)
@@ -222,7 +222,7 @@ namespace Lorderix.Live2d
             }
         }
 
-        public void SetExpressionAsync(string name, System.Action completion)
+        public void SetExpressionAsync(string name, System.Action completion = null)
         {
             if (_loadExpressionTask != null)
             {

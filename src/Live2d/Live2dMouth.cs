@@ -1,3 +1,4 @@
+using GameKit;
 using UnityEngine;
 
 namespace Lorderix.Live2d

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Lorderix.SpriteStudio;
+using Controller = Lorderix.SpriteStudio.Controller;
 using Lorderix;
 using Lorderix.Cards;
 using GameKit;

@@ -1,5 +1,4 @@
 using System;
-using Lorderix.API.Maintenances;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,7 @@
 using GameKit;
 
 using Lorderix.SpriteStudio;
+using Controller = Lorderix.SpriteStudio.Controller;
 
 namespace Lorderix.MissionEncounterAnimations
 {

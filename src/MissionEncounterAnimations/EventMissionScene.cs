@@ -4,6 +4,7 @@ using GameKit;
 using UnityEngine;
 
 using Lorderix.SpriteStudio;
+using Controller = Lorderix.SpriteStudio.Controller;
 
 namespace Lorderix.MissionEncounterAnimations
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Lorderix.Structures;
-using Lorderix.Utils;
 
 namespace Lorderix.MixerGachas
 {

@@ -22,7 +22,7 @@ namespace Lorderix.MixerGachas
 		/// <summary>
 		/// 表示
 		/// </summary>
-		public void Show(List<int> cardIds, List<int> newCardIds, List<int> albumCardIds, List<bool> specialCards, List<int> limitBrokenCounts, Action onClickedNext)
+		public void Show(List<int> cardIds, List<int> newCardIds, List<int> albumCardIds, List<bool> specialCards, List<int> limitBrokenCounts, Action onClickedNext = null)
 		{
 			// Destroy is deferred to frame end, so the child count stays fixed while looping.
 			for(int i = 0; i < _topList.childCount; i++) {

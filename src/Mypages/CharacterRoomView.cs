@@ -1,6 +1,7 @@
 using Lorderix.API.CharacterRooms;
 using Lorderix.CharacterRooms;
 using Lorderix.Tutorials;
+using ProfileView = Lorderix.CharacterRooms.ProfileView;
 using Lorderix.UserModifications;
 using UnityEngine;
 using UnityEngine.UI;
@@ -149,7 +150,7 @@ namespace Lorderix.Mypages
 		/// Shows the screen, moves the character and background in, then slides both side UI
 		/// columns from their out to their in x positions over 0.8 seconds.
 		/// </summary>
-		public void EnterAnimation(Action complete)
+		public void EnterAnimation(Action completion)
 		{
 			gameObject.SetActive(true);
 			_characterController.MoveCharacter(1f, 0.4f);
@@ -163,7 +164,7 @@ namespace Lorderix.Mypages
 			left.Ease(_leftUiOut.position.x, _leftUiIn.position.x, 0.8f);
 			right.Ease(_rightUiOut.position.x, _rightUiIn.position.x, 0.8f);
 
-			StartCoroutine(UiSwitchAnimation(left, right, complete));
+			StartCoroutine(UiSwitchAnimation(left, right, completion));
 		}
 
 		/// <summary>

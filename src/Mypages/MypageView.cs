@@ -1,11 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using GameKit;
 using UnityEngine;
 using UnityEngine.UI;
 using Lorderix.API;
 using Lorderix.API.CharacterRooms;
 using Lorderix.API.MyPages;
+using IndexResponse = Lorderix.API.MyPages.IndexResponse;
 using Lorderix.CharacterRooms;
 using Lorderix.SpriteStudio;
 using Lorderix.CommonHeaders;
@@ -227,7 +229,7 @@ namespace Lorderix.Mypages
 			_characterController.Play(_message);
 		}
 
-		public void EnterAnimation(Action complete)
+		public void EnterAnimation(Action completion)
 		{
 			gameObject.SetActive(true);
 			_characterController.MoveCharacter(0.5f, 0.4f);
@@ -240,7 +242,7 @@ namespace Lorderix.Mypages
 			leftEase.Ease(_leftUiOut.position.x, _leftUiIn.position.x, 0.8f);
 			rightEase.Ease(_rightUiOut.position.x, _rightUiIn.position.x, 0.8f);
 
-			StartCoroutine(UiSwitchAnimation(leftEase, rightEase, complete));
+			StartCoroutine(UiSwitchAnimation(leftEase, rightEase, completion));
 		}
 
 		public void ExitAnimation(Action complete)

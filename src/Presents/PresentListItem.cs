@@ -4,8 +4,6 @@ using Lorderix.Structures;
 using UnityEngine.SceneManagement;
 using GameKit;
 using UnityEngine.UI;
-using Cysharp.Threading.Tasks;
-using Lorderix.Recovery;
 
 namespace Lorderix.Presents
 {

@@ -1,11 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Lorderix.API.Purchases.Coins;
 using GameKit;
-using Lorderix.Products;
-using Lorderix.Competry;
-using Lorderix.App.Message;
-using Lorderix.Competry.Error;
 using Lorderix.Structures;
 
 namespace Lorderix.Purchases

@@ -3,8 +3,6 @@ using Lorderix.Structures;
 using UnityEngine.SceneManagement;
 using GameKit;
 using UnityEngine.UI;
-using Cysharp.Threading.Tasks;
-using Lorderix.Recovery;
 using Lorderix.API.Presents;
 
 namespace Lorderix.Purchases

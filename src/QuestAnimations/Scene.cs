@@ -2,6 +2,7 @@ using System;
 using GameKit;
 
 using Lorderix.SpriteStudio;
+using Controller = Lorderix.SpriteStudio.Controller;
 
 namespace Lorderix.QuestAnimations
 {

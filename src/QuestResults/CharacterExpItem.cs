@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
+using GameKit;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,5 @@
 using System.Collections;
+using GameKit;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using GameKit;
 using Lorderix.UserModifications;
 using UnityEngine;
 using UnityEngine.UI;

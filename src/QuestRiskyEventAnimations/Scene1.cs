@@ -5,6 +5,7 @@ using UnityEngine;
 
 using Lorderix.Live2d;
 using Lorderix.SpriteStudio;
+using Controller = Lorderix.SpriteStudio.Controller;
 
 namespace Lorderix.QuestRiskyEventAnimations
 {

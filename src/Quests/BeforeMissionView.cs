@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using System.Text;
+using GameKit;
 using Lorderix.API.Quests;
 using Lorderix.Quests.BeforeMissionViews;
 using Lorderix.Structures.Quests;
@@ -318,7 +319,7 @@ namespace Lorderix.Quests
             // Sends acceptance along with the selected BP cost; the stored callback is cleared
             // before it runs so a second response cannot fire it again.
             var request = UpdateSessionRequest.CreateForBeforeMission(true, CurrentBpCost);
-            AppSceneController.CommunicateServer(request, (response) =>
+            AppSceneController.CommunicateServer<UpdateSessionResponse>(request, (response) =>
             {
                 // Callback is taken and nulled first; if the button is pressed again after a
                 // response has already consumed it, the call here would be on null.
@@ -334,7 +335,7 @@ namespace Lorderix.Quests
             // Refusing sends no BP cost. The button is only visible when the structure marks the
             // mission as refusable.
             var request = UpdateSessionRequest.CreateForBeforeMission(false);
-            AppSceneController.CommunicateServer(request, (response) =>
+            AppSceneController.CommunicateServer<UpdateSessionResponse>(request, (response) =>
             {
                 var callback = Callback;
                 Callback = null;

@@ -1,6 +1,4 @@
 using GameKit;
-using Lorderix.Asset;
-using Lorderix.Model;
 using Lorderix.Structures.Quests;
 using Lorderix.API.Quests;
 using UnityEngine;

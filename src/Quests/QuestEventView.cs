@@ -54,7 +54,7 @@ namespace Lorderix.Quests
         /// Runs the stored callback at most once; it is cleared before being invoked, and later
         /// calls do nothing.
         /// </summary>
-        protected void Callback(UpdateSessionResponse response)
+        protected void Callback(UpdateSessionResponse response = null)
         {
             if (_callback != null)
             {

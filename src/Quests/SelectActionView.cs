@@ -1,6 +1,6 @@
 using System.Linq;
 using Lorderix.API.Quests;
-using Lorderix.Scripts.Commands.Talk;
+using static Lorderix.Scripts.Commands.Talk;
 using Lorderix.Structures.Quests;
 using UnityEngine;
 
@@ -75,7 +75,7 @@ namespace Lorderix.Quests
             // The talk text is hidden only after the server replies, and the response is then
             // passed to the callback once.
             var request = UpdateSessionRequest.CreateForSelectAction(selectionId);
-            AppSceneController.CommunicateServer(request, (response) =>
+            AppSceneController.CommunicateServer<UpdateSessionResponse>(request, (response) =>
             {
                 _talkText.gameObject.SetActive(false);
                 Callback(response);

@@ -6,10 +6,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Lorderix.API;
 using Lorderix.API.Quests;
-using Lorderix.Scripts.Characters;
 using Lorderix.QuestAnimations;
 using Lorderix.Structures.Quests;
-using Lorderix.Scripts.Commands.Talk;
+using static Lorderix.Scripts.Commands.Talk;
 using Lorderix.Tutorials;
 
 namespace Lorderix.Quests

@@ -69,8 +69,8 @@ namespace Lorderix.RaidMissionIndices
             _missionButton.onClick.AddListener(() =>
             {
                 var parameter = RaidMissionController.GenerateParameter(
-                    missionOwnerId: mission.OwnerUserId,
-                    userMissionId: mission.Id
+                    ownerUserId: mission.OwnerUserId,
+                    userRaidMissionId: mission.Id
                 );
                 AppApplication.SwitchController<RaidMissionController>(parameter);
             });

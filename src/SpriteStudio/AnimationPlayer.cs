@@ -34,7 +34,7 @@ namespace Lorderix.SpriteStudio
             _clicked = true;
         }
 
-        public IEnumerator PlayCoroutine( Controller controller, Action completion )
+        public IEnumerator PlayCoroutine( Controller controller, Action completion = null )
         {
             var animation = controller.Root;
 

@@ -1,13 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using GameKit;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Lorderix.Scripts;
 using Lorderix.StoryEmotionAnimations;
-using Lorderix.Scripts.Commands.Talk;
-using Lorderix.StoryLived2d;
+using static Lorderix.Scripts.Commands.Talk;
 using Lorderix.Animation;
 
 namespace Lorderix.Stories

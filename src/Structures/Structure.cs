@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Lorderix.Structures
+namespace Lorderix.Structures.Quests
 {
 	/// <summary>
 	/// Structure

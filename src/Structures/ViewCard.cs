@@ -19,6 +19,7 @@ namespace Lorderix.Structures
             カード熟練度順 = 5,
             取得順 = 6,
             カードID順 = 7,
+            LightMix = 8,
         };
 
         private static class ValueKey

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GameKit;
 
-namespace Lorderix.Structures
+namespace Lorderix.Structures.Quests
 {
 	/// <summary>
 	/// ビューセッションステータス

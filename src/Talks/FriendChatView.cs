@@ -7,6 +7,11 @@ using Lorderix.Structures;
 using Lorderix.API;
 using Lorderix.API.Chats;
 using Lorderix.API.Communities;
+using IndexRequest = Lorderix.API.Chats.IndexRequest;
+using IndexResponse = Lorderix.API.Chats.IndexResponse;
+using PostRequest = Lorderix.API.Chats.PostRequest;
+using PostResponse = Lorderix.API.Chats.PostResponse;
+using RemoveResponseResponse = Lorderix.API.Chats.RemoveResponseResponse;
 
 namespace Lorderix.Talks
 {

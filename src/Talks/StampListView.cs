@@ -1,5 +1,4 @@
 using Lorderix.API;
-using Lorderix.API.Talks;
 using Lorderix.Structures;
 using System;
 using System.Collections;

@@ -66,7 +66,7 @@ namespace Lorderix.Tutorials
 		public void DisplayTutorialMessage(GameObject dummyParent, string description,
 																		TutorialMessagePositionType positionType,
 																		TutorialMessageCharacterExpressionType expressionType,
-																		Action callback, bool absolute = false)
+																		Action callback = null, bool absolute = false)
 		{
 
 			if (_uiCanvas == null)
@@ -90,7 +90,7 @@ namespace Lorderix.Tutorials
 		/// <summary>
 		/// チュートリアルの指を表示する
 		/// </summary>
-		public void DisplayTutorialFinger(GameObject dummyParent, TutorialFingerType fingerType, Vector3 pos, float y)
+		public void DisplayTutorialFinger(GameObject dummyParent, TutorialFingerType fingerType, Vector3 pos, float y = 1f)
 		{
 			if (_uiCanvas == null)
 			{
@@ -170,7 +170,7 @@ namespace Lorderix.Tutorials
 		/// <summary>
 		/// チュートリアルの矢印を表示する
 		/// </summary>
-		public void DisplayTutorialArrow(GameObject dummyParent, TutorialArrowType arrowType, Vector3 pos, Action callback)
+		public void DisplayTutorialArrow(GameObject dummyParent, TutorialArrowType arrowType, Vector3 pos, Action callback = null)
 		{
 			if (_uiCanvas == null)
 			{

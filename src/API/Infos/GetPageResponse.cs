@@ -8,13 +8,13 @@ namespace Lorderix.API.Infos
     public class GetPageResponse : ServerResponse
     {
         public List<int> UserReadIds { get; private set; }
-        public Dictionary<Lorderix.Structures.Info, string> InfoUrlMap { get; private set; }
+        public Dictionary<Lorderix.Info, string> InfoUrlMap { get; private set; }
 
         protected override void AfterInitialize(Dictionary<string, object> dictionary)
         {
-            var infos = Entity.ConvertToList<Lorderix.Structures.Info>(dictionary.GetValue(ValueKey.Infos));
+            var infos = Entity.ConvertToList<Lorderix.Info>(dictionary.GetValue(ValueKey.Infos));
             var urls = dictionary.GetList<string>(ValueKey.Urls);
-            InfoUrlMap = new Dictionary<Lorderix.Structures.Info, string>();
+            InfoUrlMap = new Dictionary<Lorderix.Info, string>();
             // Infos and URLs are paired by position, so the server must send them in the same
             // order; fewer URLs than infos throws, extra URLs are ignored.
             for (var i = 0; i < infos.Count; i++)

@@ -9,13 +9,13 @@ namespace Lorderix.API.Infos
     {
         public int AllInfosCount { get; private set; }
         public List<int> UserReadIds { get; private set; }
-        public Dictionary<Lorderix.Structures.Info, string> InfoUrlMap { get; private set; }
+        public Dictionary<Lorderix.Info, string> InfoUrlMap { get; private set; }
 
         protected override void AfterInitialize(Dictionary<string, object> dictionary)
         {
-            var infos = Entity.ConvertToList<Lorderix.Structures.Info>(dictionary.GetValue(ValueKey.Infos));
+            var infos = Entity.ConvertToList<Lorderix.Info>(dictionary.GetValue(ValueKey.Infos));
             var urls = dictionary.GetList<string>(ValueKey.Urls);
-            InfoUrlMap = new Dictionary<Lorderix.Structures.Info, string>();
+            InfoUrlMap = new Dictionary<Lorderix.Info, string>();
             // Infos and URLs are paired by index; the URL list must be at least as long as the
             // info list.
             for (var i = 0; i < infos.Count; i++)

@@ -25,7 +25,7 @@ namespace Lorderix.API.Quests
         public List<QuestStage> Stages { get; private set; }
         public List<Quest> MainQuests { get; private set; }
         public Quest EventQuest { get; private set; }
-        public Event CurrentEvent { get; private set; }
+        public Lorderix.Event CurrentEvent { get; private set; }
 
         protected override void AfterInitialize(Dictionary<string, object> dictionary)
         {
@@ -62,7 +62,7 @@ namespace Lorderix.API.Quests
             }
 
             if (dictionary.ContainsKey(ValueKey.CurrentEvent) && dictionary.GetValue(ValueKey.CurrentEvent) != null)
-                CurrentEvent = Entity.ConvertTo<Event>(dictionary.GetValue(ValueKey.CurrentEvent));
+                CurrentEvent = Entity.ConvertTo<Lorderix.Event>(dictionary.GetValue(ValueKey.CurrentEvent));
         }
     }
 }

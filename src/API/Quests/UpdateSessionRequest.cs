@@ -34,7 +34,7 @@ namespace Lorderix.API.Quests
         /// <summary>
         /// A false execute is sent as null by RequestParameter.Set, not as "0".
         /// </summary>
-        public static UpdateSessionRequest CreateForBeforeMission( bool execute, int bpCost )
+        public static UpdateSessionRequest CreateForBeforeMission( bool execute, int bpCost = 0 )
         {
             // Flattened by RequestParameter.Set into "quest_parameters[execute]" and
             // "quest_parameters[cost]".

@@ -43,13 +43,13 @@ namespace Lorderix.API.Settings
 		{
 		}
 		
-		public List<UnityAsset> InitialLoadAssets { get; private set; }
+		public List<Lorderix.UnityAsset> InitialLoadAssets { get; private set; }
 		public int VariantLevel { get; private set; }
 		public string AssetBundleBaseURL { get; private set; }
 		
 		protected override void AfterInitialize (Dictionary<string, object> dictionary)
 		{
-			InitialLoadAssets = Entity.ConvertToList<UnityAsset>(dictionary.GetValue(ValueKey.InitialLoadAssets));
+			InitialLoadAssets = Entity.ConvertToList<Lorderix.UnityAsset>(dictionary.GetValue(ValueKey.InitialLoadAssets));
 			// IndexOf returns -1 when the variant string is missing or not in Consts.Variants.
 			VariantLevel = Consts.Variants.IndexOf(dictionary.GetValue<string>(ValueKey.Variant));
 			AssetBundleBaseURL = dictionary.GetValue<string>(ValueKey.AssetBundleBaseURL);

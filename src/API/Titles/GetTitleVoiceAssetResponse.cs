@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lorderix.Repositories;
 
 namespace Lorderix.API.Titles
 {

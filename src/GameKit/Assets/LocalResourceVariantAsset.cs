@@ -3,8 +3,6 @@ namespace GameKit.Assets
 	using System;
 	using System.Collections.Generic;
 	using UnityEngine;
-	using AppBoot;
-	using Extension;
 
 	/// <summary>
 	/// Variant loaded from a path under a Resources folder. It is never an asset bundle and has

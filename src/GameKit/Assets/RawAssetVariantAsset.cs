@@ -3,8 +3,6 @@ namespace GameKit.Assets
 	using System;
 	using System.Collections.Generic;
 	using UnityEngine;
-	using AppBoot;
-	using Extension;
 
 	public sealed class RawAssetVariantAsset : VariantAsset
 	{

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Lorderix.Structures;
 using System.Linq;
-using Lorderix.Live2D;
 using System;
 
 namespace Lorderix.API.Event.LimitedCards {

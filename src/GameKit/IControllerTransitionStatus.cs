@@ -1,0 +1,15 @@
+namespace GameKit {
+
+    /// <summary>
+    ///     <para>@ja コントローラ遷移の結果</para>
+    ///     <para>@en Result of a controller transition</para>
+    /// </summary>
+    public interface IControllerTransitionStatus {
+
+        bool IsCompleted { get; }
+
+        int StatusCode { get; }
+
+        string Message { get; }
+    }
+}

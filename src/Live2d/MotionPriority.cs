@@ -1,0 +1,13 @@
+namespace Lorderix.Live2d
+{
+    /// <summary>
+    /// Priority of a motion request; a motion starts only over one of the same or lower priority, and Force always starts.
+    /// </summary>
+    public enum MotionPriority
+    {
+        None = 0,
+        Idle = 1,
+        Normal = 2,
+        Force = 3,
+    }
+}

@@ -1,0 +1,26 @@
+using Lorderix.SpriteStudio;
+
+namespace Lorderix.LoginBonusAnimations
+{
+	/// <summary>
+	/// "scene4": the login bonus is hidden.
+	/// </summary>
+	public class Scene4 : Scene
+	{
+		public override string MotionName 
+		{
+			get 
+			{
+				return "scene4";
+			}
+		}
+
+		public override WaitType WaitType 
+		{
+			get 
+			{
+				return WaitType.Time;
+			}
+		}
+	}
+}

@@ -1,0 +1,36 @@
+// Stand-in for the native local-notification bridge (PushNotificationPlugin): keeps the scheduled notifications, shows none.
+using System;
+using System.Collections.Generic;
+
+public static class PushNotificationPlugin
+{
+    public class Notification
+    {
+        public int Id;
+        public string Title;
+        public string Message;
+        public DateTime FireAt;
+    }
+
+    static readonly Dictionary<int, Notification> _scheduled = new Dictionary<int, Notification>();
+
+    /// <summary>The scheduled notifications by id (a later one with the same id replaces it).</summary>
+    public static IDictionary<int, Notification> Scheduled { get { return _scheduled; } }
+
+    public static int ClearCount { get; private set; }
+
+    public static void SetLocalNotification(int id, string title, string message, int delaySeconds)
+    {
+        _scheduled[id] = new Notification { Id = id, Title = title, Message = message, FireAt = DateTime.Now.AddSeconds(delaySeconds) };
+    }
+
+    public static void CancelNotification(int id)
+    {
+        _scheduled.Remove(id);
+    }
+
+    public static void ClearAllReceivedNotifications()
+    {
+        ClearCount++;
+    }
+}

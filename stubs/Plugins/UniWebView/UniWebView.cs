@@ -1,0 +1,84 @@
+// Stand-in for the UniWebView plug-in (UniWebView, UniWebViewEdgeInsets, UniWebViewMessage, UniWebViewHelper): no page is shown.
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Load records the address and reports the load complete (success) on the next frame. Hide
+/// records that the view is hidden.
+/// </summary>
+public class UniWebView : MonoBehaviour
+{
+    public delegate void LoadCompleteDelegate(UniWebView webView, bool success, string errorMessage);
+    public delegate void ReceivedMessageDelegate(UniWebView webView, UniWebViewMessage message);
+    public delegate void ReceivedKeyCodeDelegate(UniWebView webView, int keyCode);
+
+    public event LoadCompleteDelegate OnLoadComplete;
+    public event ReceivedMessageDelegate OnReceivedMessage;
+    public event ReceivedKeyCodeDelegate OnReceivedKeyCode;
+
+    public UniWebViewEdgeInsets insets = new UniWebViewEdgeInsets();
+    public bool backButtonEnable = true;
+
+    readonly List<string> _schemes = new List<string>();
+    bool _loadPending;
+
+    public string url { get; private set; }
+    public bool Shown { get; private set; }
+
+    public void AddUrlScheme(string scheme)
+    {
+        if (!_schemes.Contains(scheme))
+        {
+            _schemes.Add(scheme);
+        }
+    }
+
+    public void CleanCache()
+    {
+    }
+
+    public void Load(string address)
+    {
+        url = address;
+        _loadPending = true;
+    }
+
+    public void Hide(bool fade)
+    {
+        Shown = false;
+    }
+
+    void Update()
+    {
+        if (_loadPending)
+        {
+            _loadPending = false;
+            Shown = true;
+            if (OnLoadComplete != null)
+            {
+                OnLoadComplete(this, true, null);
+            }
+        }
+    }
+}
+
+public class UniWebViewEdgeInsets
+{
+    public int top;
+    public int left;
+    public int bottom;
+    public int right;
+}
+
+/// <summary>A "scheme://path?key=value" link the page asked for: its path and arguments.</summary>
+public class UniWebViewMessage
+{
+    public string path;
+    public Dictionary<string, string> args = new Dictionary<string, string>();
+}
+
+public static class UniWebViewHelper
+{
+    public static int screenWidth { get { return Screen.width; } }
+    public static int screenHeight { get { return Screen.height; } }
+}
