@@ -19,6 +19,8 @@ namespace GameServer
                 case "my_pages": reply = MyPage(request); break;
                 case "character_rooms/get_conversation_message": reply = GetConversationMessage(request); break;
                 case "items": reply = Items(); break;
+                case "settings/create_social_take_over_setting": reply = CreateSocialTakeOverSetting(request); break;
+                case "settings/update_push_notification_setting": reply = UpdatePushNotificationSetting(request); break;
                 default: return Error(request.Path + " is not served by the stand-in server");
             }
             if (reply.ContainsKey("app_status_code"))
@@ -69,6 +71,29 @@ namespace GameServer
             reply["web_voice_resource_base_url"] = WebBaseUrl;
             State.User["logged_at"] = State.Now();
             return reply;
+        }
+
+        /// <summary>
+        /// Links the platform's global id to the asking client; a link that another client already made
+        /// is reported, so the client can take that account over.
+        /// </summary>
+        Dictionary<string, object> CreateSocialTakeOverSetting(Request request)
+        {
+            var key = IntParam(request, "game_platform_type_id") + ":" + request.Params["global_id"];
+            string owner;
+            var exists = State.SocialLinks.TryGetValue(key, out owner) && owner != request.ClientId;
+            if (!exists)
+            {
+                State.SocialLinks[key] = request.ClientId;
+            }
+            return new Dictionary<string, object> { { "synchronizable_setting_exists", exists } };
+        }
+
+        Dictionary<string, object> UpdatePushNotificationSetting(Request request)
+        {
+            object token;
+            State.Player["device_token"] = request.Params.TryGetValue("device_token", out token) ? token : request.Params["registration_id"];
+            return new Dictionary<string, object>();
         }
 
         Dictionary<string, object> GetTitleVoiceAsset()

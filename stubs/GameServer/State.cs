@@ -30,6 +30,8 @@ namespace GameServer
         public Dictionary<string, object> Master { get; }
         /// <summary>The unique_key handed out per client id.</summary>
         public Dictionary<string, string> UniqueKeys { get; } = new Dictionary<string, string>();
+        /// <summary>"platform type:global id" → the client id that linked it.</summary>
+        public Dictionary<string, string> SocialLinks { get; } = new Dictionary<string, string>();
 
         /// <summary>The player's "user" map (UserBase keys) sent with every reply.</summary>
         public Dictionary<string, object> User { get { return (Dictionary<string, object>)Player["user"]; } }

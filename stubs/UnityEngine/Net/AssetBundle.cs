@@ -168,6 +168,7 @@ namespace UnityEngine
         private readonly Dictionary<string, Hash128> _hashes = new Dictionary<string, Hash128>();
         private readonly Dictionary<string, string[]> _dependencies = new Dictionary<string, string[]>();
         private readonly List<string> _names = new List<string>();
+        private readonly List<string> _withVariant = new List<string>();
 
         private AssetBundleManifest()
         {
@@ -181,6 +182,11 @@ namespace UnityEngine
                 var bundleName = b.GetProperty("name").GetString();
                 JsonElement hash, dependencies;
                 m._names.Add(bundleName);
+                JsonElement variant;
+                if (b.TryGetProperty("variant", out variant) && !string.IsNullOrEmpty(variant.GetString()))
+                {
+                    m._withVariant.Add(bundleName);
+                }
                 m._hashes[bundleName] = Hash128.Parse(b.TryGetProperty("hash", out hash) ? hash.GetString() : null);
                 m._dependencies[bundleName] = b.TryGetProperty("dependencies", out dependencies) && dependencies.ValueKind == JsonValueKind.Array
                     ? dependencies.EnumerateArray().Select(d => d.GetString()).ToArray()
@@ -194,10 +200,10 @@ namespace UnityEngine
             return _names.ToArray();
         }
 
-        // Bundles named "<name>.<variant>".
+        // Bundles the document marks with a "variant" (named "<name>.<variant>").
         public string[] GetAllAssetBundlesWithVariant()
         {
-            return _names.Where(n => n.Contains(".")).ToArray();
+            return _withVariant.ToArray();
         }
 
         public Hash128 GetAssetBundleHash(string assetBundleName)
