@@ -35,7 +35,7 @@ namespace Player
                 while (!EngineHost.QuitRequested && !lines.IsCompleted)
                 {
                     EngineHost.RunFor(0.05);
-                    while (lines.TryTake(out var line))
+                    while (!EngineHost.QuitRequested && lines.TryTake(out var line))
                     {
                         if (line.Trim() == "quit")
                         {

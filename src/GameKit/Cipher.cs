@@ -66,7 +66,7 @@ namespace GameKit {
       byte[] decrypted = new byte[toDecrypt.Length];
       using (MemoryStream ms = new MemoryStream (toDecrypt)) {
         using (CryptoStream cs = new CryptoStream (ms, decryptor, CryptoStreamMode.Read)) {
-          cs.Read (decrypted, 0, decrypted.Length);
+          cs.ReadAtLeast (decrypted, decrypted.Length, false);
         }
       }
 

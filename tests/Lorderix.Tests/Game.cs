@@ -1,6 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Lorderix.Tests
 {
@@ -10,9 +15,9 @@ namespace Lorderix.Tests
         public readonly GameServer.Server Server;
         public readonly string DataPath;
 
-        public Game(string firstScene = Player.Scenes.First)
+        public Game(string firstScene = Player.Scenes.First, string dataPath = null)
         {
-            DataPath = Path.Combine(Path.GetTempPath(), "lorderix-test-" + Guid.NewGuid().ToString("N"));
+            DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "lorderix-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
             EngineHost.Reset(DataPath);
             Server = GameServer.Server.Start();
@@ -20,9 +25,33 @@ namespace Lorderix.Tests
             Player.Scenes.Open(firstScene);
         }
 
-        public bool RunUntil(Func<bool> done, double seconds)
+        public static T Find<T>() where T : UnityEngine.Object
         {
-            return EngineHost.RunUntil(done, seconds);
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>Runs frames until the condition holds; fails the test after the time given.</summary>
+        public void WaitFor(Func<bool> done, double seconds = 20)
+        {
+            Assert.True(EngineHost.RunUntil(done, seconds), "timed out");
+        }
+
+        /// <summary>Boots to the title and waits until its initial settings and asset setup are done.</summary>
+        public Titles.TopView Title()
+        {
+            WaitFor(() => Find<Titles.TopView>() != null && Server.Requests.Any(r => r.Path == "titles/get_title_voice_asset"));
+            return Find<Titles.TopView>();
+        }
+
+        /// <summary>The text of the first active Text found at that path under the object.</summary>
+        public static string Text(Component root, string path)
+        {
+            return root.transform.Find(path).GetComponent<Text>().text;
+        }
+
+        public static ModalDialog Dialog()
+        {
+            return Find<ModalDialog>();
         }
 
         public void Dispose()

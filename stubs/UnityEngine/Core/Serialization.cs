@@ -1,5 +1,6 @@
 // Stand-in of Unity's serialization: which fields Unity serializes, filling them for placeholders (content no file holds), and Instantiate's copy.
 using System;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
@@ -157,6 +158,12 @@ namespace UnityEngine
             }
             if (typeof(Component).IsAssignableFrom(ft))
             {
+                // The missing scene held some concrete subclass of an abstract field type: take the first by name.
+                if (ft.IsAbstract && !IsEngineType(ft))
+                {
+                    ft = ft.Assembly.GetTypes().Where(s => ft.IsAssignableFrom(s) && CanCreateComponent(s))
+                        .OrderBy(s => s.FullName, StringComparer.Ordinal).FirstOrDefault() ?? ft;
+                }
                 if (owner == null || !CanCreateComponent(ft) || path.Contains(ft))
                 {
                     return null;

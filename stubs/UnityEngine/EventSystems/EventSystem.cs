@@ -1,9 +1,28 @@
-// Stand-in of UnityEngine.EventSystems.EventSystem and BaseInputModule: the current event system is the first one enabled.
+// Stand-in of UnityEngine.EventSystems.EventSystem and BaseInputModule: the current event system is the first
+// enabled one; setting current moves an enabled one to the front, and setting anything else changes nothing.
+using System.Collections.Generic;
+
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
+        static readonly List<EventSystem> Enabled = new List<EventSystem>();
+
+        public static EventSystem current
+        {
+            get
+            {
+                Enabled.RemoveAll(e => e == null);
+                return Enabled.Count > 0 ? Enabled[0] : null;
+            }
+            set
+            {
+                if (Enabled.Remove(value))
+                {
+                    Enabled.Insert(0, value);
+                }
+            }
+        }
 
         public BaseInputModule currentInputModule
         {
@@ -24,18 +43,12 @@ namespace UnityEngine.EventSystems
         protected override void OnEnable()
         {
             base.OnEnable();
-            if (current == null)
-            {
-                current = this;
-            }
+            Enabled.Add(this);
         }
 
         protected override void OnDisable()
         {
-            if (current == this)
-            {
-                current = null;
-            }
+            Enabled.Remove(this);
             base.OnDisable();
         }
     }
