@@ -24,7 +24,7 @@ namespace Lorderix
         public static ControllerParameter GenerateParameter(int cardId, bool special, Action onFinished)
         {
             return new ControllerParameter { 
-                { "card_ids", new List<int> { cardId } }, 
+                { "cards", new List<Card> { EntityCache.SharedInstance.Get<Card>(cardId) } }, 
                 { "specials", new List<bool> { special } },
                 { "on_finished", onFinished },
             };

@@ -6,8 +6,6 @@ namespace Lorderix
     /// </summary>
     public enum GameStatus
     {
-        none = 0,
         tutorial = 1,
-        playing = 2,
     }
 }

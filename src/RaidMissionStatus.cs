@@ -1,12 +1,10 @@
 namespace Lorderix
 {
     /// <summary>
-    /// State of a user's raid mission, cast from its "status"; the code compares only against
-    /// Completed.
+    /// State of a user's raid mission, cast from its "status".
     /// </summary>
     public enum RaidMissionStatus
     {
-        Active = 0,
         Completed = 1,
     }
 }

@@ -139,8 +139,7 @@ namespace Lorderix
 				// Entries that Command.Create returns as null are dropped. Each element must be a
 				// JSON object, or the cast throws.
 				_scriptCommands = scriptCommands.Select(a => Command.Create((Dictionary<string, object>)a)).Where(a => a != null).ToList();
-				// This reads "write_name", while GenerateParameter stores "writer_name".
-				_writerName = controllerParameter.GetValue("write_name", "山田太郎");
+				_writerName = controllerParameter.GetValue("writer_name", "山田太郎");
 
 				if (completion != null)
 				{

@@ -6,6 +6,5 @@ namespace Lorderix.CharacterRooms
     public enum PlayableVoiceStatus
     {
         Locked = 0,
-        Unlocked = 1,
     }
 }

@@ -23,19 +23,16 @@ namespace CielaSpike {
     bool _workerRunning;
     object _current;
     TaskState _state = TaskState.Init;
+    // What stopped the routine when the state is Error; logged once.
+    Exception _exception;
 
     public Task(IEnumerator routine) {
       _routine = routine;
     }
 
-    public TaskState State {
+    TaskState State {
       get { lock (_lock) { return _state; } }
     }
-
-    /// <summary>
-    /// The exception that stopped the routine, when State is Error.
-    /// </summary>
-    public Exception Exception { get; private set; }
 
     public object Current {
       get { return _current; }
@@ -71,9 +68,9 @@ namespace CielaSpike {
           _state = TaskState.Running;
         }
         if (_state != TaskState.Running) {
-          if (_state == TaskState.Error && Exception != null) {
-            Debug.LogError(Exception.ToString());
-            Exception = null;
+          if (_exception != null) {
+            Debug.LogError(_exception.ToString());
+            _exception = null;
           }
           return false;
         }
@@ -144,7 +141,7 @@ namespace CielaSpike {
         return true;
       } catch (Exception e) {
         lock (_lock) {
-          Exception = e;
+          _exception = e;
           _state = TaskState.Error;
         }
         return false;

@@ -8,8 +8,6 @@ namespace GameKit {
 
         bool IsCompleted { get; }
 
-        int StatusCode { get; }
-
         string Message { get; }
     }
 }

@@ -7,8 +7,8 @@ namespace GameKit {
   ///     <para>@en A service component that lives in a loaded scene</para>
   /// </summary>
   /// <remarks>
-  ///     The instance is looked up in the loaded scenes (the "System" scene holds them). When no
-  ///     scene has one, it is made on a GameObject of its own that survives scene loads.
+  ///     The instance is looked up in the loaded scenes. When no scene has one, it is made on a
+  ///     GameObject of its own that survives scene loads.
   /// </remarks>
   public class Service<T> : MonoBehaviour where T : MonoBehaviour {
 

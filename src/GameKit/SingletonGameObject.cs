@@ -6,9 +6,6 @@ namespace GameKit {
   ///     <para>@ja 初回アクセス時に自身のGameObjectごと生成される単一コンポーネント</para>
   ///     <para>@en A single component that makes its own GameObject on first access</para>
   /// </summary>
-  /// <remarks>
-  ///     The GameObject is named after T, so native plug-ins can send messages to it by name.
-  /// </remarks>
   public class SingletonGameObject<T> : MonoBehaviour where T : MonoBehaviour {
 
     static T _sharedInstance;

@@ -5,7 +5,6 @@ namespace Lorderix.Live2d
     /// </summary>
     public enum MotionPriority
     {
-        None = 0,
         Idle = 1,
         Normal = 2,
         Force = 3,

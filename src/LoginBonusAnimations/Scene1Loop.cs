@@ -4,7 +4,7 @@ using Controller = Lorderix.SpriteStudio.Controller;
 namespace Lorderix.LoginBonusAnimations
 {
 	/// <summary>
-	/// Loops "scene1_loop" with the message about today's reward until a tap.
+	/// Loops "scene1_loop" until a tap; the text shows the message meanwhile.
 	/// </summary>
 	public class Scene1Loop : Scene
 	{

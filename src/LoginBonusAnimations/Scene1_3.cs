@@ -3,7 +3,7 @@ using Lorderix.SpriteStudio;
 namespace Lorderix.LoginBonusAnimations
 {
 	/// <summary>
-	/// The rest of the "scene1" motion after the present line, from frame 40.
+	/// The rest of the "scene1" motion, from frame 40 where Scene1_2 ends.
 	/// </summary>
 	public class Scene1_3 : Scene
 	{
@@ -27,7 +27,6 @@ namespace Lorderix.LoginBonusAnimations
 		{
 			get 
 			{
-				// Scene1_2 の終了と合わせる
 				return 40;
 			}
 		}

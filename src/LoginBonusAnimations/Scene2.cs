@@ -3,7 +3,7 @@ using Lorderix.SpriteStudio;
 namespace Lorderix.LoginBonusAnimations
 {
 	/// <summary>
-	/// "scene2": the day's stamp is put on the reward.
+	/// Plays "scene2" once.
 	/// </summary>
 	public class Scene2 : Scene
 	{

@@ -3,7 +3,7 @@ using Lorderix.SpriteStudio;
 namespace Lorderix.LoginBonusAnimations
 {
 	/// <summary>
-	/// "scene3": the character comes back for the closing line.
+	/// Plays "scene3" once.
 	/// </summary>
 	public class Scene3 : Scene
 	{

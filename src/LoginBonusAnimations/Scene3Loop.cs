@@ -1,20 +1,12 @@
-using Lorderix.SpriteStudio;
-using Controller = Lorderix.SpriteStudio.Controller;
-
 namespace Lorderix.LoginBonusAnimations
 {
 	/// <summary>
-	/// Loops "scene3_loop" with the character's closing line until a tap.
+	/// Scene1Loop on the "scene3_loop" motion.
 	/// </summary>
-	public class Scene3Loop : Scene
+	public class Scene3Loop : Scene1Loop
 	{
-		HyphenationJpn _text;
-		string _message;
-
-		public Scene3Loop(HyphenationJpn text, string message)
+		public Scene3Loop(HyphenationJpn text, string message) : base(text, message)
 		{
-			this._text = text;
-			this._message = message;
 		}
 
 		public override string MotionName 
@@ -23,25 +15,6 @@ namespace Lorderix.LoginBonusAnimations
 			{
 				return "scene3_loop";
 			}
-		}
-
-		public override WaitType WaitType 
-		{
-			get 
-			{
-				// タップまでループ
-				return WaitType.Tap;
-			}
-		}
-
-		public override void OnWillPlay(Controller animation)
-		{
-			this._text.Text = this._message;
-		}
-
-		public override void OnFinished(Controller animation)
-		{
-			this._text.Text = string.Empty;
 		}
 	}
 }

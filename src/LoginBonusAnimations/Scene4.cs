@@ -3,7 +3,7 @@ using Lorderix.SpriteStudio;
 namespace Lorderix.LoginBonusAnimations
 {
 	/// <summary>
-	/// "scene4": the login bonus is hidden.
+	/// Plays "scene4" once.
 	/// </summary>
 	public class Scene4 : Scene
 	{

@@ -25,14 +25,14 @@ namespace Lorderix.StoryIndices
 
         public int UnlockedAndUnreadCount => GetCount(Status.UnlockedAndUnread);
 
-        public int TotalCount => _counts.Values.Sum();
-
         public bool IsEmpty => TotalCount == 0;
 
         /// <summary>
         /// Read stories over all stories, e.g. "3/10".
         /// </summary>
         public string Text => GetCount(Status.Read) + "/" + TotalCount;
+
+        private int TotalCount => _counts.Values.Sum();
 
         private int GetCount(Status status)
         {

@@ -121,7 +121,7 @@ namespace Lorderix.Talks
 				AppendResponses(response.NewResponses);
 				// Waits two frames so the layout takes in the new items before the view scrolls to
 				// the bottom.
-				MonoBehaviourUtil.DelayMethod(this, ClearScrollPos, 2);
+				this.DelayMethod(ClearScrollPos, 2);
 			});
 		}
 
@@ -135,7 +135,7 @@ namespace Lorderix.Talks
 			AppSceneController.CommunicateServer<PostResponse>(request, response =>
 			{
 				AppendResponses(response.NewResponses);
-				MonoBehaviourUtil.DelayMethod(this, ClearScrollPos, 2);
+				this.DelayMethod(ClearScrollPos, 2);
 			});
 		}
 

@@ -8,7 +8,6 @@ namespace GooglePlayGames
     public class PlayGamesLocalUser
     {
         public string id { get; internal set; }
-        public string userName { get; internal set; }
         public bool authenticated { get; internal set; }
     }
 
@@ -25,7 +24,7 @@ namespace GooglePlayGames
             get { return _instance ?? (_instance = new PlayGamesPlatform()); }
         }
 
-        public PlayGamesLocalUser localUser { get; } = new PlayGamesLocalUser { id = "local-player", userName = "Player" };
+        public PlayGamesLocalUser localUser { get; } = new PlayGamesLocalUser { id = "local-player" };
 
         public ISavedGameClient SavedGame { get; }
 
@@ -48,25 +47,16 @@ namespace GooglePlayGames
             return localUser.authenticated;
         }
 
-        /// <summary>Scores and achievement progress reported by the signed-in player.</summary>
-        public readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
-        public readonly Dictionary<string, double> Progress = new Dictionary<string, double>();
-        public int ShownLeaderboards { get; private set; }
-        public int ShownAchievements { get; private set; }
-
         public void ShowLeaderboardUI()
         {
-            ShownLeaderboards++;
         }
 
         public void ShowAchievementsUI()
         {
-            ShownAchievements++;
         }
 
         public void ReportScore(long score, string leaderboardId, Action<bool> callback)
         {
-            Scores[leaderboardId] = score;
             if (callback != null)
             {
                 callback(IsAuthenticated());
@@ -75,7 +65,6 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementId, double progress, Action<bool> callback)
         {
-            Progress[achievementId] = progress;
             if (callback != null)
             {
                 callback(IsAuthenticated());
@@ -170,8 +159,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public enum SavedGameRequestStatus
     {
         Success = 1,
-        TimeoutError = -1,
-        InternalError = -2,
         AuthenticationError = -3,
         BadInputError = -4,
     }
@@ -183,9 +170,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public interface ISavedGameMetadata
     {
-        bool IsOpen { get; }
-        string Filename { get; }
-        string Description { get; }
     }
 
     public interface ISavedGameClient

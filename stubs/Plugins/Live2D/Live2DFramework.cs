@@ -32,11 +32,6 @@ namespace live2d.framework
             return duration >= 0 && UtSystem.getUserTimeMSec() - _startMSec >= duration;
         }
 
-        public AMotion getCurrentMotion()
-        {
-            return isFinished() ? null : _motion;
-        }
-
         public void stopAllMotions()
         {
             _motion = null;
@@ -100,11 +95,6 @@ namespace live2d.framework
         protected float dragX;
         protected float dragY;
 
-        public ALive2DModel getLive2DModel()
-        {
-            return live2DModel;
-        }
-
         public bool isInitialized()
         {
             return initialized;
@@ -120,16 +110,6 @@ namespace live2d.framework
         {
             dragX = x;
             dragY = y;
-        }
-
-        public float getDragX()
-        {
-            return dragX;
-        }
-
-        public float getDragY()
-        {
-            return dragY;
         }
 
         protected void loadModelData(byte[] buf)

@@ -36,16 +36,6 @@ namespace live2d
             _params[id] = getParamFloat(id) * (1f - weight) + value * weight;
         }
 
-        public void addToParamFloat(string id, float value, float weight = 1f)
-        {
-            _params[id] = getParamFloat(id) + value * weight;
-        }
-
-        public void multParamFloat(string id, float value, float weight = 1f)
-        {
-            _params[id] = getParamFloat(id) * (1f + (value - 1f) * weight);
-        }
-
         public void update()
         {
         }

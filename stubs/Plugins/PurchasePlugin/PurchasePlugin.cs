@@ -19,9 +19,6 @@ public class PurchasePlugin
     readonly PurchasePluginRelay _relay;
     bool _busy;
 
-    /// <summary>Receipts bought and not yet consumed.</summary>
-    public static IList<string> Unconsumed { get { return _unconsumed; } }
-
     public PurchasePlugin(GameObject owner)
     {
         _relay = owner.AddComponent<PurchasePluginRelay>();

@@ -14,9 +14,6 @@ public static class PushNotificationPlugin
 
     static readonly Dictionary<int, Notification> _scheduled = new Dictionary<int, Notification>();
 
-    /// <summary>The scheduled notifications by id (a later one with the same id replaces it).</summary>
-    public static IDictionary<int, Notification> Scheduled { get { return _scheduled; } }
-
     public static int ClearCount { get; private set; }
 
     public static void SetLocalNotification(int id, string title, string message, int delaySeconds)

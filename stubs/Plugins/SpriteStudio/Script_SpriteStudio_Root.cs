@@ -12,8 +12,6 @@ public class Script_SpriteStudio_Root : MonoBehaviour
     public enum PlayStyle
     {
         NO_CHANGE = -1,
-        NORMAL = 0,
-        PINGPONG = 1,
     }
 
     public const int FrameCountDefault = 30;

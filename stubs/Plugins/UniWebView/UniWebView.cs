@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Load records the address and reports the load complete (success) on the next frame. Hide
-/// records that the view is hidden.
+/// Load reports the load complete (success) on the next frame.
 /// </summary>
 public class UniWebView : MonoBehaviour
 {
@@ -22,9 +21,6 @@ public class UniWebView : MonoBehaviour
     readonly List<string> _schemes = new List<string>();
     bool _loadPending;
 
-    public string url { get; private set; }
-    public bool Shown { get; private set; }
-
     public void AddUrlScheme(string scheme)
     {
         if (!_schemes.Contains(scheme))
@@ -39,13 +35,11 @@ public class UniWebView : MonoBehaviour
 
     public void Load(string address)
     {
-        url = address;
         _loadPending = true;
     }
 
     public void Hide(bool fade)
     {
-        Shown = false;
     }
 
     void Update()
@@ -53,7 +47,6 @@ public class UniWebView : MonoBehaviour
         if (_loadPending)
         {
             _loadPending = false;
-            Shown = true;
             if (OnLoadComplete != null)
             {
                 OnLoadComplete(this, true, null);

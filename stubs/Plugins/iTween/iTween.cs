@@ -14,7 +14,6 @@ public static class iTween
     public enum LoopType
     {
         none,
-        loop,
         pingPong,
     }
 

@@ -104,17 +104,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in All.ToArray())
-            {
-                if (ReferenceEquals(co._owner, owner) && ReferenceEquals(co._routine, routine))
-                {
-                    Stop(co);
-                }
-            }
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (var co in All.ToArray())

@@ -469,11 +469,6 @@ namespace UnityEngine
             Engine.Builders[name] = build;
         }
 
-        public static void Step()
-        {
-            Engine.Step();
-        }
-
         public static bool RunUntil(Func<bool> done, double timeoutSeconds)
         {
             var start = Engine.RealTime;
@@ -578,7 +573,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 

@@ -12,10 +12,6 @@ namespace UnityEngine
         internal SceneData _scene; // only for root objects; null = not in a scene (an asset)
         internal bool _placeholder;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             Init(name);

@@ -18,10 +18,6 @@ namespace UnityEngine
             _bytes = bytes ?? new byte[0];
         }
 
-        internal TextAsset(string text) : this(new UTF8Encoding(false).GetBytes(text ?? ""))
-        {
-        }
-
         public byte[] bytes
         {
             get { return _bytes; }
@@ -35,11 +31,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
         public static ScriptableObject CreateInstance(Type type)
         {
             var o = (ScriptableObject)Activator.CreateInstance(type, true);

@@ -324,8 +324,7 @@ namespace UnityEngine
     {
         public enum Axis
         {
-            Horizontal = 0,
-            Vertical = 1
+            Horizontal = 0
         }
 
         private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);

@@ -14,8 +14,6 @@ namespace UnityEngine
 
         // Nothing is animated, so the state has always run to its end.
         public float normalizedTime { get { return 1f; } }
-
-        public bool IsName(string name) { return name == _name || (_name == null && Animator.StringToHash(name) == _hash); }
     }
 
     public class Animator : Behaviour

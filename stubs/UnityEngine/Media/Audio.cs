@@ -5,17 +5,13 @@ namespace UnityEngine
 {
     public enum AudioType
     {
-        UNKNOWN = 0,
         MPEG = 13,
         WAV = 20
     }
 
     public enum AudioDataLoadState
     {
-        Unloaded = 0,
-        Loading = 1,
-        Loaded = 2,
-        Failed = 3
+        Loaded = 2
     }
 
     public class AudioClip : Object

@@ -3,13 +3,11 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force = 0,
         Impulse = 1
     }
 
     public enum ForceMode2D
     {
-        Force = 0,
         Impulse = 1
     }
 

@@ -58,21 +58,11 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { lock (_lock) { return Get(Current.Strings, key, defaultValue); } }
         public static string GetString(string key) { return GetString(key, ""); }
         public static int GetInt(string key, int defaultValue) { lock (_lock) { return Get(Current.Ints, key, defaultValue); } }
-        public static int GetInt(string key) { return GetInt(key, 0); }
         public static float GetFloat(string key, float defaultValue) { lock (_lock) { return Get(Current.Floats, key, defaultValue); } }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
 
         public static void SetString(string key, string value) { lock (_lock) { Set(Current.Strings, key, value); } }
         public static void SetInt(string key, int value) { lock (_lock) { Set(Current.Ints, key, value); } }
         public static void SetFloat(string key, float value) { lock (_lock) { Set(Current.Floats, key, value); } }
-
-        public static bool HasKey(string key)
-        {
-            lock (_lock)
-            {
-                return Current.Strings.ContainsKey(key) || Current.Ints.ContainsKey(key) || Current.Floats.ContainsKey(key);
-            }
-        }
 
         public static void DeleteKey(string key)
         {

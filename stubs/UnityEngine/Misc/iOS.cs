@@ -7,7 +7,6 @@ namespace UnityEngine.iOS
     [Flags]
     public enum NotificationType
     {
-        None = 0,
         Badge = 1,
         Sound = 2,
         Alert = 4

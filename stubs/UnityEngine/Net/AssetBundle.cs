@@ -75,11 +75,6 @@ namespace UnityEngine
             return _assets.Select(a => a.Name).ToArray();
         }
 
-        public bool Contains(string name)
-        {
-            return Find(name) != null;
-        }
-
         // The name matches exactly, or (ignoring case) the whole path or the file name with or without extension.
         private Entry Find(string name)
         {

@@ -68,7 +68,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+        public enum Direction { LeftToRight, RightToLeft }
 
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
@@ -125,13 +125,12 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+        public enum Direction { LeftToRight, RightToLeft, BottomToTop }
 
         [Serializable]
         public class ScrollEvent : UnityEvent<float> { }
 
         private float _value;
-        private float _size = 0.2f;
         private RectTransform _handleRect;
 
         public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
@@ -141,12 +140,6 @@ namespace UnityEngine.UI
         {
             get { return _value; }
             set { Set(value, true); }
-        }
-
-        public float size
-        {
-            get { return _size; }
-            set { _size = Mathf.Clamp01(value); }
         }
 
         public RectTransform handleRect
@@ -173,7 +166,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum MovementType { Unrestricted, Elastic }
 
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -283,9 +276,6 @@ namespace UnityEngine.UI
     public class Dropdown : Selectable
     {
         [Serializable]
-        public class DropdownEvent : UnityEvent<int> { }
-
-        [Serializable]
         public class OptionData
         {
             public string text { get; set; }
@@ -294,8 +284,6 @@ namespace UnityEngine.UI
 
         private List<OptionData> _options = new List<OptionData>();
         private int _value;
-
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
         public List<OptionData> options { get { return _options; } }
 
@@ -315,7 +303,6 @@ namespace UnityEngine.UI
                 }
                 _value = newValue;
                 RefreshShownValue();
-                onValueChanged.Invoke(newValue);
             }
         }
 

@@ -55,7 +55,7 @@ namespace UnityEngine.UI
         public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -71,7 +71,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }

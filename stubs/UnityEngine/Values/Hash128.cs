@@ -28,7 +28,5 @@ namespace UnityEngine
         public bool Equals(Hash128 other) { return _high == other._high && _low == other._low; }
         public override bool Equals(object obj) { return obj is Hash128 h && Equals(h); }
         public override int GetHashCode() { return HashCode.Combine(_high, _low); }
-        public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }
-        public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
     }
 }
