@@ -17,6 +17,9 @@ namespace Lorderix
             var obj = new GameObject(asset.AssetCode);
             obj.layer = gameObject.layer;
             obj.transform.SetParent(transform, false);
+            // The model's canvas lies in the object's XZ plane (LAppModel.GetBounds); turned so it faces the camera
+            // with canvas up along the layer's y.
+            obj.transform.localRotation = Quaternion.Euler(-90f, 0f, 0f);
             obj.AddComponent<MeshFilter>();
             var controller = obj.AddComponent<Live2dController>();
             controller.LoadAsync(asset, completion);

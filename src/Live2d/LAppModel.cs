@@ -98,8 +98,30 @@ namespace Lorderix.Live2d
 
         public void Draw()
         {
-            GetLive2DModelUnity().setMatrix(_owner.transform.localToWorldMatrix);
+            GetLive2DModelUnity().setMatrix(GetModelMatrix());
             live2DModel.draw();
+        }
+
+        /// <summary>
+        /// Canvas units (x right, y down) to world space: the canvas width spans x from -1 to 1 of the owner's space, the
+        /// canvas lies centred in its XZ plane with canvas up along +z (the box GetBounds gives), then the owner's transform.
+        /// </summary>
+        private Matrix4x4 GetModelMatrix()
+        {
+            var model = GetLive2DModelUnity();
+            float scale = 2f / model.getCanvasWidth();
+            float top = model.getCanvasHeight() * scale / 2f;
+            Matrix4x4 local = _owner.transform.localToWorldMatrix;
+            var matrix = new Matrix4x4();
+            // local times the canvas-to-owner matrix, which takes (x, y, z) to (x * scale - 1, z * scale, top - y * scale).
+            for (int row = 0; row < 4; row++)
+            {
+                matrix[row, 0] = local[row, 0] * scale;
+                matrix[row, 1] = -local[row, 2] * scale;
+                matrix[row, 2] = local[row, 1] * scale;
+                matrix[row, 3] = local[row, 3] - local[row, 0] + local[row, 2] * top;
+            }
+            return matrix;
         }
 
         /// <summary>
@@ -157,12 +179,34 @@ namespace Lorderix.Live2d
         }
 
         /// <summary>
-        /// World rects of the hit areas by id. A hit area's shape comes from the model's drawables; the stand-in runtime
-        /// holds none, so no hit area has a rect here.
+        /// World rects of the hit areas by id: the x-y bounds of the hit area's drawable, its points taken through the
+        /// model matrix. An id the model has no drawable for has no rect.
         /// </summary>
         public Dictionary<string, Rect> GetHitAreas()
         {
-            return new Dictionary<string, Rect>();
+            var rects = new Dictionary<string, Rect>();
+            var model = GetLive2DModelUnity();
+            Matrix4x4 matrix = GetModelMatrix();
+            foreach (var area in _hitAreas)
+            {
+                int index = model.getDrawDataIndex(area["id"]);
+                if (index < 0)
+                {
+                    continue;
+                }
+                float[] points = model.getTransformedPoints(index);
+                float left = float.MaxValue, bottom = float.MaxValue, right = float.MinValue, top = float.MinValue;
+                for (int i = 0; i + 1 < points.Length; i += 2)
+                {
+                    Vector3 world = matrix.MultiplyPoint(new Vector3(points[i], points[i + 1], 0f));
+                    left = Math.Min(left, world.x);
+                    right = Math.Max(right, world.x);
+                    bottom = Math.Min(bottom, world.y);
+                    top = Math.Max(top, world.y);
+                }
+                rects[area["id"]] = new Rect(left, bottom, right - left, top - bottom);
+            }
+            return rects;
         }
 
         /// <summary>

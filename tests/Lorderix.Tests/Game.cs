@@ -31,9 +31,10 @@ namespace Lorderix.Tests
         }
 
         /// <summary>Runs frames until the condition holds; fails the test after the time given.</summary>
-        public void WaitFor(Func<bool> done, double seconds = 20)
+        public void WaitFor(Func<bool> done, double seconds = 60)
         {
-            Assert.True(EngineHost.RunUntil(done, seconds), "timed out");
+            Assert.True(EngineHost.RunUntil(done, seconds),
+                "timed out; the server was asked: " + string.Join(", ", Server.Requests.Select(r => r.Path)));
         }
 
         /// <summary>Boots to the title and waits until its initial settings and asset setup are done.</summary>

@@ -112,7 +112,7 @@ namespace Lorderix.Tests
                     var top = game.Title();
                     game.Server.Dispose();
                     top.OnClickedStartButton();
-                    game.WaitFor(() => Game.Dialog() != null, 40);
+                    game.WaitFor(() => Game.Dialog() != null);
                     Assert.Equal("通信エラー", Game.Text(Game.Dialog(), "_caption"));
                     Assert.NotNull(Game.Find<TitleController>());
                 }

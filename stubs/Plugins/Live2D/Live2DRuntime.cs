@@ -3,7 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
 using System.Text;
+using System.Text.Json;
 using UnityEngine;
 
 namespace live2d
@@ -48,10 +50,59 @@ namespace live2d
     public class Live2DModelUnity : ALive2DModel
     {
         readonly Dictionary<int, Texture2D> _textures = new Dictionary<int, Texture2D>();
+        readonly List<string> _drawDataIds = new List<string>();
+        readonly List<float[]> _drawDataPoints = new List<float[]>();
+        float _canvasWidth;
+        float _canvasHeight;
 
+        /// <summary>
+        /// The stand-in moc is UTF-8 JSON: {"canvas_width": w, "canvas_height": h, "drawables": {"ID": [x0, y0, x1, y1, ...]}},
+        /// the points in canvas units (x right, y down). Any other bytes give a model with no canvas and no drawables.
+        /// </summary>
         public static Live2DModelUnity loadModel(byte[] buf)
         {
-            return new Live2DModelUnity();
+            var model = new Live2DModelUnity();
+            try
+            {
+                using (var document = JsonDocument.Parse(buf ?? new byte[0]))
+                {
+                    var root = document.RootElement;
+                    model._canvasWidth = root.GetProperty("canvas_width").GetSingle();
+                    model._canvasHeight = root.GetProperty("canvas_height").GetSingle();
+                    foreach (var drawable in root.GetProperty("drawables").EnumerateObject())
+                    {
+                        model._drawDataIds.Add(drawable.Name);
+                        model._drawDataPoints.Add(drawable.Value.EnumerateArray().Select(v => v.GetSingle()).ToArray());
+                    }
+                }
+            }
+            catch (Exception e) when (e is JsonException || e is InvalidOperationException || e is KeyNotFoundException || e is FormatException)
+            {
+                return new Live2DModelUnity();
+            }
+            return model;
+        }
+
+        public float getCanvasWidth()
+        {
+            return _canvasWidth;
+        }
+
+        public float getCanvasHeight()
+        {
+            return _canvasHeight;
+        }
+
+        /// <summary>The drawable's index, or -1 when the model has none with that id.</summary>
+        public int getDrawDataIndex(string drawDataId)
+        {
+            return _drawDataIds.IndexOf(drawDataId);
+        }
+
+        /// <summary>The drawable's points as x, y pairs in canvas units; parameters do not deform them here.</summary>
+        public float[] getTransformedPoints(int drawIndex)
+        {
+            return _drawDataPoints[drawIndex];
         }
 
         public void setTexture(int no, Texture2D texture)
