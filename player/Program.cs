@@ -15,7 +15,7 @@ namespace Player
             var dataPath = Path.Combine(Path.GetTempPath(), "lorderix-player-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataPath);
             EngineHost.Reset(dataPath);
-            using (GameServer.Server.Start())
+            using (GameServer.Server.Start(Lorderix.AppConfig.APIBaseURL))
             {
                 Scenes.Register();
                 Scenes.Open(args.Length > 0 ? args[0] : Scenes.First);

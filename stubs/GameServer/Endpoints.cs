@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 
 namespace GameServer
 {
@@ -21,7 +22,15 @@ namespace GameServer
                 case "items": reply = Items(); break;
                 case "settings/create_social_take_over_setting": reply = CreateSocialTakeOverSetting(request); break;
                 case "settings/update_push_notification_setting": reply = UpdatePushNotificationSetting(request); break;
-                default: return Error(request.Path + " is not served by the stand-in server");
+                default:
+                    var route = GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+                        .FirstOrDefault(m => m.GetCustomAttributes<RouteAttribute>().Any(a => a.Path == request.Path));
+                    if (route == null)
+                    {
+                        return Error(request.Path + " is not served by the stand-in server");
+                    }
+                    reply = (Dictionary<string, object>)route.Invoke(this, new object[] { request });
+                    break;
             }
             if (reply.ContainsKey("app_status_code"))
             {
@@ -271,5 +280,17 @@ namespace GameServer
                 .ToList();
             return new Dictionary<string, object> { { "items", items }, { "user_items", userItems } };
         }
+    }
+
+    /// <summary>Marks a handler (Dictionary&lt;string, object&gt; Name(Request request)) for a path; one file per screen area.</summary>
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    sealed class RouteAttribute : Attribute
+    {
+        public RouteAttribute(string path)
+        {
+            Path = path;
+        }
+
+        public string Path { get; }
     }
 }

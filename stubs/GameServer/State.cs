@@ -109,8 +109,22 @@ namespace GameServer
         {
             return new State(
                 ReadMap(Path.Combine(dataDir, "settings.json")),
-                ReadMap(Path.Combine(dataDir, "player.json")),
-                ReadMap(Path.Combine(dataDir, "master.json")));
+                ReadMaps(dataDir, "player"),
+                ReadMaps(dataDir, "master"));
+        }
+
+        /// <summary>NAME.json with the tables of each NAME.AREA.json beside it (one file per screen area).</summary>
+        static Dictionary<string, object> ReadMaps(string dataDir, string name)
+        {
+            var map = ReadMap(Path.Combine(dataDir, name + ".json"));
+            foreach (var file in Directory.GetFiles(dataDir, name + ".*.json").OrderBy(f => f, StringComparer.Ordinal))
+            {
+                foreach (var table in ReadMap(file))
+                {
+                    map[table.Key] = table.Value;
+                }
+            }
+            return map;
         }
 
         internal static Dictionary<string, object> ReadMap(string file)

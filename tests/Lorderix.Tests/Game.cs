@@ -20,7 +20,7 @@ namespace Lorderix.Tests
             DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "lorderix-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
             EngineHost.Reset(DataPath);
-            Server = GameServer.Server.Start();
+            Server = GameServer.Server.Start(AppConfig.APIBaseURL);
             Player.Scenes.Register();
             Player.Scenes.Open(firstScene);
         }
@@ -42,6 +42,23 @@ namespace Lorderix.Tests
         {
             WaitFor(() => Find<Titles.TopView>() != null && Server.Requests.Any(r => r.Path == "titles/get_title_voice_asset"));
             return Find<Titles.TopView>();
+        }
+
+        /// <summary>Boots, presses Start on the title and taps the day's login bonus away: the home screen.</summary>
+        public MypageController Home()
+        {
+            Title().OnClickedStartButton();
+            WaitFor(() => Find<Mypages.MypageView>() != null && Find<LoginBonusAnimationController>() != null);
+            WaitFor(() =>
+            {
+                var bonus = Find<LoginBonusAnimationController>();
+                if (bonus != null)
+                {
+                    bonus.OnClickedScreen();
+                }
+                return bonus == null;
+            });
+            return Find<MypageController>();
         }
 
         /// <summary>The text of the first active Text found at that path under the object.</summary>

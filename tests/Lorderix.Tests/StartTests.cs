@@ -65,8 +65,7 @@ namespace Lorderix.Tests
             {
                 using (var game = new Game())
                 {
-                    game.Title().OnClickedStartButton();
-                    game.WaitFor(() => Game.Find<Mypages.MypageView>() != null && Game.Find<LoginBonusAnimationController>() != null);
+                    game.Home();
                     var view = Game.Find<Mypages.MypageView>();
                     var user = game.Server.State.User;
                     Assert.Equal(user["level"].ToString(), Game.Text(view, "_lv"));
