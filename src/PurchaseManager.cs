@@ -18,7 +18,7 @@ namespace Lorderix
         bool _isConsumeFinish;
         List<string> _retryReceipts = new List<string>();
 
-        void Start()
+        void Awake()
         {
             _plugin = new PurchasePlugin(gameObject);
             this.IsProcessing = false;

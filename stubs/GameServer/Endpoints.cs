@@ -12,7 +12,11 @@ namespace GameServer
     {
         Dictionary<string, object> Answer(Request request)
         {
-            Dictionary<string, object> reply;
+            var reply = MaintenanceReply(request);
+            if (reply != null)
+            {
+                return reply;
+            }
             switch (request.Path)
             {
                 case "settings/get_initial_settings": reply = GetInitialSettings(request); break;

@@ -33,9 +33,37 @@ public class UniWebView : MonoBehaviour
     {
     }
 
+    /// <summary>The address last loaded.</summary>
+    public string url { get; private set; }
+
     public void Load(string address)
     {
+        url = address;
         _loadPending = true;
+    }
+
+    /// <summary>
+    /// A tap on a link of the shown page: a link in a scheme added by AddUrlScheme comes to OnReceivedMessage
+    /// as its path and query arguments ("message://open_url?url=..."); any other link is loaded.
+    /// </summary>
+    public void TapLink(string link)
+    {
+        var uri = new System.Uri(link);
+        if (!_schemes.Contains(uri.Scheme))
+        {
+            Load(link);
+            return;
+        }
+        var message = new UniWebViewMessage { path = uri.Host };
+        foreach (var pair in uri.Query.TrimStart('?').Split(new[] { '&' }, System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            var eq = pair.IndexOf('=');
+            message.args[System.Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : System.Uri.UnescapeDataString(pair.Substring(eq + 1));
+        }
+        if (OnReceivedMessage != null)
+        {
+            OnReceivedMessage(this, message);
+        }
     }
 
     public void Hide(bool fade)

@@ -510,6 +510,15 @@ namespace UnityEngine
             Input.Press(key);
         }
 
+        /// <summary>The app goes to (true) or comes back from (false) the background: OnApplicationPause to the active behaviours.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (var b in Object.FindObjectsOfType<MonoBehaviour>())
+            {
+                Engine.Send(b, "OnApplicationPause", paused);
+            }
+        }
+
         public static GameObject CreatePlaceholder(string name)
         {
             var go = Serialization.NewPlaceholder(name);

@@ -225,7 +225,44 @@ namespace UnityEngine
         {
             var list = new List<T>();
             Collect(this, includeInactive, list);
+            if (list.Count == 0 && _placeholder && !_destroyed && !Serialization.IsEngineType(typeof(T)))
+            {
+                AddEachKind(typeof(T), list);
+            }
             return list.ToArray();
+        }
+
+        // A placeholder asked for the project's components of a kind it holds none of: the missing scene held
+        // one of each concrete kind, each on a child named after its type (filled; fields of a type held
+        // above refer to that component).
+        private void AddEachKind<T>(Type type, List<T> list)
+        {
+            var above = new List<Type>();
+            for (var t = transform; !ReferenceEquals(t, null); t = t._parent)
+            {
+                foreach (var c in t._go._components)
+                {
+                    if (!Serialization.IsEngineType(c.GetType()))
+                    {
+                        above.Add(c.GetType());
+                    }
+                }
+            }
+            var kinds = new List<Type>(Array.FindAll(type.Assembly.GetTypes(), k => type.IsAssignableFrom(k) && typeof(Component).IsAssignableFrom(k) && Serialization.CanCreateComponent(k)));
+            kinds.Sort((a, b) => string.CompareOrdinal(a.FullName, b.FullName));
+            foreach (var kind in kinds)
+            {
+                Engine.HoldActivation++;
+                try
+                {
+                    list.Add((T)(object)Serialization.NewPlaceholderChild(kind.Name, this).AddComponentInternal(kind, above));
+                }
+                finally
+                {
+                    Engine.HoldActivation--;
+                }
+            }
+            Engine.UpdateActivation(this);
         }
 
         private static void Collect<T>(GameObject go, bool includeInactive, List<T> list)

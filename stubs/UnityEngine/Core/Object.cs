@@ -58,7 +58,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             var o = other as Object;
-            if (o == null && other != null)
+            if (ReferenceEquals(o, null) && other != null)
             {
                 return false;
             }

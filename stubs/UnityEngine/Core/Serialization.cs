@@ -142,7 +142,18 @@ namespace UnityEngine
             }
             if (ft.IsArray)
             {
-                return current ?? Array.CreateInstance(ft.GetElementType(), 0);
+                // The missing scene held the views' slots (buttons, images, textures) that the code indexes: five of each, as many as a deck has slots.
+                var element = ft.GetElementType();
+                if (current == null && owner != null && (typeof(Component).IsAssignableFrom(element) || element == typeof(GameObject) || IsArt(element)))
+                {
+                    var items = Array.CreateInstance(element, 5);
+                    for (var i = 0; i < items.Length; i++)
+                    {
+                        items.SetValue(FillValue(element, null, name + i, owner, path), i);
+                    }
+                    return items;
+                }
+                return current ?? Array.CreateInstance(element, 0);
             }
             if (IsList(ft))
             {
@@ -164,7 +175,11 @@ namespace UnityEngine
                     ft = ft.Assembly.GetTypes().Where(s => ft.IsAssignableFrom(s) && CanCreateComponent(s))
                         .OrderBy(s => s.FullName, StringComparer.Ordinal).FirstOrDefault() ?? ft;
                 }
-                if (owner == null || !CanCreateComponent(ft) || path.Contains(ft))
+                if (owner != null && path.Contains(ft))
+                {
+                    return IsEngineType(ft) ? null : Above(owner, ft);
+                }
+                if (owner == null || !CanCreateComponent(ft))
                 {
                     return null;
                 }
@@ -188,6 +203,20 @@ namespace UnityEngine
                 return instance;
             }
             return current;
+        }
+
+        // A field of a project type that an object above holds refers to that component (the scene's reference), else null.
+        private static Component Above(GameObject owner, Type type)
+        {
+            for (var t = owner.transform; !ReferenceEquals(t, null); t = t._parent)
+            {
+                var c = t._go.FindComponent(type);
+                if (c != null)
+                {
+                    return c;
+                }
+            }
+            return null;
         }
 
         internal static Object Instantiate(Object original)

@@ -1,0 +1,298 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Lorderix.Tests
+{
+    /// <summary>From the home screen: the gacha list, a draw with its animation and result, a story it unlocks, the shop, healing ST.</summary>
+    public class GachaTests
+    {
+        /// <summary>Home → Gacha: the screen with its panels.</summary>
+        static GachaController OpenGacha(Game game)
+        {
+            game.Home().GetComponentInChildren<Mypages.MypageView>().OnClickedGachaButton();
+            game.WaitFor(() => Game.Find<Gachas.GachaPanel>() != null && Game.Find<MypageController>() == null);
+            return Game.Find<GachaController>();
+        }
+
+        /// <summary>The premium gacha's pool holds only this card.</summary>
+        static void PoolOf(Game game, int cardId)
+        {
+            game.Server.State.MasterRows("gachas").First(g => (int)g["id"] == 1)["card_id_rate_map"] = new Dictionary<string, object> { { cardId.ToString(), 1 } };
+        }
+
+        /// <summary>Presses a draw button of the first panel, says yes, and taps through the animation to the result.</summary>
+        static void Draw(Game game, string button, int panel = 0)
+        {
+            Game.Find<GachaController>().transform.Find("_panelRoot").GetChild(panel).Find(button + "/_button").GetComponent<Button>().onClick.Invoke();
+            game.WaitFor(() => Game.Dialog() != null);
+            Game.Dialog().OnClickedSubmitButton();
+            game.WaitFor(() => Game.Find<GachaAnimationController>() != null);
+            game.WaitFor(() =>
+            {
+                var animation = Game.Find<GachaAnimationController>();
+                if (animation != null)
+                {
+                    animation.OnClicked();
+                }
+                return Game.Find<GachaResultController>() != null && Game.Find<CardModificationView>() != null;
+            });
+        }
+
+        static Dictionary<string, object> UserCard(Game game, int cardId)
+        {
+            return game.Server.State.PlayerRows("user_cards").FirstOrDefault(c => (int)c["card_id"] == cardId);
+        }
+
+        [Fact]
+        public void GachaListsEachGachaWithWhatADrawCosts()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    OpenGacha(game);
+                    var tabs = Object.FindObjectsOfType<Gachas.GachaPanelTab>().Select(t => Game.Text(t, "_tabTitle")).ToList();
+                    Assert.Equal(new[] { "プレミアム", "ポイント" }, tabs.OrderBy(t => t));
+                    var panel = Game.Find<GachaController>().transform.Find("_panelRoot").GetChild(0);
+                    Assert.Equal("プレミアムガチャ", Game.Text(panel, "_gachaName"));
+                    Assert.Equal("30個", Game.Text(panel, "_singleExecuteButton/_cost"));
+                    Assert.Equal(game.Server.State.Player["credit"] + "個", Game.Text(panel, "_creditAmount"));
+                }
+            });
+        }
+
+        [Fact]
+        public void TheLineupListsThePoolByRarityWithThePickup()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    OpenGacha(game);
+                    Game.Find<GachaController>().transform.Find("_panelRoot").GetChild(0).Find("_cardsButton").GetComponent<Button>().onClick.Invoke();
+                    game.WaitFor(() => Game.Find<Gachas.CardItem>() != null);
+                    var view = Game.Find<Gachas.CardsView>();
+                    Assert.Equal("プレミアムガチャ", Game.Text(view, "_title"));
+                    Assert.Equal(4, Object.FindObjectsOfType<Gachas.RarityTab>().Length);
+                    var sr = Object.FindObjectsOfType<Gachas.CardItem>().Single(i => i.gameObject.activeSelf);
+                    Assert.Equal("[夏祭りの夜]水瀬 リコ", Game.Text(sr, "_cardName"));
+                    Assert.True(sr.transform.Find("_pickupObject").gameObject.activeSelf);
+
+                    Object.FindObjectsOfType<Gachas.RarityTab>().Single(t => t.RareType == Cards.RareType.N).transform.Find("_tab").GetComponent<Button>().onClick.Invoke();
+                    game.WaitFor(() => game.Server.Requests.Any(r => r.Path == "gachas/get_ball_cards_page") && Game.Text(sr, "_cardName") == "[制服]星野 ミナ");
+                    Assert.False(sr.transform.Find("_pickupObject").gameObject.activeSelf);
+                }
+            });
+        }
+
+        [Fact]
+        public void ADrawChargesTheCostPlaysTheAnimationAndShowsTheCardAndBonus()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    OpenGacha(game);
+                    PoolOf(game, 2);
+                    var credit = (int)game.Server.State.Player["credit"];
+                    var drinks = (int)game.Server.State.PlayerRows("user_items").First(i => (int)i["item_id"] == 1)["amount"];
+                    Draw(game, "_singleExecuteButton");
+
+                    Assert.Equal(credit - 30, (int)game.Server.State.Player["credit"]);
+                    Assert.Equal(2, (int)UserCard(game, 2)["count"]);
+                    var result = Game.Find<Gachas.CardResultItem>();
+                    Assert.Equal("×1", Game.Text(result, "_limitBreakCount"));
+                    Assert.Equal(credit - 30, UserService.SharedInstance.Credit);
+
+                    Game.Find<CardModificationView>().OnClickedCloseButton();
+                    game.WaitFor(() => Game.Find<GachaBonusResultView>() != null && Game.Find<CardModificationView>() == null);
+                    Assert.Equal(drinks + 1, (int)game.Server.State.PlayerRows("user_items").First(i => (int)i["item_id"] == 1)["amount"]);
+                }
+            });
+        }
+
+        [Fact]
+        public void ANewCardUnlocksItsStoryAndTheNoticeShowsIt()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    OpenGacha(game);
+                    var card = game.Server.State.MasterRows("cards").First(c => (int)c["unlock_story_id"] != 0);
+                    var story = game.Server.State.MasterRows("stories").Single(s => s["id"].Equals(card["unlock_story_id"]));
+                    PoolOf(game, (int)card["id"]);
+                    Assert.Null(UserCard(game, (int)card["id"]));
+                    Draw(game, "_singleExecuteButton");
+
+                    Assert.Equal(1, (int)UserCard(game, (int)card["id"])["count"]);
+                    Assert.True(Game.Find<Gachas.CardResultItem>().transform.Find("_newIcon").gameObject.activeSelf);
+                    Game.Find<CardModificationView>().OnClickedCloseButton();
+                    game.WaitFor(() => Game.Find<Stories.UnlockedStoryView>() != null);
+                    Assert.Equal(story["title"] + "  " + story["sub_title"], Game.Text(Game.Find<Stories.UnlockedStoryView>(), "_storyName"));
+                    Assert.Contains(story["id"], (List<object>)game.Server.State.Player["unlocked_story_ids"]);
+
+                    Game.Find<UnlockedStoryController>().OnClickedBackButton();
+                    game.WaitFor(() => Game.Find<UnlockedStoryController>() == null && Game.Find<GachaBonusResultView>() != null);
+                }
+            });
+        }
+
+        [Fact]
+        public void APointGachaDrawIsPaidWithGachaPt()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    OpenGacha(game);
+                    var panel = Game.Find<GachaController>().transform.Find("_panelRoot").GetChild(1);
+                    Assert.Equal("ポイントガチャ", Game.Text(panel, "_gachaName"));
+                    Assert.False(panel.transform.Find("_multiExecuteButton").gameObject.activeSelf);
+                    var credit = (int)game.Server.State.Player["credit"];
+                    Draw(game, "_singleExecuteButton", 1);
+
+                    Assert.Equal(200, (int)game.Server.State.User["gacha_pt"]);
+                    Assert.Equal(credit, (int)game.Server.State.Player["credit"]);
+                    Assert.Equal("200pt", Game.Text(Game.Find<GachaResultController>(), "_ticketOrPtAmountText"));
+                }
+            });
+        }
+
+        /// <summary>Home → Shop, the age asked is over twenty, then the first coin's button.</summary>
+        static void BuyFirstCoin(Game game)
+        {
+            game.Home().GetComponentInChildren<Mypages.MypageView>().OnClickedShopButton();
+            game.WaitFor(() => Game.Find<Purchases.VerifyAgeView>() != null);
+            Game.Find<Purchases.VerifyAgeView>().O20Button.onClick.Invoke();
+            game.WaitFor(() => Game.Find<Purchases.CoinListItem>() != null);
+            Assert.Equal("ダイヤ 50個", Game.Find<Purchases.CoinListItem>().Name.text);
+            Game.Find<Purchases.CoinListItem>().PurchaseButton.onClick.Invoke();
+            game.WaitFor(() => Game.Dialog() != null);
+        }
+
+        [Fact]
+        public void AnUnpaidPurchaseIsReportedAsFailedAndCreditsNothing()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var credit = (int)game.Server.State.Player["credit"];
+                    BuyFirstCoin(game);
+                    Assert.Equal("課金失敗", Game.Text(Game.Dialog(), "_caption"));
+                    var failure = game.Server.State.PlayerRows("purchase_failures").Single();
+                    Assert.Equal("1", failure["canceled"]);
+                    Assert.Equal(credit, (int)game.Server.State.Player["credit"]);
+                }
+            });
+        }
+
+        [Fact]
+        public void APaidPurchaseSendsTheReceiptAndCreditsTheCoin()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    PurchasePlugin.TestPaid = true;
+                    var credit = (int)game.Server.State.Player["credit"];
+                    BuyFirstCoin(game);
+                    Assert.Equal("購入完了", Game.Text(Game.Dialog(), "_caption"));
+                    Assert.Equal(credit + 50, (int)game.Server.State.Player["credit"]);
+                    Assert.Equal(credit + 50, UserService.SharedInstance.Credit);
+                    Assert.Equal(1, (int)game.Server.State.PlayerRows("purchase_histories").Single()["content_id"]);
+                    Assert.Contains(game.Server.Requests, r => r.Path == "purchase/finish" && ((string)r.Params["receipt"]).Contains("coin_050"));
+                }
+            });
+        }
+
+        [Fact]
+        public void AReceiptSentAgainIsNotCreditedTwice()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    PurchasePlugin.TestPaid = true;
+                    BuyFirstCoin(game);
+                    var credit = (int)game.Server.State.Player["credit"];
+                    var receipt = PurchaseReceipt.TryParseSucceedString((string)game.Server.Requests.Single(r => r.Path == "purchase/finish").Params["receipt"]);
+                    API.Purchase.FinishResponse again = null;
+                    AppSceneController.CommunicateServer<API.Purchase.FinishResponse>(new API.Purchase.FinishRequest(receipt), r => again = r);
+                    game.WaitFor(() => again != null);
+                    Assert.Equal(API.Purchase.FinishResponse.StateType.AlreadySucceeded, again.State);
+                    Assert.Equal(credit, (int)game.Server.State.Player["credit"]);
+                    Assert.Single(game.Server.State.PlayerRows("purchase_histories"));
+                }
+            });
+        }
+
+        [Fact]
+        public void AnStHealItemUsedFromHomeRefillsStAndIsConsumed()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    game.Server.State.User["st"] = 10;
+                    game.Server.State.User["st_updated_at"] = System.DateTime.Now.ToString(GameServer.State.DateFormat);
+                    var view = game.Home().GetComponentInChildren<Mypages.MypageView>();
+                    view.OnClickedHealButton();
+                    view.OnClickedHealStButton();
+                    game.WaitFor(() => Game.Find<ItemUses.ItemUseListItem>() != null);
+                    var row = Game.Find<ItemUses.ItemUseListItem>();
+                    Assert.Equal("スタミナドリンク", Game.Text(row, "_name"));
+                    row.transform.Find("_useButton").GetComponent<Button>().onClick.Invoke();
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Game.Dialog().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Dialog() != null && Game.Text(Game.Dialog(), "_caption") == "完了");
+
+                    Assert.Equal(60, (int)game.Server.State.User["st"]);
+                    Assert.Equal(2, (int)game.Server.State.PlayerRows("user_items").First(i => (int)i["item_id"] == 1)["amount"]);
+                    Assert.Equal(60, UserService.SharedInstance.User.St);
+                }
+            });
+        }
+
+        [Fact]
+        public void ATenDrawThePlayerCannotPayOffersTheShop()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    OpenGacha(game);
+                    var panel = Game.Find<GachaController>().transform.Find("_panelRoot").GetChild(0);
+                    Assert.Equal("300個", Game.Text(panel, "_multiExecuteButton/_cost"));
+                    panel.Find("_multiExecuteButton/_button").GetComponent<Button>().onClick.Invoke();
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Game.Dialog().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Find<PurchaseController>() != null);
+                    Assert.DoesNotContain(game.Server.Requests, r => r.Path == "gachas/execute");
+                }
+            });
+        }
+
+        [Fact]
+        public void TheServerRefusesADrawThePlayerCannotPay()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    game.Home();
+                    bool drawn = false;
+                    AppSceneController.CommunicateServer<API.Gachas.ExecuteResponse>(new API.Gachas.ExecuteRequest(1, 10, false), _ => drawn = true);
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Assert.Contains("足りません", Game.Text(Game.Dialog(), "_message"));
+                    Assert.False(drawn);
+                    Assert.Equal(250, (int)game.Server.State.Player["credit"]);
+                }
+            });
+        }
+    }
+}
