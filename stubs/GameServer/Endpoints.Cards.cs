@@ -709,7 +709,7 @@ namespace GameServer
                         newIds.Add(cardId);
                     }
                     cards.Add(card);
-                    diffs.Add(MixerGiveCard(card));
+                    diffs.Add(GiveCard(card, 1, "mixer_gacha"));
                 }
             }
             return new Dictionary<string, object>
@@ -727,8 +727,8 @@ namespace GameServer
 
         readonly Random _mixerRandom = new Random();
 
-        /// <summary>A card joins the party at level 1, or an owned one gains a copy (a limit break); its CardDiff.</summary>
-        Dictionary<string, object> MixerGiveCard(Dictionary<string, object> card)
+        /// <summary>A card joins the party at level 1, or an owned one gains copies (each past the first a limit break); its CardDiff.</summary>
+        Dictionary<string, object> GiveCard(Dictionary<string, object> card, int amount, string type)
         {
             var userCard = FindById(PartyCards(), "card_id", State.Int(card["id"]));
             if (userCard == null)
@@ -746,14 +746,12 @@ namespace GameServer
                 State.AddPlayerRow("user_cards", userCard);
             }
             var before = new Dictionary<string, object>(userCard);
-            userCard["count"] = State.Int(userCard["count"]) + 1;
-            if (State.Int(before["count"]) > 0)
-            {
-                userCard["current_max_level"] = State.Int(userCard["current_max_level"]) + CardRule("max_level_per_limit_break");
-            }
+            var breaks = State.Int(before["count"]) > 0 ? amount : amount - 1;
+            userCard["count"] = State.Int(userCard["count"]) + amount;
+            userCard["current_max_level"] = State.Int(userCard["current_max_level"]) + breaks * CardRule("max_level_per_limit_break");
             userCard["updated_at"] = State.Now();
             CardRecordAlbum(userCard);
-            return CardDiff(before, userCard, "mixer_gacha");
+            return CardDiff(before, userCard, type);
         }
         // ---- limit break by item ----
 

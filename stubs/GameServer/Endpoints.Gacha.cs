@@ -214,7 +214,7 @@ namespace GameServer
             var drawn = Enumerable.Range(0, count).Select(_ => PickByRate(rates)).ToList();
             var owned = State.PlayerRows("user_cards").Select(c => State.Int(c["card_id"])).ToList();
             var newCardIds = drawn.Distinct().Where(id => !owned.Contains(id)).ToList();
-            var diffs = drawn.GroupBy(id => id).Select(g => GiveGachaCard(g.Key, g.Count())).ToList();
+            var diffs = drawn.GroupBy(id => id).Select(g => GiveCard(CardMaster(g.Key), g.Count(), "gacha")).ToList();
 
             var unlockedIds = (List<object>)State.Player["unlocked_story_ids"];
             var unlockedStories = new List<object>();
@@ -276,46 +276,6 @@ namespace GameServer
                         { "current_user_total_exp", exp },
                     }
                 },
-            };
-        }
-
-        /// <summary>
-        /// A new card joins the player's cards at level 1; a card already owned counts up, and each copy
-        /// past the first breaks its limit once (the max level rises by 5). Its CardDiff.
-        /// </summary>
-        Dictionary<string, object> GiveGachaCard(int cardId, int amount)
-        {
-            var card = FindById(State.MasterRows("cards"), "id", cardId);
-            var userCard = FindById(State.PlayerRows("user_cards"), "card_id", cardId);
-            if (userCard == null)
-            {
-                userCard = new Dictionary<string, object>
-                {
-                    { "user_id", State.User["id"] }, { "card_id", cardId }, { "exp", 0 }, { "level", 1 },
-                    { "current_max_level", 20 + 10 * State.Int(card["rare_type_id"]) }, { "usage_pt", 0 }, { "special", false }, { "count", 0 },
-                    { "created_at", State.Now() },
-                };
-                foreach (var key in new[] { "character_id", "year_type_id", "rare_type_id", "at_init_level", "at_max1_level", "at_max2_level", "df_init_level", "df_max1_level", "df_max2_level" })
-                {
-                    userCard[key] = card[key];
-                }
-                State.AddPlayerRow("user_cards", userCard);
-            }
-            var previous = State.Int(userCard["count"]);
-            var previousMaxLevel = State.Int(userCard["current_max_level"]);
-            userCard["count"] = previous + amount;
-            userCard["current_max_level"] = previousMaxLevel + 5 * (previous == 0 ? amount - 1 : amount);
-            userCard["updated_at"] = State.Now();
-            var at = State.Int(userCard["at_init_level"]);
-            var df = State.Int(userCard["df_init_level"]);
-            return new Dictionary<string, object>
-            {
-                { "user_card", userCard }, { "card", card }, { "type", "gacha" },
-                { "previous_level", userCard["level"] }, { "previous_exp", userCard["exp"] }, { "previous_max_level", previousMaxLevel },
-                { "previous_at", at }, { "previous_df", df }, { "previous_evolved", false }, { "previous_special", userCard["special"] },
-                { "previous_amount", previous }, { "previous_limit_broken_count", Math.Max(0, previous - 1) },
-                { "new_at", at }, { "new_df", df }, { "new_evolved", false },
-                { "new_amount", previous + amount }, { "new_limit_broken_count", previous + amount - 1 },
             };
         }
 

@@ -215,59 +215,10 @@ namespace GameServer
                     userItem["updated_at"] = State.Now();
                     return null;
                 case "card":
-                    return ReceiveCard(id, amount);
+                    return GiveCard(CardMaster(id), amount, "receive");
                 default:
                     throw new InvalidOperationException("unknown content type " + content["type"]);
             }
-        }
-
-        /// <summary>
-        /// A new card joins the player's cards at level 1; a card already owned counts up, and each copy
-        /// past the first breaks its limit once.
-        /// </summary>
-        Dictionary<string, object> ReceiveCard(int cardId, int amount)
-        {
-            var card = FindById(State.MasterRows("cards"), "id", cardId);
-            var userCard = FindById(State.PlayerRows("user_cards"), "card_id", cardId);
-            if (userCard == null)
-            {
-                userCard = new Dictionary<string, object>
-                {
-                    { "user_id", State.User["id"] }, { "card_id", cardId }, { "exp", 0 }, { "level", 1 },
-                    { "current_max_level", 20 + 10 * State.Int(card["rare_type_id"]) }, { "usage_pt", 0 }, { "special", false }, { "count", 0 },
-                    { "created_at", State.Now() },
-                };
-                foreach (var key in new[] { "character_id", "year_type_id", "rare_type_id", "at_init_level", "at_max1_level", "at_max2_level", "df_init_level", "df_max1_level", "df_max2_level" })
-                {
-                    userCard[key] = card[key];
-                }
-                State.AddPlayerRow("user_cards", userCard);
-            }
-            var previous = State.Int(userCard["count"]);
-            userCard["count"] = previous + amount;
-            userCard["updated_at"] = State.Now();
-            var at = State.Int(userCard["at_init_level"]);
-            var df = State.Int(userCard["df_init_level"]);
-            return new Dictionary<string, object>
-            {
-                { "user_card", userCard },
-                { "card", card },
-                { "type", "receive" },
-                { "previous_level", userCard["level"] },
-                { "previous_exp", userCard["exp"] },
-                { "previous_max_level", userCard["current_max_level"] },
-                { "previous_at", at },
-                { "previous_df", df },
-                { "previous_evolved", false },
-                { "previous_special", userCard["special"] },
-                { "previous_amount", previous },
-                { "previous_limit_broken_count", Math.Max(0, previous - 1) },
-                { "new_at", at },
-                { "new_df", df },
-                { "new_evolved", false },
-                { "new_amount", previous + amount },
-                { "new_limit_broken_count", previous + amount - 1 },
-            };
         }
 
         // ---- Achievements ----

@@ -72,7 +72,7 @@ namespace GameServer
                 { "user_deck", userDeck },
                 { "synchronize_skill_name", "" },
                 { "synchronize_character_ids", new List<object>() },
-                { "view_cards", userCards.Select(c => (object)ViewCardBattleOf(c)).ToList() },
+                { "view_cards", userCards.Select(c => (object)CardViewBattle(c)).ToList() },
             };
         }
 
@@ -91,29 +91,6 @@ namespace GameServer
                 userCard[key] = card[key];
             }
             return userCard;
-        }
-
-        /// <summary>Powers grow evenly from the init-level value at level 1 to the max1 value at the card's max level.</summary>
-        Dictionary<string, object> ViewCardBattleOf(Dictionary<string, object> userCard)
-        {
-            var level = State.Int(userCard["level"]);
-            var maxLevel = Math.Max(2, State.Int(userCard["current_max_level"]));
-            Func<string, int> power = kind =>
-            {
-                var init = State.Int(userCard[kind + "_init_level"]);
-                var max = State.Int(userCard[kind + "_max1_level"]);
-                return init + (max - init) * (Math.Min(level, maxLevel) - 1) / (maxLevel - 1);
-            };
-            var at = power("at");
-            var df = power("df");
-            return new Dictionary<string, object>
-            {
-                { "user_card", userCard },
-                { "base_offense_power", at }, { "base_defense_power", df }, { "base_total_power", at + df },
-                { "evolved", false }, { "limit_broken_count", 0 },
-                { "offense_power", at }, { "defense_power", df }, { "total_power", at + df }, { "advantaging", false },
-                { "card", FindById(State.MasterRows("cards"), "id", State.Int(userCard["card_id"])) },
-            };
         }
 
         Dictionary<string, object> UserMapOf(string userId)
