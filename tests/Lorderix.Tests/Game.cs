@@ -61,6 +61,25 @@ namespace Lorderix.Tests
             return Find<MypageController>();
         }
 
+        /// <summary>Runs the action, then frames until the program asks the system to open a URL (the engine stand-in logs it).</summary>
+        public string OpenedUrl(Action action)
+        {
+            const string prefix = "[Log] Application.OpenURL: ";
+            var console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(log));
+            try
+            {
+                action();
+                WaitFor(() => log.ToString().Contains(prefix), 30);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return log.ToString().Split('\n').First(line => line.StartsWith(prefix)).Substring(prefix.Length).TrimEnd('\r');
+        }
+
         /// <summary>The text of the first active Text found at that path under the object.</summary>
         public static string Text(Component root, string path)
         {

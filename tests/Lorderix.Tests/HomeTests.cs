@@ -117,28 +117,9 @@ namespace Lorderix.Tests
 
                     // The placeholders give the timeline's WebViewController a web view of its own; the link is tapped there.
                     var webView = news.transform.Find("_timelinesWindow/_webViewController").GetComponent<UniWebView>();
-                    Assert.Equal("http://127.0.0.1/support", OpenedUrl(game, () => webView.TapLink(link)));
+                    Assert.Equal("http://127.0.0.1/support", game.OpenedUrl(() => webView.TapLink(link)));
                 }
             });
-        }
-
-        /// <summary>Runs the action, then frames until the program asks the system to open a URL (the engine stand-in logs it).</summary>
-        static string OpenedUrl(Game game, Action action)
-        {
-            const string prefix = "[Log] Application.OpenURL: ";
-            var console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(TextWriter.Synchronized(log));
-            try
-            {
-                action();
-                game.WaitFor(() => log.ToString().Contains(prefix), 30);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return log.ToString().Split('\n').First(line => line.StartsWith(prefix)).Substring(prefix.Length).TrimEnd('\r');
         }
 
         [Fact]

@@ -28,25 +28,6 @@ namespace Lorderix.Tests
             return Game.Find<SettingController>();
         }
 
-        /// <summary>Runs the action, then frames until the program asks the system to open a URL (the engine stand-in logs it).</summary>
-        static string OpenedUrl(Game game, Action action)
-        {
-            const string prefix = "[Log] Application.OpenURL: ";
-            var console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(TextWriter.Synchronized(log));
-            try
-            {
-                action();
-                game.WaitFor(() => log.ToString().Contains(prefix), 30);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return log.ToString().Split('\n').First(line => line.StartsWith(prefix)).Substring(prefix.Length).TrimEnd('\r');
-        }
-
         static object Setting(Game game, string key)
         {
             lock (game.Server.State)
@@ -139,7 +120,7 @@ namespace Lorderix.Tests
                     game.WaitFor(() => off.gameObject.activeSelf);
                     Assert.Equal(AccountService.SharedInstance.GetOrCreateAccount(), game.Server.State.SocialLinks.Values.Single());
 
-                    var url = OpenedUrl(game, view.OnClickedTwitterButton);
+                    var url = game.OpenedUrl(view.OnClickedTwitterButton);
                     var authorization = game.Server.State.PlayerRows("twitter_authorizations").Single();
                     Assert.EndsWith("oauth_token=" + authorization["token"], url);
                     EngineHost.Pause(true);
@@ -161,7 +142,7 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Game.Find<MailpageView>() != null && Game.Text(Game.Find<MailpageView>(), "_appText") != "");
                     Assert.Equal("アプリへのご要望", Game.Text(Game.Find<MailpageView>(), "_appText"));
 
-                    var url = OpenedUrl(game, Game.Find<MailpageController>().OnClickedCoinButton);
+                    var url = game.OpenedUrl(Game.Find<MailpageController>().OnClickedCoinButton);
                     Assert.StartsWith("mailto:support@example.com?subject=", url);
                     Assert.Contains(AccountService.SharedInstance.GetOrCreateAccount(), Uri.UnescapeDataString(url));
 
