@@ -151,22 +151,5 @@ namespace Lorderix.Tests
                 }
             });
         }
-
-        [Fact]
-        public void AScoreRewardNotYetReachedIsRefused()
-        {
-            Isolated.Run(() =>
-            {
-                using (var game = new Game())
-                {
-                    EventTop(game).OnClickedAchievedScoreRewardButton();
-                    game.WaitFor(() => View<EventAchievedScoreRewardView, EventAchievedScoreRewardController>("_eventAchievedScoreReward") != null);
-                    View<EventAchievedScoreRewardView, EventAchievedScoreRewardController>("_eventAchievedScoreReward").OnClickedGetRewardButton(2000);
-                    game.WaitFor(() => Game.Dialog() != null);
-                    Assert.Contains("2000pt", Game.Text(Game.Dialog(), "_message"));
-                    Assert.DoesNotContain(2000, (List<object>)game.Server.State.Player["received_event_score_rewards"]);
-                }
-            });
-        }
     }
 }

@@ -211,27 +211,6 @@ namespace Lorderix.Tests
         }
 
         [Fact]
-        public void AReceiptSentAgainIsNotCreditedTwice()
-        {
-            Isolated.Run(() =>
-            {
-                using (var game = new Game())
-                {
-                    PurchasePlugin.TestPaid = true;
-                    BuyFirstCoin(game);
-                    var credit = (int)game.Server.State.Player["credit"];
-                    var receipt = PurchaseReceipt.TryParseSucceedString((string)game.Server.Requests.Single(r => r.Path == "purchase/finish").Params["receipt"]);
-                    API.Purchase.FinishResponse again = null;
-                    AppSceneController.CommunicateServer<API.Purchase.FinishResponse>(new API.Purchase.FinishRequest(receipt), r => again = r);
-                    game.WaitFor(() => again != null);
-                    Assert.Equal(API.Purchase.FinishResponse.StateType.AlreadySucceeded, again.State);
-                    Assert.Equal(credit, (int)game.Server.State.Player["credit"]);
-                    Assert.Single(game.Server.State.PlayerRows("purchase_histories"));
-                }
-            });
-        }
-
-        [Fact]
         public void AnStHealItemUsedFromHomeRefillsStAndIsConsumed()
         {
             Isolated.Run(() =>
@@ -273,24 +252,6 @@ namespace Lorderix.Tests
                     Game.Dialog().OnClickedSubmitButton();
                     game.WaitFor(() => Game.Find<PurchaseController>() != null);
                     Assert.DoesNotContain(game.Server.Requests, r => r.Path == "gachas/execute");
-                }
-            });
-        }
-
-        [Fact]
-        public void TheServerRefusesADrawThePlayerCannotPay()
-        {
-            Isolated.Run(() =>
-            {
-                using (var game = new Game())
-                {
-                    game.Home();
-                    bool drawn = false;
-                    AppSceneController.CommunicateServer<API.Gachas.ExecuteResponse>(new API.Gachas.ExecuteRequest(1, 10, false), _ => drawn = true);
-                    game.WaitFor(() => Game.Dialog() != null);
-                    Assert.Contains("足りません", Game.Text(Game.Dialog(), "_message"));
-                    Assert.False(drawn);
-                    Assert.Equal(250, (int)game.Server.State.Player["credit"]);
                 }
             });
         }

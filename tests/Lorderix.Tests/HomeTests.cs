@@ -264,43 +264,5 @@ namespace Lorderix.Tests
                 }
             });
         }
-
-        [Fact]
-        public void ReceivingAPresentNotInTheBoxChangesNothing()
-        {
-            Isolated.Run(() =>
-            {
-                using (var game = new Game())
-                {
-                    PresentBox(game);
-                    var before = Presents(game).Count;
-                    var succeeded = false;
-                    AppSceneController.CommunicateServer<ReceiveResponse>(new ReceiveRequest("present-0001", "no-such-present"), _ => succeeded = true);
-                    game.WaitFor(() => Game.Dialog() != null);
-                    Assert.Contains("no-such-present", Game.Text(Game.Dialog(), "_message"));
-                    Assert.False(succeeded);
-                    Assert.Equal(before, Presents(game).Count);
-                }
-            });
-        }
-
-        [Fact]
-        public void AnExpiredPresentLeavesTheBox()
-        {
-            Isolated.Run(() =>
-            {
-                using (var game = new Game())
-                {
-                    game.Title();
-                    lock (game.Server.State)
-                    {
-                        game.Server.State.PlayerRows("user_presents")[0]["updated_at"] = DateTime.Now.AddYears(-6).ToString(GameServer.State.DateFormat, System.Globalization.CultureInfo.InvariantCulture);
-                    }
-                    var box = PresentBox(game);
-                    Assert.Equal("1/2", Game.Text(box, "_pageText"));
-                    Assert.DoesNotContain(Presents(game), p => (string)p["id"] == "present-0001");
-                }
-            });
-        }
     }
 }

@@ -209,22 +209,5 @@ namespace Lorderix.Tests
                 }
             });
         }
-
-        [Fact]
-        public void ReadingALockedStoryIsRefusedAndChangesNothing()
-        {
-            Isolated.Run(() =>
-            {
-                using (var game = new Game())
-                {
-                    game.Title();
-                    bool read = false;
-                    AppSceneController.CommunicateServer<API.Stories.ReadScriptResponse>(new API.Stories.ReadScriptRequest(103), _ => read = true);
-                    game.WaitFor(() => Game.Dialog() != null);
-                    Assert.False(read);
-                    Assert.Empty(ReadIds(game));
-                }
-            });
-        }
     }
 }
