@@ -14,6 +14,15 @@ namespace Lorderix.Tests
     public class CardsTests
     {
         /// <summary>From the home screen, the Card button: the card menu.</summary>
+        /// <summary>The album's character list, then リコ's stored and party cards.</summary>
+        static void OpenRikosAlbum(Game game)
+        {
+            CardMenu(game).OnClickedAlbumButton();
+            game.WaitFor(() => Object.FindObjectsOfType<Albums.CharacterListItem>().Length == 2);
+            Object.FindObjectsOfType<Albums.CharacterListItem>().Single(c => Game.Text(c, "_name") == "水瀬 リコ").GetComponent<Button>().onClick.Invoke();
+            game.WaitFor(() => Game.Find<Albums.CardListItem>() != null);
+        }
+
         static CardMenuController CardMenu(Game game)
         {
             game.Home();
@@ -187,10 +196,7 @@ namespace Lorderix.Tests
             {
                 using (var game = new Game())
                 {
-                    CardMenu(game).OnClickedAlbumButton();
-                    game.WaitFor(() => Object.FindObjectsOfType<Albums.CharacterListItem>().Length == 2);
-                    Object.FindObjectsOfType<Albums.CharacterListItem>().Single(c => Game.Text(c, "_name") == "水瀬 リコ").GetComponent<Button>().onClick.Invoke();
-                    game.WaitFor(() => Game.Find<Albums.CardListItem>() != null);
+                    OpenRikosAlbum(game);
                     var list = Game.Find<Albums.CharacterCardListView>();
                     var cards = Object.FindObjectsOfType<Albums.CardListItem>();
                     Assert.Equal(4, cards.Length);
@@ -318,10 +324,7 @@ namespace Lorderix.Tests
             {
                 using (var game = new Game())
                 {
-                    CardMenu(game).OnClickedAlbumButton();
-                    game.WaitFor(() => Object.FindObjectsOfType<Albums.CharacterListItem>().Length == 2);
-                    Object.FindObjectsOfType<Albums.CharacterListItem>().Single(c => Game.Text(c, "_name") == "水瀬 リコ").GetComponent<Button>().onClick.Invoke();
-                    game.WaitFor(() => Game.Find<Albums.CardListItem>() != null);
+                    OpenRikosAlbum(game);
                     var image = typeof(AsyncTextureLoader).GetProperty("RequestedAsset");
                     Object.FindObjectsOfType<Albums.CardListItem>()
                         .Single(c => ((GameKit.Asset)image.GetValue(c.GetComponent<AsyncTextureLoader>())).AssetCode.EndsWith("/8.png.unity3d"))
