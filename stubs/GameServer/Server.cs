@@ -226,6 +226,8 @@ namespace GameServer
             var response = context.Response;
             response.StatusCode = status;
             response.ContentType = contentType;
+            // Each answer closes its connection, so the client never reuses one the listener has already dropped.
+            response.KeepAlive = false;
             response.ContentLength64 = body.Length;
             response.OutputStream.Write(body, 0, body.Length);
             response.Close();
