@@ -41,6 +41,7 @@ namespace GameServer
                 return reply;
             }
             reply["app_status_code"] = 0;
+            AdvanceTutorial(request.Path);
             reply["user"] = State.User;
             reply["user_credit"] = State.Int(State.Player["credit"]);
             reply["user_max_st"] = State.Int(State.Player["max_st"]);

@@ -188,7 +188,13 @@ namespace UnityEngine
                 {
                     return ft.IsInstanceOfType(child.transform) ? child.transform : child.AddComponentInternal(ft, path);
                 }
-                return child.AddComponentInternal(ft, path);
+                var component = child.AddComponentInternal(ft, path);
+                // The saved image showed its art (e.g. a face the code reads the name of).
+                if (component is UI.Image image && image.sprite == null)
+                {
+                    image.sprite = (Sprite)Placeholders.Blank(typeof(Sprite), name);
+                }
+                return component;
             }
             if (IsArt(ft))
             {

@@ -1,0 +1,141 @@
+using System;
+using System.Linq;
+using Lorderix.Quests;
+using Lorderix.Tutorials;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Lorderix.Tests
+{
+    /// <summary>The tutorial chain, driven by the server's replies: reset, opening, tutorial quest, favourite, home, gacha, deck.</summary>
+    public class TutorialTests
+    {
+        [Fact]
+        public void ResetThenStartPlaysTheOpeningAndTheTutorialQuestToItsResult()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var title = game.Title();
+                    Game.Find<TitleController>().OnClickedTutorialResetButton();
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Assert.Equal("リセットしました", Game.Text(Game.Dialog(), "_message"));
+                    Game.Dialog().OnClickedSubmitButton();
+                    Assert.Equal(1, Convert.ToInt32(game.Server.State.User["current_tutorial_id"]));
+
+                    title.OnClickedStartButton();
+                    game.WaitFor(() => Game.Find<QuestController>() != null && Shown<SelectLocationView>());
+                    Assert.Equal(new[] { "tutorials/reset", "tutorials", "tutorials/set_param_for_end_movie", "tutorials/create_session" },
+                        game.Server.Requests.Select(r => r.Path).Where(p => p.StartsWith("tutorials")));
+                    var quest = Game.Find<QuestController>();
+
+                    // the first turn finds the tutorial's item: the hint at id 2
+                    Click(quest, "SelectLocationView/_locationButtons1");
+                    Click(quest, "SelectLocationView/_submitButton");
+                    game.WaitFor(() => game.Server.Requests.Count(r => r.Path == "tutorials/update_session") == 1);
+                    TapUntil(game, () => Says("たまに<color=#fe4e46>アイテム</color>を手に入れることができるよ"),
+                        () => Click(quest, "SelectLocationView"));
+
+                    // the rest of the quest: the event, the last turn's messages, the mission, the result
+                    TapUntil(game, () => Shown<SelectLocationView>() && Says("3ターン経ったから"), () =>
+                    {
+                        TapMessage();
+                        Tap(quest, "CharacterEventView/_screenClickTarget");
+                    });
+                    TapUntil(game, () => Message() == null, TapMessage);
+                    Click(quest, "SelectLocationView/_locationButtons2");
+                    Click(quest, "SelectLocationView/_submitButton");
+                    game.WaitFor(() => game.Server.Requests.Count(r => r.Path == "tutorials/update_session") == 3);
+                    TapUntil(game, () => Game.Find<MissionEncounterAnimationController>() != null, () =>
+                    {
+                        Tap(quest, "SelectLocationView");
+                        Tap(quest, "CharacterEventView/_screenClickTarget");
+                    });
+                    TapUntil(game, () => Game.Find<MissionEncounterAnimationController>() == null, () => Game.Find<MissionEncounterAnimationController>()?.OnClickedScreen());
+                    Game.Find<BeforeMissionView>().OnClickedExecuteButton();
+                    TapUntil(game, () => Game.Find<QuestResultController>() != null, () => Game.Find<MissionAnimationSubController>()?.OnClickedSkipButton());
+                    var result = Game.Find<QuestResultController>();
+                    foreach (var button in new[] { "1View/_touchScreenButton", "1View/_touchScreenButton", "1View/_touchScreenButton", "2View/_touchScreenButton", "2View/_touchScreenButton", "2View/_touchScreenButton" })
+                    {
+                        EngineHost.RunFor(1);
+                        Tap(result, "_animationRoot/prefab(Clone)/window-sample1/_questClearResult" + button);
+                    }
+                    EngineHost.RunFor(2);
+                    Tap(result, "_questTaskView/_closeButton");
+                    EngineHost.RunFor(2);
+                    Tap(result, "_questResultItemView/_closeButton");
+                    game.WaitFor(() => Says("お疲れさま、かっこよかったよ♪"));
+                    Assert.Equal(4, Convert.ToInt32(game.Server.State.User["current_tutorial_id"]));
+                    Assert.Contains(game.Server.State.PlayerRows("user_cleared_quest_stages"), s => Convert.ToInt32(s["quest_stage_id"]) == 1);
+                }
+            });
+        }
+
+        // ---- the player's taps ----
+
+        /// <summary>The text of the tutorial message on top (the last one made), or null.</summary>
+        static string Message()
+        {
+            var window = UnityEngine.Object.FindObjectsOfType<TutorialMessageWindow>().LastOrDefault(w => w.isActiveAndEnabled);
+            return window == null ? null : Game.Text(window, "_description");
+        }
+
+        /// <summary>Whether a tutorial message on screen begins with the text.</summary>
+        static bool Says(string start)
+        {
+            return UnityEngine.Object.FindObjectsOfType<TutorialMessageWindow>()
+                .Any(w => w.isActiveAndEnabled && Game.Text(w, "_description").StartsWith(start, StringComparison.Ordinal));
+        }
+
+        static void TapMessage()
+        {
+            var window = UnityEngine.Object.FindObjectsOfType<TutorialMessageWindow>().LastOrDefault(w => w.isActiveAndEnabled);
+            if (window != null)
+            {
+                Click(window, "_tapField");
+            }
+        }
+
+        static bool Shown<T>() where T : MonoBehaviour
+        {
+            var view = Game.Find<T>();
+            return view != null && view.isActiveAndEnabled;
+        }
+
+        static void Click(Component root, string path)
+        {
+            root.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+        }
+
+        /// <summary>Clicks the button if it is on screen.</summary>
+        static void Tap(Component root, string path)
+        {
+            var target = root ? root.transform.Find(path) : null;
+            if (target != null && target.gameObject.activeInHierarchy)
+            {
+                target.GetComponent<Button>().onClick.Invoke();
+            }
+        }
+
+        /// <summary>Taps twice a second (as a player taps through texts) until the condition holds.</summary>
+        static void TapUntil(Game game, Func<bool> done, Action tap)
+        {
+            var next = Time.realtimeSinceStartup + 0.5f;
+            game.WaitFor(() =>
+            {
+                if (done())
+                {
+                    return true;
+                }
+                if (Time.realtimeSinceStartup >= next)
+                {
+                    next = Time.realtimeSinceStartup + 0.5f;
+                    tap();
+                }
+                return done();
+            });
+        }
+    }
+}
