@@ -20,7 +20,11 @@ namespace Player
                 var controllerType = type;
                 EngineHost.RegisterScene(GameKit.SceneController.GetSceneName(controllerType), () => AddRoot(controllerType));
             }
-            EngineHost.RegisterScene("System", () => new GameObject("EventSystem").AddComponent<EventSystem>());
+            EngineHost.RegisterScene("System", () =>
+            {
+                new GameObject("EventSystem").AddComponent<EventSystem>();
+                AddDebugMenu();
+            });
         }
 
         /// <summary>Opens the first scene with the boot object that the game's first scene held.</summary>
@@ -28,6 +32,17 @@ namespace Player
         {
             UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
             new GameObject("AppApplication").AddComponent<Lorderix.AppApplication>();
+        }
+
+        /// <summary>The System scene's debug prefab: the button, its hidden menu (_view) and the data change form on it.</summary>
+        static void AddDebugMenu()
+        {
+            var button = EngineHost.CreatePlaceholder("DebugButton");
+            EngineHost.FillSerializedFields(button.AddComponent<Lorderix.Debugs.DebugButtonView>());
+            var view = button.transform.Find("_view").gameObject;
+            view.SetActive(false);
+            view.AddComponent<Lorderix.Debugs.DebugView>();
+            EngineHost.FillSerializedFields(view.AddComponent<Lorderix.Debugs.DataChangeView>());
         }
 
         static void AddRoot(Type controllerType)

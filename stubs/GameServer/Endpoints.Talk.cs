@@ -365,11 +365,11 @@ namespace GameServer
             return State.PlayerRows("chat_responses").Where(r => (string)r["room_id"] == roomId).OrderBy(r => State.Int(r["order_num"])).ToList();
         }
 
-        /// <summary>The room with a friend; null (and the error) when the target is not a friend.</summary>
+        /// <summary>The room with a friend (or the chat sample's user); null (and the error) when the target is not a friend.</summary>
         string FriendRoom(Request request, out Dictionary<string, object> error)
         {
             var target = TalkText(request, "target_user_id");
-            error = target != null && FriendIdsOf(TalkPlayerId).Contains(target) ? null : Error("user " + target + " is not your friend");
+            error = target != null && (FriendIdsOf(TalkPlayerId).Contains(target) || DebugChatUser(target)) ? null : Error("user " + target + " is not your friend");
             return error == null ? RoomId(TalkPlayerId, target) : null;
         }
 

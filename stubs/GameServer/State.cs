@@ -15,13 +15,16 @@ namespace GameServer
     {
         public const string DateFormat = "yyyy-MM-dd HH:mm:ss";
 
-        State(Dictionary<string, object> settings, Dictionary<string, object> player, Dictionary<string, object> master)
+        State(string dataDir, Dictionary<string, object> settings, Dictionary<string, object> player, Dictionary<string, object> master)
         {
+            DataDir = dataDir;
             Settings = settings;
             Player = player;
             Master = master;
         }
 
+        /// <summary>The folder of the seed files.</summary>
+        internal string DataDir { get; }
         /// <summary>settings.json: the values get_initial_settings hands out and a few server rules.</summary>
         public Dictionary<string, object> Settings { get; }
         /// <summary>player.json: the one player (user map, credit, favourite character, user_* tables, login bonus).</summary>
@@ -107,14 +110,14 @@ namespace GameServer
 
         internal static State Load(string dataDir)
         {
-            return new State(
+            return new State(dataDir,
                 ReadMap(Path.Combine(dataDir, "settings.json")),
                 ReadMaps(dataDir, "player"),
                 ReadMaps(dataDir, "master"));
         }
 
         /// <summary>NAME.json with the tables of each NAME.AREA.json beside it (one file per screen area).</summary>
-        static Dictionary<string, object> ReadMaps(string dataDir, string name)
+        internal static Dictionary<string, object> ReadMaps(string dataDir, string name)
         {
             var map = ReadMap(Path.Combine(dataDir, name + ".json"));
             foreach (var file in Directory.GetFiles(dataDir, name + ".*.json").OrderBy(f => f, StringComparer.Ordinal))
