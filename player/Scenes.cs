@@ -13,6 +13,7 @@ namespace Player
         /// <summary>Registers a builder for each non-abstract GameKit.SceneController of the game, and "System".</summary>
         public static void Register()
         {
+            SceneLayouts.Register();
             var types = typeof(GameKit.SceneController).Assembly.GetTypes()
                 .Where(t => !t.IsAbstract && typeof(GameKit.SceneController).IsAssignableFrom(t));
             foreach (var type in types)

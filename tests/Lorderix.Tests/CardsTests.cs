@@ -370,9 +370,9 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Game.Find<DeckView>() != null && Game.Text(Game.Find<DeckView>(), "_deckName") != "");
                     var deck = Game.Find<DeckView>();
                     deck.transform.Find("_slots4/_button").GetComponent<Button>().onClick.Invoke();
-                    // The deck view hides once the picker shows; the picker lies under it here (in the scene it was beside it).
-                    game.WaitFor(() => !deck.gameObject.activeSelf);
-                    deck.GetComponentsInChildren<Decks.CardListViewItem>(true).Single(i => !i.transform.Find("_deckCardMark").gameObject.activeSelf)
+                    // The deck view hides once the picker beside it shows.
+                    game.WaitFor(() => !deck.gameObject.activeSelf && Object.FindObjectsOfType<Decks.CardListViewItem>().Length > 0);
+                    Object.FindObjectsOfType<Decks.CardListViewItem>().Single(i => !i.transform.Find("_deckCardMark").gameObject.activeSelf)
                         .GetComponent<Button>().onClick.Invoke();
                     game.WaitFor(() => deck.gameObject.activeInHierarchy && Game.Text(deck, "_slots4/_level") == "3/20");
                     deck.OnClickedSaveDeckButton();

@@ -24,7 +24,7 @@ namespace Lorderix.Tests
 
         static CharacterRooms.CharacterController Character(CharacterRoomView room)
         {
-            return room.transform.Find("_characterController").GetComponent<CharacterRooms.CharacterController>();
+            return room.transform.root.Find("_characterController").GetComponent<CharacterRooms.CharacterController>();
         }
 
         static string Menu(CharacterRoomView room, string text)
@@ -34,7 +34,7 @@ namespace Lorderix.Tests
 
         static string Said(CharacterRoomView room)
         {
-            return Game.Text(room, "_characterController/_defaultTalkView/_text");
+            return Game.Text(Character(room), "_defaultTalkView/_text");
         }
 
         static Dictionary<string, object> UserCharacter(Game game, int characterId)
@@ -47,17 +47,6 @@ namespace Lorderix.Tests
         {
             var content = list.transform.Find("_scrollRect").GetComponent<ScrollRect>().content;
             return Enumerable.Range(0, content.childCount).Select(content.GetChild).Where(row => row.gameObject.activeSelf).ToList();
-        }
-
-        /// <summary>Sets a reference the scene held that a placeholder cannot know (an array's items, a shared object).</summary>
-        static void Wire(Component component, string field, object value)
-        {
-            component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(component, value);
-        }
-
-        static T Placeholder<T>() where T : Component
-        {
-            return Object.Instantiate(Resources.Load<GameObject>("placeholder")).GetComponent<T>();
         }
 
         static void Click(Component target)
@@ -204,8 +193,7 @@ namespace Lorderix.Tests
                 {
                     var room = Room(game);
                     var gifts = room.transform.Find("_useItemsView").GetComponent<UseItemsView>();
-                    var slots = new[] { Placeholder<UseItemsListItem>(), Placeholder<UseItemsListItem>() };
-                    Wire(gifts, "_itemImageObjects", slots);
+                    var slots = new[] { gifts.transform.Find("_itemImageObjects0"), gifts.transform.Find("_itemImageObjects1") };
                     room.OnClickedShowUseItemsButton();
                     game.WaitFor(() => Game.Text(slots[0], "_amount") == "×3");
                     Assert.Equal("×0", Game.Text(slots[1], "_amount"));
@@ -256,7 +244,6 @@ namespace Lorderix.Tests
                 {
                     var room = Room(game);
                     var voices = room.transform.Find("_voiceListView").GetComponent<VoiceListView>();
-                    Wire(voices, "_characterController", Character(room));
                     room.OnClickedVoiceButton();
                     game.WaitFor(() => Rows(voices).Count == 2);
                     Assert.False(Rows(voices)[0].Find("_lockImage").gameObject.activeSelf);

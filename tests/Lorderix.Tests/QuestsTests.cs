@@ -186,9 +186,9 @@ namespace Lorderix.Tests
         {
             var index = QuestIndex(game);
             Click(index, "_selectQuestView/_questListWindow/Viewport/Content/_itemPrefab(Clone)/_button");
-            game.WaitFor(() => Game.Find<SelectStageView>().Initialized);
+            game.WaitFor(() => Game.Find<SelectStageView>() != null && Game.Find<SelectStageView>().Initialized);
             Game.Find<SelectStageView>().OnClickedSubmitButton();
-            game.WaitFor(() => Game.Text(index, "_selectDeckView/_stageName") != "");
+            game.WaitFor(() => Game.Find<SelectDeckView>() != null && Game.Text(index, "_selectDeckView/_stageName") != "");
             Game.Find<SelectDeckView>().OnClickedSubmitButton();
             game.WaitFor(() => Game.Find<QuestController>() != null && Shown<SelectLocationView>());
             return Game.Find<QuestController>();

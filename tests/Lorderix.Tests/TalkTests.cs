@@ -58,7 +58,7 @@ namespace Lorderix.Tests
                     talk.OnClickedUpperMenuFriendListToggle(true);
                     game.WaitFor(() => Rows<FriendListItem>(talk, "_friendListView").Count == 2);
                     var haruka = Rows<FriendListItem>(talk, "_friendListView").Single(row => Game.Text(row, "_friendNameText") == "ハルカ");
-                    Assert.Equal("今度のイベント一緒に頑...", Game.Text(haruka, "_lastPostMessageText"));
+                    Assert.Equal("今度のイベント一緒に頑...", Game.Text(haruka, "_lastPostMessageTextBadge/_lastPostMessageText"));
 
                     Click(haruka, "_showChatButton");
                     var chat = talk.transform.Find("_friendListView/_friendChatView").GetComponent<FriendChatView>();

@@ -125,7 +125,20 @@ namespace UnityEngine
                         continue;
                     }
                     var current = f.GetValue(target);
-                    var value = FillValue(f.FieldType, current, f.Name, owner, path);
+                    var sharedOwner = owner == null ? null : SceneLayout.SharedOwner(t, f);
+                    var holder = sharedOwner == null ? null : Above(owner, sharedOwner);
+                    var content = current == null ? SceneLayout.ContentOf(t, f) : null;
+                    var value = holder != null ? current ?? Shared(holder, f.Name)
+                        : content != null ? content()
+                        : FillValue(f.FieldType, current, f.Name, current == null ? SceneLayout.Parent(t, f, owner) : owner, path, SceneLayout.CountOf(t, f));
+                    if (!ReferenceEquals(value, current) && holder == null && SceneLayout.IsHidden(t, f))
+                    {
+                        var hidden = value as GameObject ?? (value as Component)?.gameObject;
+                        if (hidden != null)
+                        {
+                            hidden._activeSelf = false;
+                        }
+                    }
                     if (!ReferenceEquals(value, current))
                     {
                         f.SetValue(target, value);
@@ -134,7 +147,23 @@ namespace UnityEngine
             }
         }
 
-        private static object FillValue(Type ft, object current, string name, GameObject owner, List<Type> path)
+        // The one object that the holder (a component above) keeps in its field of that name, made there if not yet.
+        private static object Shared(Component holder, string name)
+        {
+            for (var t = holder.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
+            {
+                var f = t.GetField(name, Declared);
+                if (f != null)
+                {
+                    var value = f.GetValue(holder) ?? FillValue(f.FieldType, null, name, holder.gameObject, new List<Type> { holder.GetType() });
+                    f.SetValue(holder, value);
+                    return value;
+                }
+            }
+            return null;
+        }
+
+        private static object FillValue(Type ft, object current, string name, GameObject owner, List<Type> path, int count = 5)
         {
             if (ft == typeof(string))
             {
@@ -142,11 +171,11 @@ namespace UnityEngine
             }
             if (ft.IsArray)
             {
-                // The missing scene held the views' slots (buttons, images, textures) that the code indexes: five of each, as many as a deck has slots.
+                // The missing scene held the views' slots (buttons, images, textures) that the code indexes: five of each, as many as a deck has slots, unless the host gives the count.
                 var element = ft.GetElementType();
                 if (current == null && owner != null && (typeof(Component).IsAssignableFrom(element) || element == typeof(GameObject) || IsArt(element)))
                 {
-                    var items = Array.CreateInstance(element, 5);
+                    var items = Array.CreateInstance(element, count);
                     for (var i = 0; i < items.Length; i++)
                     {
                         items.SetValue(FillValue(element, null, name + i, owner, path), i);

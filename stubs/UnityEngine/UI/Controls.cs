@@ -187,7 +187,15 @@ namespace UnityEngine.UI
 
         public RectTransform content
         {
-            get { return _content != null ? _content : (_content = UIParts.Find<RectTransform>(this, "Viewport/Content")); }
+            get
+            {
+                if (_content == null && (_content = UIParts.Find<RectTransform>(this, "Viewport/Content")) != null)
+                {
+                    // As Unity's Scroll View: the viewport masks the content.
+                    viewport.GetComponent<Mask>();
+                }
+                return _content;
+            }
             set { _content = value; }
         }
 

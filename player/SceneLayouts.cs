@@ -1,0 +1,45 @@
+// The host's part: what the saved scenes held beyond their fields' types (the engine stand-in fills the rest):
+// views saved hidden that the code shows itself, one object that several components use, badges in a child of
+// their own, a view built beside the view that hides itself for it, slot counts other than five, and the prefab
+// contents that the code needs but never asks for by type (the header's menu).
+using Lorderix;
+using UnityEngine;
+
+namespace Player
+{
+    public static class SceneLayouts
+    {
+        public static void Register()
+        {
+            SceneLayout.Hidden(typeof(QuestIndexController), "_selectQuestView", "_selectStageView", "_selectEventStageView", "_selectDeckView", "_taskDetailsView");
+            SceneLayout.Hidden(typeof(StoryIndexController), "_topView", "_periodTypeListView", "_chapterListView", "_storyListView", "_characterStoryListView",
+                "_characterListView", "_storyTypeListView", "_storyDetailView", "_chapterTagListView", "_unlockConditionView");
+            SceneLayout.Hidden(typeof(TalkController), "_friendListView", "_followCommunityListView", "_friendSearchView", "_communityListView", "_applyListView",
+                "_communityView", "_friendChatView", "_newTalkPopup", "_stampListView");
+            SceneLayout.Hidden(typeof(RaidMissionIndexController), "_activeMissionsView", "_finishedMissionsView");
+            SceneLayout.Hidden(typeof(AlbumController), "_characterListView", "_characterCardListView");
+            SceneLayout.Hidden(typeof(MixerGachaController), "_cardListView", "_bonusResultView", "_cardResultView");
+            SceneLayout.Hidden(typeof(Lorderix.TakeOvers.TakeOverView), "_successPopupWindow");
+            SceneLayout.Hidden(typeof(Lorderix.Decks.DeckView), "_cardListView");
+            SceneLayout.Beside(typeof(Lorderix.Decks.DeckView), "_cardListView");
+            SceneLayout.Shared(typeof(MypageController), "_characterController",
+                typeof(Lorderix.Mypages.MypageView), typeof(Lorderix.Mypages.CharacterRoomView), typeof(Lorderix.CharacterRooms.VoiceListView));
+            SceneLayout.Badge(typeof(Lorderix.EventTops.EventTopView), "_achievedRewardCount", "_finalAchievedRewardCount", "_eventLimitedStoryCount");
+            SceneLayout.Badge(typeof(Lorderix.Talks.RequestListView), "_requestorOffCountText");
+            SceneLayout.Badge(typeof(Lorderix.Talks.FriendListItem), "_lastPostMessageText");
+            SceneLayout.Badge(typeof(Lorderix.Talks.FollowCommunityListItem), "_lastPost");
+            SceneLayout.Badge(typeof(Lorderix.EventRankings.RewardItem), "_borderScore");
+            SceneLayout.Count(typeof(Lorderix.CardViews.CardDescriptionView), "_imageChangeOffButtons", 4);
+            SceneLayout.Hidden(typeof(CommonHeader), "_selectHealTypeWindow");
+
+            // Prefab contents: the header's menu, whose root puts its parts in place when it starts.
+            SceneLayout.Holds(typeof(CommonHeader), "_menuPrefab", () => SceneLayout.Prefab("Menu", typeof(Lorderix.CommonHeaders.CommonHeaderMenuObjects)));
+            SceneLayout.Holds(typeof(Lorderix.CommonHeaders.CommonHeaderMenuObjects), "_Prefabs", () => new[]
+            {
+                SceneLayout.Prefab("Items", typeof(Lorderix.CommonHeaders.Menu)),
+                SceneLayout.Prefab("Home", typeof(Lorderix.CommonHeaders.HomeButton)),
+                SceneLayout.Prefab("Close", typeof(Lorderix.CommonHeaders.CloseButton))
+            });
+        }
+    }
+}
