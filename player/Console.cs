@@ -1,4 +1,4 @@
-// The host's part: the console screen and input of the player (show, click, call, type, toggle, slide, hold, back, wait, quit).
+// The host's part: the console screen and input of the player (show, click, call, type, toggle, slide, hold, back, pause, wait, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,7 +24,7 @@ namespace Player
             }
             var command = words[0];
             var target = words.Count > 1 ? Find(words[1]) : null;
-            if (words.Count > 1 && target == null && command != "wait")
+            if (words.Count > 1 && target == null && command != "wait" && command != "pause")
             {
                 return "no such object: " + words[1];
             }
@@ -33,12 +33,20 @@ namespace Player
                 case "show":
                     return Show();
                 case "click":
-                    var button = target.GetComponent<Button>();
-                    if (button == null)
+                    var button = target.GetComponents<Button>().FirstOrDefault();
+                    var clicked = button != null ? new IPointerClickHandler[0] : target.GetComponents<IPointerClickHandler>();
+                    if (button == null && clicked.Length == 0)
                     {
                         return "no button: " + words[1];
                     }
-                    button.OnPointerClick(new PointerEventData(EventSystem.current));
+                    if (button != null)
+                    {
+                        button.OnPointerClick(new PointerEventData(EventSystem.current));
+                    }
+                    foreach (var handler in clicked)
+                    {
+                        handler.OnPointerClick(new PointerEventData(EventSystem.current));
+                    }
                     return "";
                 case "call":
                     return Call(target, words[2], words.Count > 3 ? words[3] : null);
@@ -65,6 +73,9 @@ namespace Player
                         handler.OnPointerUp(data);
                     }
                     return "";
+                case "pause":
+                    Pause(double.Parse(words[1], CultureInfo.InvariantCulture));
+                    return "";
                 case "back":
                     EngineHost.PressKey(KeyCode.Escape);
                     return "";
@@ -76,25 +87,36 @@ namespace Player
             }
         }
 
-        /// <summary>Finds an active object by its hierarchy path ("Root/Child/Child") in the loaded scenes.</summary>
+        /// <summary>
+        /// Finds an active object by its hierarchy path ("Root/Child/Child") in the loaded scenes, as `show` lists it;
+        /// a step may take an index among the active objects of that name ("Item(Clone)[2]", counted from 1).
+        /// </summary>
         public static GameObject Find(string path)
         {
-            foreach (var root in Roots())
+            var steps = path.Split('/');
+            var found = Pick(Roots(), steps[0]);
+            for (int i = 1; i < steps.Length && found != null; i++)
             {
-                if (path == root.name)
-                {
-                    return root;
-                }
-                if (path.StartsWith(root.name + "/", StringComparison.Ordinal))
-                {
-                    var child = root.transform.Find(path.Substring(root.name.Length + 1));
-                    if (child != null)
-                    {
-                        return child.gameObject;
-                    }
-                }
+                var children = Enumerable.Range(0, found.transform.childCount).Select(c => found.transform.GetChild(c).gameObject);
+                found = Pick(children, steps[i]);
             }
-            return null;
+            return found;
+        }
+
+        static GameObject Pick(IEnumerable<GameObject> objects, string step)
+        {
+            var index = 1;
+            var open = step.LastIndexOf('[');
+            if (open > 0 && step.EndsWith("]", StringComparison.Ordinal)
+                && int.TryParse(step.Substring(open + 1, step.Length - open - 2), out index))
+            {
+                step = step.Substring(0, open);
+            }
+            else
+            {
+                index = 1;
+            }
+            return objects.Where(o => o.activeInHierarchy && o.name == step).Skip(index - 1).FirstOrDefault();
         }
 
         static IEnumerable<GameObject> Roots()
@@ -177,7 +199,7 @@ namespace Player
         static bool IsSimple(Type type)
         {
             return type == typeof(string) || type == typeof(bool) || type == typeof(int) || type == typeof(long)
-                || type == typeof(float) || type == typeof(double);
+                || type == typeof(float) || type == typeof(double) || type == typeof(Vector2);
         }
 
         static string Call(GameObject target, string name, string argument)
@@ -188,13 +210,42 @@ namespace Player
                     .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == (argument == null ? 0 : 1));
                 if (method != null)
                 {
+                    var type = argument == null ? null : method.GetParameters()[0].ParameterType;
                     var args = argument == null ? new object[0]
-                        : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+                        : type == typeof(Vector2) ? new object[] { Vector(argument) }
+                        : new[] { Convert.ChangeType(argument, type, CultureInfo.InvariantCulture) };
                     method.Invoke(component, args);
                     return "";
                 }
             }
             return "no method " + name + " on " + target.name;
+        }
+
+        /// <summary>
+        /// The app goes to the background for that time, as on the device: OnApplicationPause(true), the clock moved on,
+        /// OnApplicationPause(false). The device's clock (DateTime.Now) can't be moved from here; the moment the
+        /// application took from it at the pause is set back by that time instead, which is what it compares at resume.
+        /// </summary>
+        static void Pause(double seconds)
+        {
+            EngineHost.Pause(true);
+            var pausedTime = typeof(Lorderix.AppApplication).GetField("_pausedTime", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (var application in UnityEngine.Object.FindObjectsOfType<Lorderix.AppApplication>())
+            {
+                var at = (DateTime?)pausedTime.GetValue(application);
+                if (at.HasValue)
+                {
+                    pausedTime.SetValue(application, at.Value.AddSeconds(-seconds));
+                }
+            }
+            EngineHost.Pause(false);
+        }
+
+        // "x,y"
+        static Vector2 Vector(string text)
+        {
+            var parts = text.Split(',');
+            return new Vector2(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture));
         }
 
         static List<string> Split(string line)

@@ -121,8 +121,7 @@ namespace Lorderix.Tests
             {
                 using (var game = new Game())
                 {
-                    game.Home();
-                    new GameObject("menu").AddComponent<CommonHeaders.Menu>().OnClickedCharacterRoomIndexButton();
+                    game.HeaderMenu().OnClickedCharacterRoomIndexButton();
                     game.WaitFor(() => Game.Find<CharacterListView>() != null && Rows(Game.Find<CharacterListView>()).Count == 2);
                     Click(Rows(Game.Find<CharacterListView>())[1]);
                     game.WaitFor(() => Game.Find<MypageController>() != null && Game.Find<CharacterRoomMenuView>() != null

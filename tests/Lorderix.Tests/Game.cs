@@ -61,6 +61,17 @@ namespace Lorderix.Tests
             return Find<MypageController>();
         }
 
+        /// <summary>Home, Quest, then the header's menu button (the header sits on the quest screen): the menu's items.</summary>
+        public CommonHeaders.Menu HeaderMenu()
+        {
+            Home();
+            Find<Mypages.MypageView>().OnClickedQuestButton();
+            WaitFor(() => Find<MypageController>() == null && Find<QuestIndices.SelectQuestView>() != null);
+            Find<CommonHeader>().OnClickedMenuButton();
+            WaitFor(() => Find<CommonHeaders.Menu>() != null);
+            return Find<CommonHeaders.Menu>();
+        }
+
         /// <summary>Runs the action, then frames until the program asks the system to open a URL (the engine stand-in logs it).</summary>
         public string OpenedUrl(Action action)
         {

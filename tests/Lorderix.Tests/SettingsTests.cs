@@ -22,8 +22,7 @@ namespace Lorderix.Tests
         /// <summary>The header menu's Setting item, from the home screen; waits until the three tabs are filled.</summary>
         static SettingController OpenSettings(Game game)
         {
-            game.Home();
-            new GameObject("Menu").AddComponent<CommonHeaders.Menu>().OnClickedSettingButton();
+            game.HeaderMenu().OnClickedSettingButton();
             game.WaitFor(() => Game.Find<SettingController>() != null && Child<Toggle>(Game.Find<SettingController>(), "_applicationSettingTab").isOn);
             return Game.Find<SettingController>();
         }
@@ -186,10 +185,10 @@ namespace Lorderix.Tests
             {
                 using (var game = new Game())
                 {
-                    game.Home();
+                    var menu = game.HeaderMenu();
                     var began = DateTime.Now.AddMinutes(-10);
                     SetMaintenance(game, began, DateTime.Now.AddHours(2));
-                    new GameObject("Menu").AddComponent<CommonHeaders.Menu>().OnClickedSettingButton();
+                    menu.OnClickedSettingButton();
                     game.WaitFor(() => Game.Find<MaintenanceController>() != null);
                     var top = Game.Find<Maintenances.TopView>();
                     Assert.Equal("定期メンテナンスを実施しています。", Game.Text(top, "_maintenanceContent"));

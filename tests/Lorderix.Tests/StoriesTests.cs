@@ -15,8 +15,7 @@ namespace Lorderix.Tests
         /// <summary>Home, then the header menu's story item: the story top once its counts are in.</summary>
         static StoryIndexController OpenIndex(Game game)
         {
-            game.Home();
-            new GameObject("Menu").AddComponent<CommonHeaders.Menu>().OnClickedStoryIndexButton();
+            game.HeaderMenu().OnClickedStoryIndexButton();
             game.WaitFor(() => Game.Find<TopView>() != null && Game.Find<TopView>().Loaded);
             return Game.Find<StoryIndexController>();
         }

@@ -13,8 +13,7 @@ namespace Lorderix.Tests
         /// <summary>From the home screen, the header menu's talk item: the community list appears.</summary>
         static TalkController Talk(Game game)
         {
-            game.Home();
-            new GameObject("menu").AddComponent<CommonHeaders.Menu>().OnClickedTalkButton();
+            game.HeaderMenu().OnClickedTalkButton();
             game.WaitFor(() => Game.Find<TalkController>() != null && Rows<CommunityListItem>(Game.Find<TalkController>(), "_communityListView").Any());
             return Game.Find<TalkController>();
         }
