@@ -13,8 +13,7 @@ namespace Lorderix.Tests
         /// <summary>From the home screen, the header menu's talk item: the community list appears.</summary>
         static TalkController Talk(Game game)
         {
-            game.Home();
-            new GameObject("menu").AddComponent<CommonHeaders.Menu>().OnClickedTalkButton();
+            game.HeaderMenu().OnClickedTalkButton();
             game.WaitFor(() => Game.Find<TalkController>() != null && Rows<CommunityListItem>(Game.Find<TalkController>(), "_communityListView").Any());
             return Game.Find<TalkController>();
         }
@@ -58,7 +57,7 @@ namespace Lorderix.Tests
                     talk.OnClickedUpperMenuFriendListToggle(true);
                     game.WaitFor(() => Rows<FriendListItem>(talk, "_friendListView").Count == 2);
                     var haruka = Rows<FriendListItem>(talk, "_friendListView").Single(row => Game.Text(row, "_friendNameText") == "ハルカ");
-                    Assert.Equal("今度のイベント一緒に頑...", Game.Text(haruka, "_lastPostMessageText"));
+                    Assert.Equal("今度のイベント一緒に頑...", Game.Text(haruka, "_lastPostMessageTextBadge/_lastPostMessageText"));
 
                     Click(haruka, "_showChatButton");
                     var chat = talk.transform.Find("_friendListView/_friendChatView").GetComponent<FriendChatView>();
