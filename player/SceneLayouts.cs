@@ -31,6 +31,11 @@ namespace Player
             SceneLayout.Badge(typeof(Lorderix.EventRankings.RewardItem), "_borderScore");
             SceneLayout.Count(typeof(Lorderix.CardViews.CardDescriptionView), "_imageChangeOffButtons", 4);
             SceneLayout.Hidden(typeof(CommonHeader), "_selectHealTypeWindow");
+            SceneLayout.Hidden(typeof(SelectFavoriteCharacterController), "_profileView");
+            SceneLayout.Hidden(typeof(Lorderix.Tutorials.ProfileView), "_confirmView");
+            SceneLayout.Beside(typeof(Lorderix.Tutorials.ProfileView), "_confirmView");
+            SceneLayout.Shared(typeof(SelectFavoriteCharacterController), "_tutorialRoot", typeof(Lorderix.Tutorials.ConfirmView));
+            SceneLayout.Hidden(typeof(MypageController), "_beforeTouchView", "_afterTouchView", "_nicknameView", "_reviewView");
 
             // Prefab contents: the header's menu, whose root puts its parts in place when it starts.
             SceneLayout.Holds(typeof(CommonHeader), "_menuPrefab", () => SceneLayout.Prefab("Menu", typeof(Lorderix.CommonHeaders.CommonHeaderMenuObjects)));

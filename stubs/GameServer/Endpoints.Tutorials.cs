@@ -106,10 +106,12 @@ namespace GameServer
             return TutorialItemImages(reply);
         }
 
+        /// <summary>The home screen; the login bonus waits until the tutorial is over.</summary>
         [Route("tutorials/my_page")]
         Dictionary<string, object> TutorialMyPage(Request request)
         {
-            return MyPage(request);
+            var parameters = request.Params.Where(p => p.Key != "check_login_bonus").ToDictionary(p => p.Key, p => p.Value);
+            return MyPage(new Request(request.Path, request.Method, parameters, request.ClientId, request.Ck));
         }
 
         [Route("tutorials/update_nickname")]

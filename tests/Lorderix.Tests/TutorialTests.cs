@@ -73,7 +73,55 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void TheFavouriteIsChosenFromTheListAndItsProfileThenHome()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    StartAt(game, 4);
+                    game.WaitFor(() => Game.Find<SelectFavoriteCharacterController>() != null && Says("じゃ～ん♪"));
+                    var select = Game.Find<SelectFavoriteCharacterController>();
+                    TapUntil(game, () => Message() == null, TapMessage);
+
+                    var items = select.transform.Find("_characterListView/_scrollRect/Viewport/Content");
+                    Assert.Equal("水瀬 リコ", Game.Text(items.GetChild(1), "_name"));
+                    items.GetChild(1).GetComponent<Button>().onClick.Invoke();
+                    var profile = select.transform.Find("_profileView").GetComponent<ProfileView>();
+                    game.WaitFor(() => profile.isActiveAndEnabled);
+                    Assert.Equal("水瀬 リコ", Game.Text(profile, "_characterName"));
+                    Assert.Equal("陸上部", Game.Text(profile, "_clubName"));
+                    profile.OnClickedVoiceButton();
+
+                    profile.OnClickedSelectButton();
+                    var confirm = Game.Find<ConfirmView>();
+                    Assert.True(confirm.isActiveAndEnabled);
+                    Assert.Equal("「水瀬 リコ」を選択するの？", Game.Text(confirm, "_text"));
+                    confirm.OnClickedYesButton();
+                    game.WaitFor(() => Says("オッケー♪それじゃあ"));
+                    Assert.Equal(2, Convert.ToInt32(game.Server.State.Player["favorite_character_id"]));
+                    Assert.Equal(10, Convert.ToInt32(game.Server.State.User["current_tutorial_id"]));
+
+                    TapMessage();
+                    game.WaitFor(() => Game.Find<MypageController>() != null && Game.Find<MypageController>().transform.Find("_beforeTouchView").gameObject.activeInHierarchy);
+                    Assert.Contains(game.Server.Requests, r => r.Path == "tutorials/my_page");
+                }
+            });
+        }
+
         // ---- the player's taps ----
+
+        /// <summary>The title's tutorial reset; the server then stands at the step given (as the chain before it leaves it); Start.</summary>
+        static void StartAt(Game game, int step)
+        {
+            var title = game.Title();
+            Game.Find<TitleController>().OnClickedTutorialResetButton();
+            game.WaitFor(() => Game.Dialog() != null);
+            Game.Dialog().OnClickedSubmitButton();
+            game.Server.State.User["current_tutorial_id"] = step;
+            title.OnClickedStartButton();
+        }
 
         /// <summary>The text of the tutorial message on top (the last one made), or null.</summary>
         static string Message()
