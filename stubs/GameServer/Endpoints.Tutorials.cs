@@ -101,6 +101,16 @@ namespace GameServer
                 {
                     QuestReceive(new Dictionary<string, object> { { "type", "item" }, { "id", itemId }, { "amount", ((List<object>)session["item_ids"]).Count } });
                 }
+                // the tutorial quest's impression points, spent on the favourite's love level at home
+                var impressionPt = State.Int(Tutorial["quest_impression_pt"]);
+                State.Player["impression_pt"] = State.Int(State.Player["impression_pt"]) + impressionPt;
+                foreach (Dictionary<string, object> structure in (List<object>)reply["structures"])
+                {
+                    if (structure.ContainsKey("quest_result"))
+                    {
+                        ((Dictionary<string, object>)structure["quest_result"])["impression_pt"] = impressionPt;
+                    }
+                }
                 AdvanceTutorial("quest_cleared");
             }
             return TutorialItemImages(reply);
@@ -111,7 +121,18 @@ namespace GameServer
         Dictionary<string, object> TutorialMyPage(Request request)
         {
             var parameters = request.Params.Where(p => p.Key != "check_login_bonus").ToDictionary(p => p.Key, p => p.Value);
-            return MyPage(new Request(request.Path, request.Method, parameters, request.ClientId, request.Ck));
+            var reply = MyPage(new Request(request.Path, request.Method, parameters, request.ClientId, request.Ck));
+            if (!reply.ContainsKey("app_status_code"))
+            {
+                // the favourite's words before and after the player first touches her (the nickname comes between)
+                var template = (Dictionary<string, object>)reply["message"];
+                var touch = (Dictionary<string, object>)Tutorial["touch_messages"];
+                foreach (var key in new[] { "before", "after" })
+                {
+                    reply[key + "_messages"] = ((List<object>)touch[key]).Select(text => (object)new Dictionary<string, object>(template) { ["text"] = text }).ToList();
+                }
+            }
+            return reply;
         }
 
         [Route("tutorials/update_nickname")]
@@ -156,7 +177,7 @@ namespace GameServer
             }).ToList();
             return new Dictionary<string, object>
             {
-                { "story_json", System.Text.Json.JsonSerializer.Serialize(script) },
+                { "story_json", System.Text.Json.JsonSerializer.Serialize(script, new System.Text.Json.JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }) },
                 { "story_title", ((string)story["title"]).Replace("{name}", (string)favorite["name"]) },
                 { "story_sub_title", story["sub_title"] },
                 { "writer_name", story["writer_name"] },

@@ -110,16 +110,72 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void HomeTalksAsksTheNicknameThenTheRoomsLoveUpOpensTheLoveStory()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var state = game.Server.State;
+                    StartAt(game, 10, () =>
+                    {
+                        // as the favourite's choice and the tutorial quest leave the player
+                        state.Player["favorite_character_id"] = 2;
+                        ((System.Collections.Generic.List<object>)state.Player["user_character_rooms"]).Add(new System.Collections.Generic.Dictionary<string, object> { { "user_id", state.User["id"] }, { "character_id", 2 }, { "background_id", 1 } });
+                        state.Player["impression_pt"] = 60;
+                    });
+                    game.WaitFor(() => Game.Find<MypageController>() != null && Game.Find<MypageController>().transform.Find("_beforeTouchView").gameObject.activeInHierarchy);
+                    var home = Game.Find<MypageController>();
+                    for (var i = 0; i < 3; i++)
+                    {
+                        home.OnClickedBeforeTouchViewButton();
+                    }
+                    var nickname = Game.Find<Settings.UpdateNickNameView>();
+                    Assert.True(nickname.isActiveAndEnabled);
+                    nickname.OnClickedUpdateNickNameButton();
+                    EngineHost.RunFor(1);
+                    Assert.DoesNotContain(game.Server.Requests, r => r.Path == "tutorials/update_nickname");
+                    Assert.True(nickname.isActiveAndEnabled);
+                    nickname.transform.Find("_updateNickNameField").GetComponent<InputField>().text = "ミサキ";
+                    nickname.OnClickedUpdateNickNameButton();
+                    game.WaitFor(() => home.transform.Find("_afterTouchView").gameObject.activeInHierarchy);
+                    Assert.Equal("ミサキ", state.User["name"]);
+
+                    TapUntil(game, () => Says("クエストで手に入れた"), home.OnClickedAfterTouchViewButton);
+                    TapMessage();
+                    home.OnClickedRoomButton();
+                    var room = home.transform.Find("_characterRoomView").GetComponent<Mypages.CharacterRoomView>();
+                    game.WaitFor(() => room.isActiveAndEnabled && Game.Find<CharacterRooms.LovePointUpView>() != null);
+                    room.OnClickedShowLovePointUpButton();
+                    var loveUp = room.transform.Find("_lovePointUpView").GetComponent<CharacterRooms.LovePointUpView>();
+                    game.WaitFor(() => Game.Text(loveUp, "_expectedLv") == "Lv 2");
+                    loveUp.OnClickedLoveRankUpButton();
+                    game.WaitFor(() => Game.Find<CharacterRooms.LoveLevelRewardView>() != null);
+                    Game.Find<CharacterRooms.LoveLevelRewardView>().OnCanceled();
+                    TapUntil(game, () => Game.Find<StoryController>() != null, TapMessage);
+                    var story = Game.Find<StoryController>();
+                    TapUntil(game, () => Game.Text(story, "_storyView/_talkWindow/_viewText") == "来てくれたんだ。ありがとう！",
+                        () => Game.Find<StoryOpeningAnimationController>()?.OnClickedScreen());
+                    Assert.Equal("水瀬 リコ", Game.Text(story, "_storyView/_talkWindow/_speaker"));
+                    story.transform.Find("_storyView").GetComponent<Stories.StoryView>().OnClickedAutoButton();
+                    game.WaitFor(() => Game.Find<MypageController>() != null && Says("さあ、次は<color=#fe4e46>ガチャ</color>"));
+                    Assert.Equal(15, Convert.ToInt32(state.User["current_tutorial_id"]));
+                }
+            });
+        }
+
         // ---- the player's taps ----
 
         /// <summary>The title's tutorial reset; the server then stands at the step given (as the chain before it leaves it); Start.</summary>
-        static void StartAt(Game game, int step)
+        static void StartAt(Game game, int step, Action before = null)
         {
             var title = game.Title();
             Game.Find<TitleController>().OnClickedTutorialResetButton();
             game.WaitFor(() => Game.Dialog() != null);
             Game.Dialog().OnClickedSubmitButton();
             game.Server.State.User["current_tutorial_id"] = step;
+            before?.Invoke();
             title.OnClickedStartButton();
         }
 
