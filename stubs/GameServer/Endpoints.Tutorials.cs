@@ -141,16 +141,33 @@ namespace GameServer
             return UpdateNickname(request);
         }
 
+        /// <summary>The gachas with the tutorial's own (the tutorial cost: free, ten at once).</summary>
         [Route("tutorials/get_gacha_list")]
         Dictionary<string, object> TutorialGachas(Request request)
         {
-            return Gachas(request);
+            return WithTutorialGacha(() => Gachas(request));
         }
 
         [Route("tutorials/execute_gacha")]
         Dictionary<string, object> TutorialExecuteGacha(Request request)
         {
-            return ExecuteGacha(request);
+            return WithTutorialGacha(() => ExecuteGacha(request));
+        }
+
+        /// <summary>The gacha rules, with the tutorial's gacha among the gachas for this one request.</summary>
+        Dictionary<string, object> WithTutorialGacha(Func<Dictionary<string, object>> rules)
+        {
+            var gachas = (List<object>)State.Master["gachas"];
+            var gacha = Tutorial["gacha"];
+            gachas.Add(gacha);
+            try
+            {
+                return rules();
+            }
+            finally
+            {
+                gachas.Remove(gacha);
+            }
         }
 
         /// <summary>The favourite's love story (the tutorial's script, told by the favourite).</summary>

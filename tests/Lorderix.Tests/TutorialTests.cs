@@ -118,13 +118,7 @@ namespace Lorderix.Tests
                 using (var game = new Game())
                 {
                     var state = game.Server.State;
-                    StartAt(game, 10, () =>
-                    {
-                        // as the favourite's choice and the tutorial quest leave the player
-                        state.Player["favorite_character_id"] = 2;
-                        ((System.Collections.Generic.List<object>)state.Player["user_character_rooms"]).Add(new System.Collections.Generic.Dictionary<string, object> { { "user_id", state.User["id"] }, { "character_id", 2 }, { "background_id", 1 } });
-                        state.Player["impression_pt"] = 60;
-                    });
+                    StartAt(game, 10, () => Favourite(state));
                     game.WaitFor(() => Game.Find<MypageController>() != null && Game.Find<MypageController>().transform.Find("_beforeTouchView").gameObject.activeInHierarchy);
                     var home = Game.Find<MypageController>();
                     for (var i = 0; i < 3; i++)
@@ -165,7 +159,51 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void TheTutorialGachaDrawsTenThenTheMenuLeadsToCardTraining()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var state = game.Server.State;
+                    StartAt(game, 15, () => Favourite(state));
+                    game.WaitFor(() => Game.Find<MypageController>() != null && Says("さあ、次は<color=#fe4e46>ガチャ</color>"));
+                    TapMessage();
+                    Game.Find<Mypages.MypageView>().OnClickedGachaButton();
+                    game.WaitFor(() => Game.Find<GachaController>() != null && Says("<color=#fe4e46>ガチャ</color>では"));
+                    var cards = state.PlayerRows("user_cards").Sum(c => Convert.ToInt32(c["count"]));
+                    var credit = Convert.ToInt32(state.Player["credit"]);
+                    TapUntil(game, () => Message() == null, TapMessage);
+                    var panel = Game.Find<GachaController>().transform.Find("_panelRoot").GetComponentsInChildren<Gachas.GachaPanel>().Single();
+                    Assert.Equal("チュートリアルガチャ", Game.Text(panel, "_gachaName"));
+                    Click(panel, "_multiExecuteButton/_button");
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Game.Dialog().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Find<GachaAnimationController>() != null);
+                    Assert.Equal(cards + 10, state.PlayerRows("user_cards").Sum(c => Convert.ToInt32(c["count"])));
+                    Assert.Equal(credit, Convert.ToInt32(state.Player["credit"]));
+                    Assert.Equal(16, Convert.ToInt32(state.User["current_tutorial_id"]));
+                }
+            });
+        }
+
         // ---- the player's taps ----
+
+        /// <summary>The favourite as the choice leaves it (her room), with the quest's impression points.</summary>
+        static void Favourite(GameServer.State state)
+        {
+            state.Player["favorite_character_id"] = 2;
+            ((System.Collections.Generic.List<object>)state.Player["user_character_rooms"]).Add(new System.Collections.Generic.Dictionary<string, object> { { "user_id", state.User["id"] }, { "character_id", 2 }, { "background_id", 1 } });
+            state.Player["impression_pt"] = 60;
+        }
+
+        /// <summary>Taps the newest tutorial hook (a tap where the finger points: the hook hands it to the control below).</summary>
+        static void TapHook()
+        {
+            var hook = UnityEngine.Object.FindObjectsOfType<TutorialHookButton>().Last();
+            hook.GetComponentInChildren<UnityEngine.EventSystems.EventTrigger>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+        }
 
         /// <summary>The title's tutorial reset; the server then stands at the step given (as the chain before it leaves it); Start.</summary>
         static void StartAt(Game game, int step, Action before = null)
