@@ -184,6 +184,40 @@ namespace Lorderix.Tests
                     Assert.Equal(cards + 10, state.PlayerRows("user_cards").Sum(c => Convert.ToInt32(c["count"])));
                     Assert.Equal(credit, Convert.ToInt32(state.Player["credit"]));
                     Assert.Equal(16, Convert.ToInt32(state.User["current_tutorial_id"]));
+                    TapUntil(game, () => Game.Find<GachaResultController>() != null && Says("それじゃあ次は<color=#fe4e46>育成pt</color>"), () =>
+                    {
+                        Game.Find<GachaAnimationController>()?.OnClicked();
+                        TapMessage();
+                        foreach (var view in UnityEngine.Object.FindObjectsOfType<CardModificationView>())
+                        {
+                            Tap(view, "_closeButton");
+                        }
+                    });
+
+                    // the menu, then its card button: the card menu
+                    TapUntil(game, () => UnityEngine.Object.FindObjectsOfType<TutorialHookButton>().Any(), TapMessage);
+                    TapHook();
+                    EngineHost.RunFor(0.5);
+                    TapHook();
+                    game.WaitFor(() => Game.Find<CardMenuController>() != null);
+                    Game.Find<CardMenuController>().OnClickedCardButton();
+                    game.WaitFor(() => Game.Find<CardController>() != null && Game.Find<Cards.CardListItem>() != null);
+                    Game.Find<Cards.CardListItem>().GetComponent<LongPress>().onLongPress.Invoke();
+                    game.WaitFor(() => Game.Find<CardViews.CardView>() != null && Game.Text(Game.Find<CardViews.CardView>(), "_level") != "");
+                    var detail = Game.Find<CardViews.CardView>();
+                    detail.OnClickedOpenCardTrainingViewButton();
+                    var training = Game.Find<CardViews.CardTrainingView>();
+                    TapUntil(game, () => Message() == null, TapMessage);
+                    Click(training, "_plusButton");
+                    var points = Convert.ToInt32(state.User["card_exp_pt"]);
+                    training.OnClickedLevelUpButton();
+                    game.WaitFor(() => Convert.ToInt32(state.User["card_exp_pt"]) < points);
+                    Assert.Equal(18, Convert.ToInt32(state.User["current_tutorial_id"]));
+                    TapUntil(game, () => Game.Find<RuleView>() != null && Game.Find<RuleView>().isActiveAndEnabled, TapMessage);
+                    var rule = Game.Find<RuleView>();
+                    rule.OnClickedRuleForwardButton();
+                    rule.OnClickedCloseButton();
+                    game.WaitFor(() => Game.Find<MypageController>() != null && Says("あっ、そうそう忘れてた！"));
                 }
             });
         }
