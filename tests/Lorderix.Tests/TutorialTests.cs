@@ -222,6 +222,56 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void TheQuestFingerLeadsToTheDeckWhoseRecommendedSaveEndsTheTutorial()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var state = game.Server.State;
+                    StartAt(game, 18, () => Favourite(state));
+                    game.WaitFor(() => Game.Find<MypageController>() != null && Says("あっ、そうそう忘れてた！"));
+                    TapUntil(game, () => Message() == null, TapMessage);
+                    Game.Find<Mypages.MypageView>().OnClickedQuestButton();
+                    game.WaitFor(() => Game.Find<QuestIndices.SelectQuestView>() != null && Game.Find<QuestIndices.SelectQuestView>().Initialized);
+                    var index = Game.Find<QuestIndexController>();
+                    Click(index, "_selectQuestView/_questListWindow/Viewport/Content/_itemPrefab(Clone)/_button");
+                    game.WaitFor(() => Game.Find<QuestIndices.SelectStageView>() != null && Game.Find<QuestIndices.SelectStageView>().Initialized);
+                    Game.Find<QuestIndices.SelectStageView>().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Text(index, "_selectDeckView/_stageName") != "" && Message() != null);
+                    TapUntil(game, () => Message() == null, TapMessage);
+
+                    index.OnClickedOrganizeDeckButton();
+                    game.WaitFor(() => Game.Find<DeckController>() != null && Game.Find<Decks.DeckView>() != null);
+                    var deck = Game.Find<Decks.DeckView>();
+                    TapUntil(game, () => Message() == null, TapMessage);
+                    deck.OnClickedRecommendDeckButton();
+                    game.WaitFor(() => Says("おすすめ編成は"));
+                    TapMessage();
+                    Game.Find<Decks.RecommendDeckView>().OnClickedSubmitButton((int)BattleDeckPowerType.Defense);
+                    game.WaitFor(() => Says("うん、一番体力がおおいデッキになったね♪"));
+                    TapUntil(game, () => Message() == null, TapMessage);
+                    deck.OnClickedSaveDeckButton();
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Assert.Equal(2, Convert.ToInt32(state.User["game_status"]));
+                    Game.Dialog().OnClickedSubmitButton();
+                    TapUntil(game, () => Game.Find<DeckController>() == null && Game.Find<QuestIndexController>() != null, TapMessage);
+
+                    // out of the tutorial: back acts again (quest index → home → title), and Start goes straight home
+                    TapUntil(game, () => Game.Find<TitleController>() != null && Game.Find<MypageController>() == null, () =>
+                    {
+                        Game.Find<LoginBonusAnimationController>()?.OnClickedScreen();
+                        EngineHost.PressKey(KeyCode.Escape);
+                    });
+                    var tutorials = game.Server.Requests.Count(r => r.Path.StartsWith("tutorials"));
+                    game.Title().OnClickedStartButton();
+                    game.WaitFor(() => Game.Find<MypageController>() != null && Game.Find<TitleController>() == null);
+                    Assert.Equal(tutorials, game.Server.Requests.Count(r => r.Path.StartsWith("tutorials")));
+                }
+            });
+        }
+
         // ---- the player's taps ----
 
         /// <summary>The favourite as the choice leaves it (her room), with the quest's impression points.</summary>
