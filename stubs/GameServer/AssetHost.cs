@@ -79,9 +79,17 @@ namespace GameServer
 
         string ManifestName { get { return "android_" + Version; } }
 
-        /// <summary>A document under &lt;asset base&gt;/android/: the manifest or a bundle by its raw name.</summary>
+        /// <summary>
+        /// A document under &lt;asset base&gt;/android/: the manifest (also under a later version's name, as the
+        /// server may hand out a raised minimum) or a bundle by its raw name.
+        /// </summary>
         public bool TryGetDocument(string name, out byte[] document)
         {
+            long version;
+            if (name.StartsWith("android_") && long.TryParse(name.Substring("android_".Length), out version) && version > Version)
+            {
+                name = ManifestName;
+            }
             return _documents.TryGetValue(name, out document);
         }
 

@@ -137,7 +137,7 @@ namespace GameServer
             };
         }
 
-        /// <summary>The lineup's first page (of its highest rarity), with each rarity's share of the rates in percent.</summary>
+        /// <summary>The lineup's first page (of its highest rarity), with each rarity's share of the rates as a fraction (0.1 for 10%).</summary>
         [Route("gachas/get_ball_cards_index")]
         Dictionary<string, object> GachaLineup(Request request)
         {
@@ -151,7 +151,7 @@ namespace GameServer
             var pool = GachaPool(gacha, null);
             var reply = GachaLineupPage(gacha, State.Int(pool.First()["rare_type_id"]), 1);
             reply["rare_probability_map"] = pool.GroupBy(card => State.Int(card["rare_type_id"])).ToDictionary(
-                g => g.Key.ToString(), g => (object)(100.0 * g.Sum(card => State.Int(rates[card["id"].ToString()])) / total));
+                g => g.Key.ToString(), g => (object)((double)g.Sum(card => State.Int(rates[card["id"].ToString()])) / total));
             reply["gacha_name"] = gacha["name"];
             return reply;
         }

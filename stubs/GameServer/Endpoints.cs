@@ -12,7 +12,7 @@ namespace GameServer
     {
         Dictionary<string, object> Answer(Request request)
         {
-            var reply = MaintenanceReply(request);
+            var reply = MaintenanceReply(request) ?? ClientUpdateReply(request);
             if (reply != null)
             {
                 return reply;
@@ -44,6 +44,7 @@ namespace GameServer
             reply["user"] = State.User;
             reply["user_credit"] = State.Int(State.Player["credit"]);
             reply["user_max_st"] = State.Int(State.Player["max_st"]);
+            reply["min_asset_bundle_version"] = MinAssetBundleVersion;
             return reply;
         }
 
@@ -79,7 +80,7 @@ namespace GameServer
             var reply = new Dictionary<string, object>((Dictionary<string, object>)State.Settings["initial_settings"]);
             reply["unique_key"] = State.UniqueKeyOf(request.ClientId);
             reply["asset_bundle_base_url"] = AssetBaseUrl;
-            reply["asset_bundle_version"] = _assets.Version;
+            reply["asset_bundle_version"] = AssetBundleVersionFor(request.ClientId);
             reply["web_resource_base_url"] = WebBaseUrl;
             reply["web_voice_resource_base_url"] = WebBaseUrl;
             State.User["logged_at"] = State.Now();

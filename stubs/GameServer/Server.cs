@@ -198,7 +198,9 @@ namespace GameServer
                 return;
             }
 
-            var request = new Request(route.Trim('/'), http.HttpMethod, parameters ?? new Dictionary<string, object>(), clientId, ck);
+            string version;
+            fields.TryGetValue("version", out version);
+            var request = new Request(route.Trim('/'), http.HttpMethod, parameters ?? new Dictionary<string, object>(), clientId, ck, version);
             lock (Requests)
             {
                 Requests.Add(request);
@@ -286,13 +288,14 @@ namespace GameServer
     /// <summary>One API request as the server understood it.</summary>
     public sealed class Request
     {
-        public Request(string path, string method, Dictionary<string, object> parameters, string clientId, bool ck)
+        public Request(string path, string method, Dictionary<string, object> parameters, string clientId, bool ck, string version)
         {
             Path = path;
             Method = method;
             Params = parameters;
             ClientId = clientId;
             Ck = ck;
+            Version = version;
         }
 
         /// <summary>The path after the API base, without leading or trailing slashes, e.g. "my_pages".</summary>
@@ -303,5 +306,7 @@ namespace GameServer
         public string ClientId { get; }
         /// <summary>Whether the request carried ck=true (no secret key yet on the client).</summary>
         public bool Ck { get; }
+        /// <summary>The app version the client sent in the version field (Application.version), or null.</summary>
+        public string Version { get; }
     }
 }

@@ -138,9 +138,8 @@ namespace Lorderix.Tests
             {
                 using (var game = new Game())
                 {
-                    game.Server.State.User["card_exp_pt"] = 20000;
                     Cards(game);
-                    var view = Detail(game, 2);
+                    var view = Detail(game, 3);
                     view.OnClickedOpenCardTrainingViewButton();
                     var training = Game.Find<CardTrainingView>();
                     var plus = training.transform.Find("_plusButton").GetComponent<Button>();
@@ -148,7 +147,7 @@ namespace Lorderix.Tests
                     {
                         plus.onClick.Invoke();
                     }
-                    Assert.Equal("30", Game.Text(training, "_expectedLv"));
+                    Assert.Equal("20", Game.Text(training, "_expectedLv"));
                     training.OnClickedLevelUpButton();
                     game.WaitFor(() => Game.Find<CardEvolutionAnimationController>() != null);
                     game.WaitFor(() =>
@@ -158,11 +157,11 @@ namespace Lorderix.Tests
                         {
                             evolution.OnClickedScreen();
                         }
-                        return evolution == null && Game.Text(view, "_level") == "30";
+                        return evolution == null && Game.Text(view, "_level") == "20";
                     });
                     Assert.Equal("MAX", Game.Text(view, "_exp"));
-                    Assert.True((bool)UserCard(game, 2)["evolved"]);
-                    Assert.True((bool)game.Server.State.PlayerRows("user_albums").Single(a => (int)a["card_id"] == 2)["evolved"]);
+                    Assert.True((bool)UserCard(game, 3)["evolved"]);
+                    Assert.True((bool)game.Server.State.PlayerRows("user_albums").Single(a => (int)a["card_id"] == 3)["evolved"]);
                 }
             });
         }

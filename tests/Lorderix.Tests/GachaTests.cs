@@ -80,10 +80,13 @@ namespace Lorderix.Tests
                     var sr = Object.FindObjectsOfType<Gachas.CardItem>().Single(i => i.gameObject.activeSelf);
                     Assert.Equal("[夏祭りの夜]水瀬 リコ", Game.Text(sr, "_cardName"));
                     Assert.True(sr.transform.Find("_pickupObject").gameObject.activeSelf);
+                    var rate = Game.Find<Gachas.RarityItem>();
+                    Assert.Equal("提供割合：10.00%", Game.Text(rate, "_percent"));
 
                     Object.FindObjectsOfType<Gachas.RarityTab>().Single(t => t.RareType == Cards.RareType.N).transform.Find("_tab").GetComponent<Button>().onClick.Invoke();
                     game.WaitFor(() => game.Server.Requests.Any(r => r.Path == "gachas/get_ball_cards_page") && Game.Text(sr, "_cardName") == "[制服]星野 ミナ");
                     Assert.False(sr.transform.Find("_pickupObject").gameObject.activeSelf);
+                    Assert.Equal("提供割合：40.00%", Game.Text(rate, "_percent"));
                 }
             });
         }

@@ -186,15 +186,15 @@ namespace Lorderix.Tests
             {
                 using (var game = new Game())
                 {
-                    game.Home();
+                    var home = game.Home();
                     var began = DateTime.Now.AddMinutes(-10);
                     SetMaintenance(game, began, DateTime.Now.AddHours(2));
-                    new GameObject("Menu").AddComponent<CommonHeaders.Menu>().OnClickedSettingButton();
+                    home.GetComponentInChildren<Mypages.MypageView>().OnClickedGachaButton();
                     game.WaitFor(() => Game.Find<MaintenanceController>() != null);
                     var top = Game.Find<Maintenances.TopView>();
                     Assert.Equal("定期メンテナンスを実施しています。", Game.Text(top, "_maintenanceContent"));
                     Assert.StartsWith(began.ToString("MM月dd日 HH:mm"), Game.Text(top, "_maintenanceTimeRange"));
-                    Assert.Null(Game.Find<SettingController>());
+                    Assert.Null(Game.Find<GachaController>());
 
                     SetMaintenance(game, began, DateTime.Now.AddMinutes(-1));
                     Game.Find<MaintenanceController>().OnClickedReloadButton();

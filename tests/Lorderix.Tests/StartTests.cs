@@ -134,6 +134,49 @@ namespace Lorderix.Tests
             });
         }
 
+        /// <summary>On home, the operator's setting changes as in settings.json; then the player opens Gacha.</summary>
+        static void SetAndOpenGacha(Game game, string key, object value)
+        {
+            var home = game.Home();
+            lock (game.Server.State)
+            {
+                game.Server.State.Settings[key] = value;
+            }
+            home.GetComponentInChildren<Mypages.MypageView>().OnClickedGachaButton();
+        }
+
+        [Fact]
+        public void ARaisedMinimumAssetVersionRelaunchesAndDownloadsAgain()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    SetAndOpenGacha(game, "min_asset_bundle_version", 2);
+                    game.WaitFor(() => Game.Find<Titles.TopView>() != null && Game.Text(Game.Find<Titles.TopView>(), "_percent") == "100%");
+                    Assert.Equal(2, ServerConsts.AssetBundleVersion);
+                    Assert.Null(Game.Find<GachaController>());
+                    Assert.Equal(2, game.Server.Requests.Count(r => r.Path == "settings/get_initial_settings"));
+                }
+            });
+        }
+
+        [Fact]
+        public void ARequiredClientVersionAsksForTheUpdateAndOpensTheStore()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    SetAndOpenGacha(game, "required_client_version", "1.1.0");
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Assert.Equal("アプリアップデート", Game.Text(Game.Dialog(), "_caption"));
+                    Assert.StartsWith("market://details?id=", game.OpenedUrl(() => Game.Dialog().OnClickedSubmitButton()));
+                    game.WaitFor(() => Game.Find<Titles.TopView>() != null);
+                }
+            });
+        }
+
         [Fact]
         public void AnotherFirstSceneStartsAfterInitialSettings()
         {
