@@ -139,7 +139,7 @@ namespace Lorderix.Tests
                 using (var game = new Game())
                 {
                     Cards(game);
-                    var view = Detail(game, 3);
+                    var view = Detail(game, 2);
                     view.OnClickedOpenCardTrainingViewButton();
                     var training = Game.Find<CardTrainingView>();
                     var plus = training.transform.Find("_plusButton").GetComponent<Button>();
@@ -147,7 +147,7 @@ namespace Lorderix.Tests
                     {
                         plus.onClick.Invoke();
                     }
-                    Assert.Equal("20", Game.Text(training, "_expectedLv"));
+                    Assert.Equal("30", Game.Text(training, "_expectedLv"));
                     training.OnClickedLevelUpButton();
                     game.WaitFor(() => Game.Find<CardEvolutionAnimationController>() != null);
                     game.WaitFor(() =>
@@ -157,11 +157,11 @@ namespace Lorderix.Tests
                         {
                             evolution.OnClickedScreen();
                         }
-                        return evolution == null && Game.Text(view, "_level") == "20";
+                        return evolution == null && Game.Text(view, "_level") == "30";
                     });
                     Assert.Equal("MAX", Game.Text(view, "_exp"));
-                    Assert.True((bool)UserCard(game, 3)["evolved"]);
-                    Assert.True((bool)game.Server.State.PlayerRows("user_albums").Single(a => (int)a["card_id"] == 3)["evolved"]);
+                    Assert.True((bool)UserCard(game, 2)["evolved"]);
+                    Assert.True((bool)game.Server.State.PlayerRows("user_albums").Single(a => (int)a["card_id"] == 2)["evolved"]);
                 }
             });
         }
