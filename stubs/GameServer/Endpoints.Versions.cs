@@ -1,6 +1,6 @@
-// Stand-in of the game's server: the versions an operator sets in settings.json before a run. Every reply
-// carries "min_asset_bundle_version" (a client holding older assets relaunches and downloads again), and a
-// client older than "required_client_version" is answered app_status_code 1005 (it asks for an update).
+// Stand-in of the game's server: the versions an operator sets in settings.json before a run. Every reply but
+// get_initial_settings' carries "min_asset_bundle_version" (a client holding older assets relaunches and downloads
+// again), and a client older than "required_client_version" is answered app_status_code 1005 (it asks for an update).
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +12,12 @@ namespace GameServer
         readonly Dictionary<string, long> _assetBundleVersions = new Dictionary<string, long>();
 
         long MinAssetBundleVersion { get { return Convert.ToInt64(State.Settings["min_asset_bundle_version"]); } }
+
+        /// <summary>The minimum each reply carries; get_initial_settings hands out the version itself and carries none.</summary>
+        long MinAssetBundleVersionFor(Request request)
+        {
+            return request.Path == "settings/get_initial_settings" ? 0 : MinAssetBundleVersion;
+        }
 
         /// <summary>
         /// A client is first handed the seed assets' version (assets.json); from then on the newer of its

@@ -44,7 +44,7 @@ namespace GameServer
             reply["user"] = State.User;
             reply["user_credit"] = State.Int(State.Player["credit"]);
             reply["user_max_st"] = State.Int(State.Player["max_st"]);
-            reply["min_asset_bundle_version"] = MinAssetBundleVersion;
+            reply["min_asset_bundle_version"] = MinAssetBundleVersionFor(request);
             return reply;
         }
 
