@@ -118,11 +118,12 @@ namespace Lorderix.Tests
                     Type(menu, "_itemId", "2");
                     Type(menu, "_cardId", "4");
                     var items = (int)state.PlayerRows("user_items").Single(i => (int)i["item_id"] == 2)["amount"];
+                    var cardExpPt = (int)state.User["card_exp_pt"];
                     menu.GetComponent<DataChangeView>().OnClickSubmitButton();
                     Assert.Equal("付与しました", DialogMessage(game));
 
                     Assert.Contains(103, Ids(state.Player, "unlocked_story_ids"));
-                    Assert.Equal(1250, state.User["card_exp_pt"]);
+                    Assert.Equal(cardExpPt + 50, state.User["card_exp_pt"]);
                     Assert.Equal(1, state.PlayerRows("user_gacha_tickets").Single(t => (int)t["gacha_id"] == 1)["amount"]);
                     Assert.Contains(state.PlayerRows("user_cards"), c => (int)c["card_id"] == 4);
                     Assert.Equal(310, state.User["gacha_pt"]);
