@@ -147,7 +147,7 @@ namespace GameServer
                 { "remaining_score_pt_to_next_ranking_reward", nextTier == null ? 0 : Math.Max(0, BorderScore(current, State.Int(nextTier["max_rank"])) + 1 - currentScore) },
                 { "event_ended", now >= State.Date(ev["ended_at"]) },
                 { "event_reward_receipt_ended", now >= State.Date(ev["reward_ended_at"]) },
-                { "active_raid_mission_exists", false },
+                { "active_raid_mission_exists", HasActiveRaidMission() },
                 { "limted_story_unlocked_unread_count", 0 },
                 { "story_chapter_name", ev["story_chapter_name"] },
             };

@@ -337,9 +337,11 @@ namespace GameServer
             session["phase"] = "mission";
             var battle = QuestBattleMission(stage);
             var deck = QuestViewDeck(FindById(State.PlayerRows("user_decks"), "deck_id", State.Int(session["deck_id"])));
+            // a raid met here comes first (its loop leads to the raid); the last mission waits behind it (Endpoints.Raids.cs)
+            var raid = RaidEncounter(stage);
             return new List<object>
             {
-                QuestStructure("MissionEncounterAnimation", "battle_mission", battle, "user_raid_mission_id", null),
+                QuestStructure("MissionEncounterAnimation", "battle_mission", raid == null ? battle : RaidBattleQuestMission(raid), "user_raid_mission_id", raid == null ? null : raid["id"]),
                 QuestStructure("BeforeMission",
                     "battle_mission", battle, "refusable", false, "view_deck", deck,
                     "stamina_boost", QuestStaminaBoost(), "stamina", State.Int(session["stamina"]), "max_stamina", State.Int(QuestRules["max_stamina"]),

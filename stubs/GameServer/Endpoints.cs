@@ -169,7 +169,7 @@ namespace GameServer
                 { "user_required_exp_to_next_level", nextLevel == null ? 0 : Math.Max(0, State.Int(nextLevel["total_exp"]) - exp) },
                 { "impression_pt", State.Int(State.Player["impression_pt"]) },
                 { "live2d_position_y", State.Settings["live2d_position_y"] },
-                { "has_active_raid_mission", false },
+                { "has_active_raid_mission", HasActiveRaidMission() },
                 { "event_joinable", State.MasterRows("events").Any(e => Active(e, now)) },
                 { "remaining_second_to_greetable", (int)Math.Max(0, Math.Ceiling((greetable - now).TotalSeconds)) },
             };
