@@ -46,6 +46,36 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void AnAttackLowersTheRaidsHpAndChargesTheBpAndTooLittleBpOpensTheBpHeal()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var raid = Mission(game, 0);
+                    Assert.Equal("20000", Game.Text(raid, "_hpText"));
+                    Assert.Equal("/20000", Game.Text(raid, "_maxHpText"));
+                    raid.OnClickedDeckForward();
+                    var deckPower = int.Parse(Game.Text(raid, "_deckTotalPower"));
+                    raid.transform.Find("_beforeRaidMissionView").GetComponent<RaidMissions.BeforeRaidMissionView>().OnChangedSelectedBp(3);
+                    Assert.Equal((deckPower * 3).ToString(), Game.Text(raid, "_deckTotalPower"));
+
+                    raid.OnClickedExecuteButton();
+                    game.WaitFor(() => Game.Find<MissionAnimationSubController>() != null);
+                    SkipBattle(game);
+                    Assert.Equal((20000 - deckPower * 3).ToString(), Game.Text(raid, "_hpText"));
+                    Assert.Equal(2, Convert.ToInt32(game.Server.State.User["bp"]));
+                    Assert.True(raid.transform.Find("_helpMeButton").gameObject.activeSelf);
+
+                    raid.transform.Find("_beforeRaidMissionView").GetComponent<RaidMissions.BeforeRaidMissionView>().OnChangedSelectedBp(3);
+                    raid.OnClickedExecuteButton();
+                    game.WaitFor(() => Game.Find<ItemUseController>() != null && Game.Find<ItemUses.ItemUseListItem>() != null);
+                    Assert.Equal(1, game.Server.Requests.Count(r => r.Path == "event/raid_missions/attack"));
+                }
+            });
+        }
+
         // ---- the way there ----
 
         /// <summary>Home (its raid button is shown while a raid runs) → the raid list.</summary>
@@ -57,6 +87,32 @@ namespace Lorderix.Tests
             home.OnClickedShowRaidMissionsButton();
             game.WaitFor(() => Game.Find<RaidMissionIndexController>() != null && Game.Find<ActiveMissionItem>() != null);
             return Game.Find<RaidMissionIndexController>();
+        }
+
+        /// <summary>The raid list's row (counted from 0) → its battle screen.</summary>
+        static RaidMissionController Mission(Game game, int row)
+        {
+            var index = RaidIndex(game);
+            var active = index.transform.Find("_activeMissionsView/_scrollRect").GetComponent<ScrollRect>();
+            Rows<ActiveMissionItem>(active)[row].transform.Find("_missionButton").GetComponent<Button>().onClick.Invoke();
+            game.WaitFor(() => Game.Find<RaidMissionController>() != null && Game.Text(Game.Find<RaidMissionController>(), "_hpText") != "");
+            return Game.Find<RaidMissionController>();
+        }
+
+        /// <summary>Taps the battle's skip button once a second until the battle is over.</summary>
+        static void SkipBattle(Game game)
+        {
+            var next = Time.realtimeSinceStartup + 1f;
+            game.WaitFor(() =>
+            {
+                var battle = Game.Find<MissionAnimationSubController>();
+                if (battle != null && Time.realtimeSinceStartup >= next)
+                {
+                    next = Time.realtimeSinceStartup + 1f;
+                    battle.OnClickedSkipButton();
+                }
+                return battle == null;
+            });
         }
 
         static List<T> Rows<T>(ScrollRect list) where T : Component
