@@ -76,6 +76,30 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void AnAttackThatBringsTheHpToZeroFinishesTheRaidAndItsRewardGoesToThePresentBox()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var raid = Mission(game, 3);
+                    var presents = game.Server.State.PlayerRows("user_presents").Count;
+                    Assert.Equal("500", Game.Text(raid, "_hpText"));
+                    raid.OnClickedExecuteButton();
+                    game.WaitFor(() => Game.Find<MissionAnimationSubController>() != null);
+                    SkipBattle(game);
+
+                    Assert.Equal("0", Game.Text(raid, "_hpText"));
+                    Assert.True(raid.transform.Find("_clearTextImage").gameObject.activeSelf);
+                    Assert.Equal("助かったわ、ありがとう！", Game.Text(raid, "_messageText"));
+                    Assert.Equal("×20", Game.Text(raid, "_rewardView/_scrollRect/Viewport/Content/_itemPrefab(Clone)/_amountText"));
+                    Assert.Equal(presents + 1, game.Server.State.PlayerRows("user_presents").Count);
+                    Assert.Equal("レイド報酬（星野 ミナ Lv.3）", game.Server.State.PlayerRows("user_presents").Last()["message"]);
+                }
+            });
+        }
+
         // ---- the way there ----
 
         /// <summary>Home (its raid button is shown while a raid runs) → the raid list.</summary>
@@ -94,6 +118,11 @@ namespace Lorderix.Tests
         {
             var index = RaidIndex(game);
             var active = index.transform.Find("_activeMissionsView/_scrollRect").GetComponent<ScrollRect>();
+            if (row >= Rows<ActiveMissionItem>(active).Count)
+            {
+                Game.Find<ActiveMissionsView>().LoadMore();
+                game.WaitFor(() => Rows<ActiveMissionItem>(active).Count > row);
+            }
             Rows<ActiveMissionItem>(active)[row].transform.Find("_missionButton").GetComponent<Button>().onClick.Invoke();
             game.WaitFor(() => Game.Find<RaidMissionController>() != null && Game.Text(Game.Find<RaidMissionController>(), "_hpText") != "");
             return Game.Find<RaidMissionController>();
