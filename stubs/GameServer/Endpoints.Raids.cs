@@ -15,6 +15,9 @@ namespace GameServer
 
         readonly Random _raidRandom = new Random();
 
+        /// <summary>The mission the player last opened (help_me names none).</summary>
+        string _raidShownId;
+
         Dictionary<string, object> RaidRules { get { return (Dictionary<string, object>)State.Master["raid_rules"]; } }
 
         List<object> UserRaidMissions { get { return (List<object>)State.Player["user_raid_missions"]; } }
@@ -177,6 +180,7 @@ namespace GameServer
             {
                 return Error("このレイドミッションは見られません");
             }
+            _raidShownId = (string)userMission["id"];
             var mission = RaidQuestMission(userMission);
             var decks = State.PlayerRows("user_decks").Select(QuestViewDeck).ToList();
             var reply = new Dictionary<string, object>
@@ -276,17 +280,17 @@ namespace GameServer
             };
         }
 
-        /// <summary>The player's own running mission asks the player's friends for help.</summary>
+        /// <summary>The running mission the player last opened, once the player has fought in it, asks for help (the owner's friends then list it).</summary>
         [Route("event/raid_missions/help_me")]
         Dictionary<string, object> RaidHelpMe(Request request)
         {
-            var own = RaidActiveMissions().FirstOrDefault(m => (string)m["user_id"] == TalkPlayerId);
-            if (own == null)
+            var userMission = RaidUserMission(_raidShownId);
+            if (userMission == null || !RaidActive(userMission) || !RaidDamages(userMission).ContainsKey(TalkPlayerId))
             {
                 return Error("救援を求められるレイドミッションはありません");
             }
-            own["support_rquested"] = true;
-            own["updated_at"] = State.Now();
+            userMission["support_rquested"] = true;
+            userMission["updated_at"] = State.Now();
             return new Dictionary<string, object>();
         }
 

@@ -100,6 +100,39 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void AfterTheFirstAttackHelpIsAskedOnceAndTheSupportersListTheirDamage()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var raid = Mission(game, 0);
+                    Assert.True(raid.transform.Find("_giveUpButton").gameObject.activeSelf);
+                    raid.OnClickedExecuteButton();
+                    game.WaitFor(() => Game.Find<MissionAnimationSubController>() != null);
+                    SkipBattle(game);
+
+                    raid.OnClickedHelpMeButton();
+                    Assert.Equal("Lv.5", Game.Text(raid, "_helpMeConfirmView/_levelText"));
+                    raid.OnClickedHelpMeRequestButton();
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Assert.Equal("フレンドに救援を求めました", Game.Text(Game.Dialog(), "_message"));
+                    Game.Dialog().OnClickedSubmitButton();
+                    Assert.False(raid.transform.Find("_helpMeButton").GetComponent<Button>().interactable);
+                    var mission = game.Server.State.PlayerRows("user_raid_missions").First(m => (string)m["id"] == "raid-1001");
+                    Assert.True((bool)mission["support_rquested"]);
+
+                    raid.OnClickedShowSupportFriendsButton();
+                    var supporters = raid.transform.Find("_supportedFriendsView/_scrollRect").GetComponent<ScrollRect>();
+                    game.WaitFor(() => Rows<RaidMissions.SupportedFriendItem>(supporters).Count == 1);
+                    var damage = ((Dictionary<string, object>)mission["user_damage_map"])["10001"];
+                    Assert.Equal("プレイヤー", Game.Text(Rows<RaidMissions.SupportedFriendItem>(supporters)[0], "_nameText"));
+                    Assert.Equal("貢献度 " + damage, Game.Text(Rows<RaidMissions.SupportedFriendItem>(supporters)[0], "_damageText"));
+                }
+            });
+        }
+
         // ---- the way there ----
 
         /// <summary>Home (its raid button is shown while a raid runs) → the raid list.</summary>
