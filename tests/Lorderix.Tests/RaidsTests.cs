@@ -133,6 +133,66 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void GivingUpLeadsToTheQuestsWhereAStagesRaidEncounterBecomesThePlayersNewRaid()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    // stage 1 cleared, so stage 2 (whose last mission is met as a raid) is open
+                    ((List<object>)game.Server.State.Player["user_cleared_quest_stages"]).Add(new Dictionary<string, object>
+                    {
+                        { "user_id", "10001" }, { "quest_stage_id", 1 }, { "completed_task_ids", new List<object>() },
+                        { "defeated_mission_ids", new List<object> { 1 } }, { "created_at", "2026-12-01 00:00:00" }, { "updated_at", "2026-12-01 00:00:00" },
+                    });
+                    Mission(game, 0).OnClickedGiveUpButton();
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Game.Dialog().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Find<QuestIndexController>() != null && Game.Find<QuestIndices.SelectQuestView>() != null && Game.Find<QuestIndices.SelectQuestView>().Initialized);
+                    Assert.DoesNotContain(game.Server.State.PlayerRows("user_raid_missions"), m => (string)m["id"] == "raid-1001");
+
+                    var index = Game.Find<QuestIndexController>();
+                    Click(index, "_selectQuestView/_questListWindow/Viewport/Content/_itemPrefab(Clone)/_button");
+                    game.WaitFor(() => UnityEngine.Object.FindObjectsOfType<QuestIndices.SelectStageViewItem>().Length == 2);
+                    Click(UnityEngine.Object.FindObjectsOfType<QuestIndices.SelectStageViewItem>().First(i => Game.Text(i, "_title") == "1-2 生徒会室の手伝い"), "_button");
+                    Game.Find<QuestIndices.SelectStageView>().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Text(index, "_selectDeckView/_stageName") == "1-2 生徒会室の手伝い");
+                    Game.Find<QuestIndices.SelectDeckView>().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Find<QuestController>() != null && Shown<Quests.SelectLocationView>());
+
+                    // three turns, each where a character stands, then the encounter
+                    var quest = Game.Find<QuestController>();
+                    foreach (var button in new[] { 1, 1, 0 })
+                    {
+                        var turns = game.Server.Requests.Count(r => r.Path == "quests/update_session");
+                        Click(quest, "SelectLocationView/_locationButtons" + button);
+                        Click(quest, "SelectLocationView/_submitButton");
+                        game.WaitFor(() => game.Server.Requests.Count(r => r.Path == "quests/update_session") > turns && Shown<Quests.SelectLocationView>());
+                        TapUntil(game, quest, "SelectLocationView", () => Shown<Quests.CharacterEventView>());
+                        TapUntil(game, quest, "CharacterEventView/_screenClickTarget",
+                            () => Shown<Quests.SelectLocationView>() || Game.Find<MissionEncounterAnimationController>() != null);
+                    }
+                    game.WaitFor(() => Game.Find<MissionEncounterAnimationController>() != null);
+                    var found = game.Server.State.PlayerRows("user_raid_missions").Single(m => (string)m["user_id"] == "10001" && (int)m["status"] == 0);
+
+                    game.WaitFor(() =>
+                    {
+                        var encounter = Game.Find<MissionEncounterAnimationController>();
+                        if (encounter != null)
+                        {
+                            encounter.OnClickedScreen();
+                        }
+                        return Game.Find<RaidMissionController>() != null && Game.Text(Game.Find<RaidMissionController>(), "_hpText") != "";
+                    });
+                    var raid = Game.Find<RaidMissionController>();
+                    Assert.Equal(found["id"], game.Server.Requests.Last(r => r.Path == "event/raid_missions/show").Params["user_raid_mission_id"]);
+                    Assert.Equal("20000", Game.Text(raid, "_hpText"));
+                    Assert.True(raid.transform.Find("_giveUpButton").gameObject.activeSelf);
+                }
+            });
+        }
+
         // ---- the way there ----
 
         /// <summary>Home (its raid button is shown while a raid runs) → the raid list.</summary>
@@ -174,6 +234,33 @@ namespace Lorderix.Tests
                     battle.OnClickedSkipButton();
                 }
                 return battle == null;
+            });
+        }
+
+        static bool Shown<T>() where T : MonoBehaviour
+        {
+            var view = Game.Find<T>();
+            return view != null && view.isActiveAndEnabled;
+        }
+
+        static void Click(Component root, string path)
+        {
+            root.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+        }
+
+        /// <summary>Taps the button twice a second (as a player taps through texts) until the condition holds.</summary>
+        static void TapUntil(Game game, Component root, string path, Func<bool> done)
+        {
+            var next = Time.realtimeSinceStartup + 0.5f;
+            game.WaitFor(() =>
+            {
+                var target = root ? root.transform.Find(path) : null;
+                if (!done() && Time.realtimeSinceStartup >= next && target != null && target.gameObject.activeInHierarchy)
+                {
+                    next = Time.realtimeSinceStartup + 0.5f;
+                    target.GetComponent<Button>().onClick.Invoke();
+                }
+                return done();
             });
         }
 
