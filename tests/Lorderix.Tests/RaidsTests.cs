@@ -193,6 +193,30 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void TheEventTopsMissionsButtonListsTheRaidsAndBackReturnsToTheEventTop()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    game.Home();
+                    var banners = Game.Find<Mypages.MypageView>().transform.Find("_bannerList/_scrollRect").GetComponent<ScrollRect>().content;
+                    banners.GetChild(0).GetComponent<Button>().onClick.Invoke();
+                    game.WaitFor(() => Game.Find<EventTopController>() != null && Game.Find<MypageController>() == null);
+                    var top = Game.Find<EventTopController>().transform.Find("_eventTopView").GetComponent<EventTops.EventTopView>();
+                    Assert.True(top.transform.Find("_missionEncounterdMark").gameObject.activeSelf);
+
+                    top.OnClickedMissionIndexButton();
+                    game.WaitFor(() => Game.Find<RaidMissionIndexController>() != null && Game.Find<ActiveMissionItem>() != null);
+                    Assert.Equal(3, Rows<ActiveMissionItem>(Game.Find<RaidMissionIndexController>().transform.Find("_activeMissionsView/_scrollRect").GetComponent<ScrollRect>()).Count);
+
+                    Game.Find<RaidMissionIndexController>().OnClickedBackButton();
+                    game.WaitFor(() => Game.Find<EventTopController>() != null && Game.Find<RaidMissionIndexController>() == null);
+                }
+            });
+        }
+
         // ---- the way there ----
 
         /// <summary>Home (its raid button is shown while a raid runs) → the raid list.</summary>
