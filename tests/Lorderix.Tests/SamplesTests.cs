@@ -67,5 +67,76 @@ namespace Lorderix.Tests
                 }
             });
         }
+
+        static T Child<T>(Component root, string path) where T : Component
+        {
+            return root.transform.Find(path).GetComponent<T>();
+        }
+
+        [Fact]
+        public void CardSampleShowsTheFiveImagesOfTheTypedCardId()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game("CardSample"))
+                {
+                    game.WaitFor(() => Game.Find<CardSampleController>() != null && Child<AsyncTextureLoader>(Game.Find<CardSampleController>(), "_squareCardImage").RequestedAsset != null);
+                    var sample = Game.Find<CardSampleController>();
+                    Child<InputField>(sample, "_cardId").text = "1";
+                    sample.DefaultNormalButton();
+                    var loaders = new[] { "_fullCardImage", "_halfCardImage", "_noFrameCardImage", "_rectCardImage", "_squareCardImage" }
+                        .Select(name => Child<AsyncTextureLoader>(sample, name)).ToList();
+                    game.WaitFor(() => loaders.All(l => l.ImageAsset != null && l.GetComponent<RawImage>().texture != null));
+                    Assert.All(loaders, l => Assert.Contains("/default/normal/1.", l.ImageAsset.AssetCode));
+                }
+            });
+        }
+
+        [Fact]
+        public void CharacterImageSampleBrowsesCharactersDressesAndExpressions()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game("CharacterImageSample"))
+                {
+                    game.WaitFor(() => Game.Find<CharacterImageSampleController>() != null && Child<Dropdown>(Game.Find<CharacterImageSampleController>(), "_characterDropdown").options.Count > 0);
+                    var sample = Game.Find<CharacterImageSampleController>();
+                    var characters = Child<Dropdown>(sample, "_characterDropdown");
+                    var dresses = Child<Dropdown>(sample, "_dressAndPoseDropdown");
+                    var expression = Child<Image>(sample, "_expressionImage");
+                    Assert.Equal(new[] { "1", "2" }, characters.options.Select(o => o.text));
+                    Assert.Equal(new[] { "default/1", "default/2" }, dresses.options.Select(o => o.text));
+                    Assert.Equal(new[] { "smile", "angry" }, Child<Dropdown>(sample, "_expressionDropdown").options.Select(o => o.text));
+                    game.WaitFor(() => Child<RawImage>(sample, "_baseImage").texture != null && expression.sprite != null);
+
+                    sample.OnClickedRightButton();
+                    characters.value = 1;
+                    sample.OnValueChangedDropdownCharacter();
+                    Assert.Equal(new[] { "school/1" }, dresses.options.Select(o => o.text));
+                    game.WaitFor(() => expression.gameObject.activeSelf && sample.gameObject.activeSelf);
+                }
+            });
+        }
+
+        [Fact]
+        public void BackgroundImageSampleStepsThroughTheStoryBackgrounds()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game("BackgroundImageSample"))
+                {
+                    game.WaitFor(() => Game.Find<BackgroundImageSampleController>() != null && Game.Text(Game.Find<BackgroundImageSampleController>(), "_assetName") != "");
+                    var sample = Game.Find<BackgroundImageSampleController>();
+                    var list = Child<ScrollRect>(sample, "_scrollViewScrollRect").content.GetComponentsInChildren<Button>();
+                    Assert.Equal(new[] { "classroom_1.png", "rooftop_2.png", "street_3.png" }, list.Select(Label));
+                    game.WaitFor(() => Child<RawImage>(sample, "_image").texture != null);
+
+                    sample.OnClickedLeftButton();
+                    Assert.Equal("image/story/background/street_3.png.unity3d", Game.Text(sample, "_assetName"));
+                    list[1].onClick.Invoke();
+                    Assert.Equal("image/story/background/rooftop_2.png.unity3d", Game.Text(sample, "_assetName"));
+                }
+            });
+        }
     }
 }
