@@ -138,5 +138,48 @@ namespace Lorderix.Tests
                 }
             });
         }
+
+        /// <summary>Taps the animation screen of type T until it has ended and a new one has started, twice.</summary>
+        static void PlaysToTheEndAndAgain<T>(Game game, Action<T> tap) where T : MonoBehaviour
+        {
+            game.WaitFor(() => Game.Find<T>() != null);
+            for (int run = 0; run < 2; run++)
+            {
+                var playing = Game.Find<T>();
+                game.WaitFor(() =>
+                {
+                    var current = Game.Find<T>();
+                    if (ReferenceEquals(current, playing))
+                    {
+                        tap(current);
+                    }
+                    return current != null && !ReferenceEquals(current, playing);
+                }, 120);
+            }
+        }
+
+        [Fact]
+        public void MissionAnimationSamplePlaysToTheEndAndAgain()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game("MissionAnimationSample"))
+                {
+                    PlaysToTheEndAndAgain<MissionAnimationSubController>(game, animation => animation.OnClickedScreen());
+                }
+            });
+        }
+
+        [Fact]
+        public void QuestRiskyEventAnimationSamplePlaysToTheEndAndAgain()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game("QuestRiskyEventAnimationSample"))
+                {
+                    PlaysToTheEndAndAgain<QuestRiskyEventAnimationController>(game, animation => animation.OnClickedScreen());
+                }
+            });
+        }
     }
 }
