@@ -11,20 +11,35 @@ namespace Lorderix.Tests
     /// <summary>The developer sample screens, each opened by naming its scene as the player does.</summary>
     public class SamplesTests
     {
-        /// <summary>Runs the action, then frames until the program has logged the line (the engine stand-in prints Debug.Log).</summary>
+        /// <summary>What the program prints while it is open (the engine stand-in prints Debug.Log as "[Log] ...").</summary>
+        sealed class ConsoleLog : IDisposable
+        {
+            readonly TextWriter _console = Console.Out;
+            readonly StringWriter _log = new StringWriter();
+
+            public ConsoleLog()
+            {
+                Console.SetOut(TextWriter.Synchronized(_log));
+            }
+
+            public int Count(string line)
+            {
+                return _log.ToString().Split('\n').Count(l => l.TrimEnd('\r') == "[Log] " + line);
+            }
+
+            public void Dispose()
+            {
+                Console.SetOut(_console);
+            }
+        }
+
+        /// <summary>Runs the action, then frames until the program has logged the line once more.</summary>
         static void Logs(Game game, string line, Action action)
         {
-            var console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(TextWriter.Synchronized(log));
-            try
+            using (var log = new ConsoleLog())
             {
                 action();
-                game.WaitFor(() => log.ToString().Split('\n').Any(l => l.TrimEnd('\r') == "[Log] " + line), 30);
-            }
-            finally
-            {
-                Console.SetOut(console);
+                game.WaitFor(() => log.Count(line) > 0, 30);
             }
         }
 
@@ -178,6 +193,54 @@ namespace Lorderix.Tests
                 using (var game = new Game("QuestRiskyEventAnimationSample"))
                 {
                     PlaysToTheEndAndAgain<QuestRiskyEventAnimationController>(game, animation => animation.OnClickedScreen());
+                }
+            });
+        }
+
+        [Fact]
+        public void MovieSampleDownloadsTheServedVideoOnceAndPlaysIt()
+        {
+            Isolated.Run(() =>
+            {
+                using (var log = new ConsoleLog())
+                using (var game = new Game("MovieSample"))
+                {
+                    var url = game.Server.BaseUrl + "unity_asset/get_video_asset";
+                    game.WaitFor(() => log.Count("REST succeeded (" + url + ")") == 1);
+                    var sample = Game.Find<MovieSampleController>();
+                    var path = CacheFileManager.GetPath("op.mp4");
+                    var played = "Handheld.PlayFullScreenMovie: " + path + " (CancelOnInput)";
+                    sample.OnClickedPlayButton();
+                    game.WaitFor(() => log.Count(played) == 1);
+                    Assert.True(SingletonInstance<CacheFileManager>.SharedInstance.IsVersionCached("op.mp4", 1));
+                    Assert.Equal("ftyp", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(path), 4, 4));
+
+                    sample.OnClickedPlayButton();
+                    Assert.Equal(2, log.Count(played));
+                }
+            });
+        }
+
+        [Fact]
+        public void SocialSampleSignsInAndReportsToTheLeaderboardAndAchievements()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game("SocialSample"))
+                {
+                    game.WaitFor(() => Game.Find<SocialSampleController>() != null);
+                    var sample = Game.Find<SocialSampleController>();
+                    var platform = GooglePlayGames.PlayGamesPlatform.Instance;
+                    sample.OnClickedReportLeaderboard();
+                    Assert.Empty(platform.Scores);
+
+                    Logs(game, "authenticate : True", sample.OnClickedSocial);
+                    sample.OnClickedReportLeaderboard();
+                    sample.OnClickedReportAchievement();
+                    Assert.Equal(100L, platform.Scores["testscore"]);
+                    Assert.Equal(100d, platform.Achievements["testachievement"]);
+                    Logs(game, "show leaderboard : True", sample.OnClickedOpenLeaderboard);
+                    Logs(game, "show achievement : True", sample.OnClickedOpenAchievement);
                 }
             });
         }

@@ -1,6 +1,8 @@
-// Stand-in for Google Play Games (GooglePlayGames, .BasicApi, .BasicApi.SavedGame): a local player and saved games kept in memory.
+// Stand-in for Google Play Games (GooglePlayGames, .BasicApi, .BasicApi.SavedGame): a local player, saved games, the
+// reported scores and achievement progress kept in memory; the platform's own screens are logged (Debug.Log).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GooglePlayGames.BasicApi.SavedGame;
 
 namespace GooglePlayGames
@@ -28,6 +30,11 @@ namespace GooglePlayGames
 
         public ISavedGameClient SavedGame { get; }
 
+        /// <summary>The score last reported per leaderboard id, while signed in.</summary>
+        public Dictionary<string, long> Scores { get; } = new Dictionary<string, long>();
+        /// <summary>The progress last reported per achievement id, while signed in.</summary>
+        public Dictionary<string, double> Achievements { get; } = new Dictionary<string, double>();
+
         PlayGamesPlatform()
         {
             SavedGame = new MemorySavedGameClient(this);
@@ -49,14 +56,21 @@ namespace GooglePlayGames
 
         public void ShowLeaderboardUI()
         {
+            UnityEngine.Debug.Log("PlayGamesPlatform.ShowLeaderboardUI: " + string.Join(", ", Scores.Select(s => s.Key + "=" + s.Value)));
         }
 
         public void ShowAchievementsUI()
         {
+            UnityEngine.Debug.Log("PlayGamesPlatform.ShowAchievementsUI: " + string.Join(", ", Achievements.Select(a => a.Key + "=" + a.Value)));
         }
 
         public void ReportScore(long score, string leaderboardId, Action<bool> callback)
         {
+            if (IsAuthenticated())
+            {
+                Scores[leaderboardId] = score;
+                UnityEngine.Debug.Log("PlayGamesPlatform.ReportScore: " + leaderboardId + "=" + score);
+            }
             if (callback != null)
             {
                 callback(IsAuthenticated());
@@ -65,6 +79,11 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementId, double progress, Action<bool> callback)
         {
+            if (IsAuthenticated())
+            {
+                Achievements[achievementId] = progress;
+                UnityEngine.Debug.Log("PlayGamesPlatform.ReportProgress: " + achievementId + "=" + progress);
+            }
             if (callback != null)
             {
                 callback(IsAuthenticated());
