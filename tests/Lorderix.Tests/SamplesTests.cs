@@ -65,7 +65,8 @@ namespace Lorderix.Tests
                     Assert.Equal(new[] { "1/default", "2/default" }, Buttons(sample, "_characterWindow").Select(Label));
                     Assert.Equal(new[] { "smile", "angry" }, Buttons(sample, "_expressionWindow").Select(Label));
 
-                    Logs(game, "idle_00", () => Buttons(sample, "_motionWindow").Single(b => Label(b) == "idle_00").onClick.Invoke());
+                    Assert.Equal(new[] { "idle", "idle_00" }, Buttons(sample, "_motionWindow").Select(Label));
+                    Logs(game, "idle_00", () => Buttons(sample, "_motionWindow")[1].onClick.Invoke());
                     Logs(game, "angry", () => Buttons(sample, "_expressionWindow")[1].onClick.Invoke());
 
                     sample.OnClickedVoiceButton();
