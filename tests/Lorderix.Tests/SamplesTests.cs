@@ -53,6 +53,11 @@ namespace Lorderix.Tests
             return button.GetComponentInChildren<Text>().text;
         }
 
+        static T Child<T>(Component root, string path) where T : Component
+        {
+            return root.transform.Find(path).GetComponent<T>();
+        }
+
         [Fact]
         public void Live2dSamplePlaysMotionsExpressionsAndVoiceAndGoesHome()
         {
@@ -82,11 +87,6 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Game.Find<Mypages.MypageView>() != null);
                 }
             });
-        }
-
-        static T Child<T>(Component root, string path) where T : Component
-        {
-            return root.transform.Find(path).GetComponent<T>();
         }
 
         [Fact]
