@@ -1,7 +1,7 @@
 // The host's part: what the saved scenes held beyond their fields' types (the engine stand-in fills the rest):
 // views saved hidden that the code shows itself, one object that several components use, badges in a child of
 // their own, a view built beside the view that hides itself for it, slot counts other than five, and the prefab
-// contents that the code needs but never asks for by type (the header's menu).
+// contents that the code needs but never asks for by type (the header's menu, the Live2D sample's list button).
 using Lorderix;
 using UnityEngine;
 
@@ -39,6 +39,13 @@ namespace Player
                 SceneLayout.Prefab("Items", typeof(Lorderix.CommonHeaders.Menu)),
                 SceneLayout.Prefab("Home", typeof(Lorderix.CommonHeaders.HomeButton)),
                 SceneLayout.Prefab("Close", typeof(Lorderix.CommonHeaders.CloseButton))
+            });
+            // The Live2D sample's list button: a Button whose first child is its label.
+            SceneLayout.Holds(typeof(Live2dSampleController), "_motionButtonPrefab", () =>
+            {
+                var button = SceneLayout.Prefab("ListButton", typeof(UnityEngine.UI.Button));
+                SceneLayout.Prefab("Text", typeof(UnityEngine.UI.Text)).transform.SetParent(button.transform, false);
+                return button;
             });
         }
     }

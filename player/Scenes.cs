@@ -1,10 +1,8 @@
 // The host's part: what the engine's build settings held, one scene per scene controller, plus "System".
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 namespace Player
 {
@@ -51,21 +49,7 @@ namespace Player
         static void AddRoot(Type controllerType)
         {
             var root = EngineHost.CreatePlaceholder(controllerType.Name);
-            var controller = root.AddComponent(controllerType);
-            EngineHost.FillSerializedFields(controller);
-            AddPrefabContents(controller);
-        }
-
-        /// <summary>What the prefabs held that the code reaches without naming a type (a child by index).</summary>
-        static void AddPrefabContents(Component controller)
-        {
-            if (controller is Lorderix.Live2dSampleController)
-            {
-                // The sample's button prefab: a Button whose first child is its label.
-                var button = (GameObject)controller.GetType().GetField("_motionButtonPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
-                button.AddComponent<Button>();
-                new GameObject("Text").AddComponent<Text>().transform.SetParent(button.transform, false);
-            }
+            EngineHost.FillSerializedFields(root.AddComponent(controllerType));
         }
     }
 }
