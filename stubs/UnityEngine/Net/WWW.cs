@@ -15,7 +15,10 @@ namespace UnityEngine
         private static readonly HttpClient _http = new HttpClient(new HttpClientHandler { UseProxy = false });
 
         private readonly CancellationTokenSource _cancel = new CancellationTokenSource();
-        private volatile bool _isDone;
+        private volatile bool _finished;
+        // Unity updates a WWW between frames, so it is never done in the frame that made it (code that
+        // checks isDone right after making one waits at least a frame, as on the device).
+        private readonly int _frame = Time.frameCount;
         private float _progress;
         private byte[] _bytes;
         private string _error;
@@ -50,13 +53,13 @@ namespace UnityEngine
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return _isDone; } }
-        public override bool keepWaiting { get { return !_isDone; } }
-        public float progress { get { return _isDone ? 1f : _progress; } }
-        public string error { get { return _isDone ? _error : null; } }
-        public byte[] bytes { get { return _isDone && _bytes != null ? _bytes : new byte[0]; } }
-        public string text { get { return _isDone && _bytes != null ? Encoding.UTF8.GetString(_bytes) : ""; } }
-        public Dictionary<string, string> responseHeaders { get { return _isDone ? _responseHeaders : new Dictionary<string, string>(); } }
+        public bool isDone { get { return _finished && Time.frameCount > _frame; } }
+        public override bool keepWaiting { get { return !isDone; } }
+        public float progress { get { return isDone ? 1f : _progress; } }
+        public string error { get { return isDone ? _error : null; } }
+        public byte[] bytes { get { return isDone && _bytes != null ? _bytes : new byte[0]; } }
+        public string text { get { return isDone && _bytes != null ? Encoding.UTF8.GetString(_bytes) : ""; } }
+        public Dictionary<string, string> responseHeaders { get { return isDone ? _responseHeaders : new Dictionary<string, string>(); } }
 
         public Texture2D texture { get { return Texture2D.FromBytes(bytes); } }
         public Texture2D textureNonReadable { get { return texture; } }
@@ -71,7 +74,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!_isDone || _error != null)
+                if (!isDone || _error != null)
                 {
                     return null;
                 }
@@ -117,7 +120,7 @@ namespace UnityEngine
             }
             finally
             {
-                _isDone = true;
+                _finished = true;
             }
         }
 
