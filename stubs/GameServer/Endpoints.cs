@@ -12,7 +12,7 @@ namespace GameServer
     {
         Dictionary<string, object> Answer(Request request)
         {
-            var reply = MaintenanceReply(request);
+            var reply = MaintenanceReply(request) ?? ClientUpdateReply(request);
             if (reply != null)
             {
                 return reply;
@@ -45,6 +45,7 @@ namespace GameServer
             reply["user"] = State.User;
             reply["user_credit"] = State.Int(State.Player["credit"]);
             reply["user_max_st"] = State.Int(State.Player["max_st"]);
+            reply["min_asset_bundle_version"] = MinAssetBundleVersionFor(request);
             return reply;
         }
 
@@ -80,7 +81,7 @@ namespace GameServer
             var reply = new Dictionary<string, object>((Dictionary<string, object>)State.Settings["initial_settings"]);
             reply["unique_key"] = State.UniqueKeyOf(request.ClientId);
             reply["asset_bundle_base_url"] = AssetBaseUrl;
-            reply["asset_bundle_version"] = _assets.Version;
+            reply["asset_bundle_version"] = AssetBundleVersionFor(request.ClientId);
             reply["web_resource_base_url"] = WebBaseUrl;
             reply["web_voice_resource_base_url"] = WebBaseUrl;
             State.User["logged_at"] = State.Now();
@@ -170,7 +171,7 @@ namespace GameServer
                 { "user_required_exp_to_next_level", nextLevel == null ? 0 : Math.Max(0, State.Int(nextLevel["total_exp"]) - exp) },
                 { "impression_pt", State.Int(State.Player["impression_pt"]) },
                 { "live2d_position_y", State.Settings["live2d_position_y"] },
-                { "has_active_raid_mission", false },
+                { "has_active_raid_mission", HasActiveRaidMission() },
                 { "event_joinable", State.MasterRows("events").Any(e => Active(e, now)) },
                 { "remaining_second_to_greetable", (int)Math.Max(0, Math.Ceiling((greetable - now).TotalSeconds)) },
             };
