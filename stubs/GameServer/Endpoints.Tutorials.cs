@@ -50,7 +50,7 @@ namespace GameServer
         {
             var st = QuestPoints("st");
             var stage = new Dictionary<string, object> { { "stage_id", Tutorial["quest_stage_id"] }, { "deck_id", State.User["favorite_deck_id"] } };
-            var reply = CreateQuestSession(new Request("quests/create_session", request.Method, stage, request.ClientId, request.Ck));
+            var reply = CreateQuestSession(new Request("quests/create_session", request.Method, stage, request.ClientId, request.Ck, request.Version));
             SetQuestPoints("st", st);
             return reply;
         }
@@ -121,7 +121,7 @@ namespace GameServer
         Dictionary<string, object> TutorialMyPage(Request request)
         {
             var parameters = request.Params.Where(p => p.Key != "check_login_bonus").ToDictionary(p => p.Key, p => p.Value);
-            var reply = MyPage(new Request(request.Path, request.Method, parameters, request.ClientId, request.Ck));
+            var reply = MyPage(new Request(request.Path, request.Method, parameters, request.ClientId, request.Ck, request.Version));
             if (!reply.ContainsKey("app_status_code"))
             {
                 // the favourite's words before and after the player first touches her (the nickname comes between)
