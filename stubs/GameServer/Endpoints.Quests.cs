@@ -257,7 +257,8 @@ namespace GameServer
             {
                 session["phase"] = "select_location";
             }
-            return QuestSessionReply(stage, true, phase == "lost" ? QuestLostStructures(stage) : QuestNextStructures(stage));
+            return QuestSessionReply(stage, true, phase == "lost" ? QuestLostStructures(stage)
+                : phase == "location_event" ? QuestPendingEventStructures() : QuestNextStructures(stage));
         }
 
         [Route("quests/retire_session")]
@@ -294,6 +295,10 @@ namespace GameServer
             if (request.Params.ContainsKey("quest_parameters[retry]"))
             {
                 return phase == "lost" ? QuestAnswerLost(stage, request) : Error("再挑戦はできません");
+            }
+            if (phase == "location_event")
+            {
+                return QuestAnswerLocationEvent(stage, request);
             }
             if (phase == "after_location")
             {
@@ -386,7 +391,14 @@ namespace GameServer
             var met = ((Dictionary<string, object>)session["character_location_map"]).Where(p => State.Int(p.Value) == locationId).Select(p => p.Key).ToList();
             var structures = new List<object>();
             string message;
-            if (met.Count == 0)
+            var locationEvent = QuestLocationEvent(stage, locationId);
+            if (locationEvent != null)
+            {
+                // the location's own event takes the turn (Endpoints.QuestEvents.cs)
+                message = ((string)rules["visit_message"]).Replace("{location}", (string)location["name"]);
+                structures.Add(QuestStructure("AfterSelectLocation", "message", message, "location_id", locationId));
+            }
+            else if (met.Count == 0)
             {
                 session["stamina"] = Math.Min(State.Int(rules["max_stamina"]), State.Int(session["stamina"]) + State.Int(rules["rest_stamina"]));
                 message = ((string)rules["empty_location_message"]).Replace("{location}", (string)location["name"]);
@@ -410,6 +422,10 @@ namespace GameServer
             session["updated_at"] = State.Now();
             session["phase"] = "after_location";
             QuestPlaceCharacters(stage);
+            if (locationEvent != null)
+            {
+                structures.AddRange(QuestLocationEventStructures(locationEvent));
+            }
             return QuestSessionReply(stage, false, structures);
         }
 
@@ -590,7 +606,9 @@ namespace GameServer
                 return (object)new Dictionary<string, object>
                 {
                     { "user_character", userCharacter }, { "character", FindById(State.MasterRows("characters"), "id", int.Parse(p.Key)) },
-                    { "previous_love_level", State.Int(userCharacter["love_level_upped_count"]) }, { "previous_total_love_pt", before },
+                    // the client's love level is the count of level-ups plus one; the map gives each level's first point total
+                    { "previous_love_level", State.Int(userCharacter["love_level_upped_count"]) + 1 }, { "previous_total_love_pt", before },
+                    { "love_level_pt_map", LoveLevels().ToDictionary(l => l["level"].ToString(), l => l["total_love_pt"]) },
                     { "view_contents", new List<object>() },
                 };
             }).ToList();
@@ -641,7 +659,8 @@ namespace GameServer
                     QuestReceive(content);
                 }
             }
-            var drops = State.Rows(stage, "drop_content_maps");
+            // the stage's drops and the items picked up during the quest
+            var drops = State.Rows(stage, "drop_content_maps").Concat(((List<object>)session["item_ids"]).Select(id => QuestMap("type", "item", "id", id, "amount", 1))).ToList();
             foreach (var drop in drops)
             {
                 QuestReceive(drop);
@@ -700,7 +719,7 @@ namespace GameServer
             structure["view_session_status"] = new Dictionary<string, object>
             {
                 { "luck", session["luck"] }, { "tension", session["tension"] }, { "stamina", session["stamina"] },
-                { "item_ids", session["item_ids"] }, { "item_image_assets", new List<object>() },
+                { "item_ids", session["item_ids"] }, { "item_image_assets", ((List<object>)session["item_ids"]).Select(id => (object)QuestItemImageAsset(id)).ToList() },
             };
             return structure;
         }

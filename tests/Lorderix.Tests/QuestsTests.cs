@@ -173,7 +173,7 @@ namespace Lorderix.Tests
 
         // ---- the way there ----
 
-        static QuestIndexController QuestIndex(Game game)
+        internal static QuestIndexController QuestIndex(Game game)
         {
             game.Home();
             Game.Find<Mypages.MypageView>().OnClickedQuestButton();
@@ -182,7 +182,7 @@ namespace Lorderix.Tests
         }
 
         /// <summary>Quest list → first quest → first stage → deck → start; waits for the location choice.</summary>
-        static QuestController StartStage(Game game)
+        internal static QuestController StartStage(Game game)
         {
             var index = QuestIndex(game);
             Click(index, "_selectQuestView/_questListWindow/Viewport/Content/_itemPrefab(Clone)/_button");
@@ -194,7 +194,7 @@ namespace Lorderix.Tests
             return Game.Find<QuestController>();
         }
 
-        static void GoTo(Game game, QuestController quest, int button)
+        internal static void GoTo(Game game, QuestController quest, int button)
         {
             var turns = game.Server.Requests.Count(r => r.Path == "quests/update_session");
             Click(quest, "SelectLocationView/_locationButtons" + button);
@@ -204,7 +204,7 @@ namespace Lorderix.Tests
         }
 
         /// <summary>Both turns in the classroom (an event each), then the last mission's encounter; the deck is filled to its five slots.</summary>
-        static QuestController PlayToTheMission(Game game)
+        internal static QuestController PlayToTheMission(Game game)
         {
             FillDeck(game);
             var quest = StartStage(game);
@@ -220,7 +220,7 @@ namespace Lorderix.Tests
             return quest;
         }
 
-        static void WinTheMission(Game game)
+        internal static void WinTheMission(Game game)
         {
             PlayToTheMission(game);
             CloseEncounter(game);
@@ -231,7 +231,7 @@ namespace Lorderix.Tests
         }
 
         /// <summary>A quest deck has five cards: copies of a card join the player's first deck until it has five.</summary>
-        static void FillDeck(Game game)
+        internal static void FillDeck(Game game)
         {
             var state = game.Server.State;
             var cards = (List<object>)state.Master["cards"];
@@ -246,7 +246,7 @@ namespace Lorderix.Tests
         }
 
         /// <summary>The encounter plays its intro, then waits in its loop for a tap on the screen.</summary>
-        static void CloseEncounter(Game game)
+        internal static void CloseEncounter(Game game)
         {
             game.WaitFor(() =>
             {
@@ -260,7 +260,7 @@ namespace Lorderix.Tests
         }
 
         /// <summary>Taps the battle's skip button once a second until the battle is over.</summary>
-        static void SkipBattle(Game game)
+        internal static void SkipBattle(Game game)
         {
             var next = Time.realtimeSinceStartup + 1f;
             game.WaitFor(() =>
@@ -276,36 +276,36 @@ namespace Lorderix.Tests
         }
 
         /// <summary>A view the controller holds (the result views are moved into its animation when shown).</summary>
-        static T Field<T>(Component owner, string name)
+        internal static T Field<T>(Component owner, string name)
         {
             return (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
         }
 
-        static bool Shown<T>() where T : MonoBehaviour
+        internal static bool Shown<T>() where T : MonoBehaviour
         {
             var view = Game.Find<T>();
             return view != null && view.isActiveAndEnabled;
         }
 
         /// <summary>The talk window's whole text (the window types it out letter by letter).</summary>
-        static string Talk(Component root, string path)
+        internal static string Talk(Component root, string path)
         {
             root.transform.Find(path).GetComponent<TalkWindow>().Finish();
             return Game.Text(root, path + "/_viewText");
         }
 
-        static Dictionary<string, object> Session(Game game)
+        internal static Dictionary<string, object> Session(Game game)
         {
             return (Dictionary<string, object>)game.Server.State.Player["user_quest_session"];
         }
 
-        static void Click(Component root, string path)
+        internal static void Click(Component root, string path)
         {
             root.transform.Find(path).GetComponent<Button>().onClick.Invoke();
         }
 
         /// <summary>Taps the button twice a second (as a player taps through texts) until the condition holds.</summary>
-        static void TapUntil(Game game, Component root, string path, Func<bool> done)
+        internal static void TapUntil(Game game, Component root, string path, Func<bool> done)
         {
             var next = Time.realtimeSinceStartup + 0.5f;
             game.WaitFor(() =>

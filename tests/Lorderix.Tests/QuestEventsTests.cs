@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Lorderix.Quests;
+using Lorderix.QuestResults;
+using UnityEngine;
+using Xunit;
+using static Lorderix.Tests.QuestsTests;
+
+namespace Lorderix.Tests
+{
+    /// <summary>Quest play's location events other than meeting characters (stage 1: the grounds and the corridor hold them).</summary>
+    public class QuestEventsTests
+    {
+        const string Event = "CharacterEventView/_talkWindow";
+
+        [Fact]
+        public void ASelectActionLocationListsTheActionsAndTheChosenOneChangesTheSession()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var quest = StartStage(game);
+                    var actions = OpenActions(game, quest);
+                    Assert.Equal("グラウンドで何をしよう？", Talk(quest, "SelectActionView/_talkText"));
+                    Assert.Equal(new[] { "落とし物を探す", "ひと休みする", "走り込む" }, Enumerable.Range(0, 3).Select(i => Game.Text(actions, "_selectionWindowViews" + i + "/_text")));
+
+                    Click(actions, "_selectionWindowViews1");
+                    TalkUntil(game, quest, "木陰でひと休みした。");
+                    Assert.Equal("2", LastUpdate(game)["quest_parameters[action_id]"]);
+                    Assert.Equal(70, Convert.ToInt32(Session(game)["stamina"]));
+                    TalkUntil(game, quest, "ガッツが20アップ！");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>());
+                }
+            });
+        }
+
+        [Fact]
+        public void ARiskyEventTakenWithTheTensionOfAMeetingSucceeds()
+        {
+            Isolated.Run(() => TakeTheRisk(true, "無事に運びきって、お礼を言われた！"));
+        }
+
+        [Fact]
+        public void ARiskyEventTakenStraightAwayFails()
+        {
+            Isolated.Run(() => TakeTheRisk(false, "荷物をばらまいてしまった…。"));
+        }
+
+        /// <summary>Taking the risk in the corridor: with the tension of a meeting first it pays off, straight away it fails.</summary>
+        static void TakeTheRisk(bool meetFirst, string told)
+        {
+                using (var game = new Game())
+                {
+                    var quest = StartStage(game);
+                    if (meetFirst)
+                    {
+                        GoTo(game, quest, 1);
+                        Click(quest, "SelectLocationView");
+                        game.WaitFor(() => Shown<CharacterEventView>());
+                        TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>());
+                    }
+                    GoTo(game, quest, 2);
+                    Click(quest, "SelectLocationView");
+                    TalkUntil(game, quest, "手を貸す？");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectionWindows0/_text") != "");
+                    Assert.Equal("手を貸す", Game.Text(quest, "CharacterEventView/_selectionWindows0/_text"));
+                    Click(quest, "CharacterEventView/_selectionWindows0");
+
+                    game.WaitFor(() => Game.Find<QuestRiskyEventAnimationController>() != null);
+                    game.WaitFor(() =>
+                    {
+                        var animation = Game.Find<QuestRiskyEventAnimationController>();
+                        if (animation != null)
+                        {
+                            animation.OnClickedScreen();
+                        }
+                        return animation == null;
+                    });
+                    TalkUntil(game, quest, told);
+                    var session = Session(game);
+                    Assert.Equal(meetFirst ? 55 : 20, Convert.ToInt32(session["tension"]));
+                    Assert.Equal(meetFirst ? 10 : 0, Convert.ToInt32(session["luck"]));
+                    Assert.Equal(meetFirst ? 50 : 30, Convert.ToInt32(session["stamina"]));
+                }
+        }
+
+        [Fact]
+        public void AnItemPickedUpMidQuestIsShownAndGivenWithTheDropsAtTheClear()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    FillDeck(game);
+                    var quest = StartStage(game);
+                    Click(OpenActions(game, quest), "_selectionWindowViews0");
+                    TalkUntil(game, quest, "ベンチの下で何か見つけた！");
+                    Assert.Equal(new object[] { 5 }, (List<object>)Session(game)["item_ids"]);
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>());
+
+                    GoTo(game, quest, 1);
+                    Click(quest, "SelectLocationView");
+                    game.WaitFor(() => Shown<CharacterEventView>());
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Find<MissionEncounterAnimationController>() != null);
+                    CloseEncounter(game);
+                    Game.Find<BeforeMissionView>().OnClickedExecuteButton();
+                    game.WaitFor(() => Game.Find<MissionAnimationSubController>() != null);
+                    SkipBattle(game);
+                    game.WaitFor(() => Game.Find<QuestResultController>() != null);
+
+                    var items = ResultItems(game);
+                    Assert.Contains("リトライチケット", items);
+                    Assert.Contains("BPキャンディ", items);
+                    Assert.Equal(2, Convert.ToInt32(game.Server.State.PlayerRows("user_items").First(i => Convert.ToInt32(i["item_id"]) == 5)["amount"]));
+                }
+            });
+        }
+
+        [Fact]
+        public void ASimpleAnimationEventPlaysClosesAndTheQuestGoesOn()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var quest = StartStage(game);
+                    // the corridor's first event is the risky one: passed up, the second visit plays the animation
+                    GoTo(game, quest, 2);
+                    Click(quest, "SelectLocationView");
+                    TalkUntil(game, quest, "手を貸す？");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectionWindows1/_text") != "");
+                    Click(quest, "CharacterEventView/_selectionWindows1");
+                    TalkUntil(game, quest, "今日はやめておいた。");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>());
+
+                    GoTo(game, quest, 2);
+                    Click(quest, "SelectLocationView");
+                    game.WaitFor(() => Game.Find<SimpleAnimationController>() != null);
+                    game.WaitFor(() => Game.Find<SimpleAnimationController>() == null);
+                    TalkUntil(game, quest, "チャンスタイム！テンションが上がった！");
+                    Assert.Equal(30, Convert.ToInt32(Session(game)["tension"]));
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Find<MissionEncounterAnimationController>() != null);
+                }
+            });
+        }
+
+        [Fact]
+        public void AScriptEventSendsTheChoiceThenTheTouchAndTellsWhatEachGave()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var quest = StartStage(game);
+                    Click(OpenActions(game, quest), "_selectionWindowViews2");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>());
+
+                    // the grounds' second event: a script with a choice, then a touch
+                    GoTo(game, quest, 0);
+                    Click(quest, "SelectLocationView");
+                    TalkUntil(game, quest, "ねえ、ちょっと相談があるんだけど…聞いてくれる？");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectionWindows0/_text") != "");
+                    Assert.Equal("もちろん！", Game.Text(quest, "CharacterEventView/_selectionWindows0/_text"));
+                    Click(quest, "CharacterEventView/_selectionWindows0");
+                    TalkUntil(game, quest, "ありがとう！じゃあ、手を出して？");
+                    Assert.Equal("1", LastUpdate(game)["quest_parameters[selection]"]);
+                    TalkUntil(game, quest, "星野 ミナの信頼度が10アップ！");
+                    TalkUntil(game, quest, "はい、タッチ！");
+
+                    // the touch: the marks of the parts appear on her, then a tap goes to the nearest one
+                    var updates = game.Server.Requests.Count(r => r.Path == "quests/update_session");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => !quest.transform.Find(Event).gameObject.activeInHierarchy);
+                    var marks = Game.Find<PointHitArea>();
+                    game.WaitFor(() => Field<object>(marks, "_groupImageMap") != null);
+                    Click(quest, "CharacterEventView/_screenClickTarget");
+                    game.WaitFor(() => game.Server.Requests.Count(r => r.Path == "quests/update_session") > updates);
+                    var part = (string)LastUpdate(game)["quest_parameters[touched_part]"];
+                    var reaction = (Dictionary<string, object>)((Dictionary<string, object>)game.Server.State.MasterRows("quest_touch_events").First()["reactions"])[part];
+                    TalkUntil(game, quest, (string)reaction["text"]);
+                    Assert.Equal(10 + Convert.ToInt32(reaction["score"]), Convert.ToInt32(((Dictionary<string, object>)Session(game)["character_score_map"])["1"]));
+                }
+            });
+        }
+
+        // ---- the way there ----
+
+        /// <summary>Turn 1 at the grounds: the actions offered there.</summary>
+        static SelectActionView OpenActions(Game game, QuestController quest)
+        {
+            GoTo(game, quest, 0);
+            Click(quest, "SelectLocationView");
+            game.WaitFor(() => Shown<SelectActionView>());
+            return Game.Find<SelectActionView>();
+        }
+
+        /// <summary>Taps the character event's screen until its talk window says the text.</summary>
+        static void TalkUntil(Game game, QuestController quest, string text)
+        {
+            game.WaitFor(() => Shown<CharacterEventView>());
+            TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => quest.transform.Find(Event).gameObject.activeInHierarchy && Talk(quest, Event) == text);
+        }
+
+        static Dictionary<string, object> LastUpdate(Game game)
+        {
+            return game.Server.Requests.Last(r => r.Path == "quests/update_session").Params;
+        }
+
+        /// <summary>Taps through the clear's first and second views (and the tasks) to the items view: the names listed.</summary>
+        internal static List<string> ResultItems(Game game)
+        {
+            var result = Game.Find<QuestResultController>();
+            var result1 = Field<QuestClearResult1View>(result, "_questClearResult1View");
+            game.WaitFor(() => result1.isActiveAndEnabled);
+            TapUntil(game, result1, "_touchScreenButton", () => !result1.isActiveAndEnabled);
+            var result2 = Field<QuestClearResult2View>(result, "_questClearResult2View");
+            var tasks = Field<QuestTaskView>(result, "_questTaskView");
+            var items = Field<QuestResultItemView>(result, "_questResultItemView");
+            var next = Time.realtimeSinceStartup + 0.5f;
+            game.WaitFor(() =>
+            {
+                if (Time.realtimeSinceStartup >= next)
+                {
+                    next = Time.realtimeSinceStartup + 0.5f;
+                    Click(result2, "_touchScreenButton");
+                    Click(tasks, "_closeButton");
+                }
+                return UnityEngine.Object.FindObjectsOfType<ItemListItem>().Any(i => Game.Text(i, "_name") != "");
+            });
+            return UnityEngine.Object.FindObjectsOfType<ItemListItem>().Select(i => Game.Text(i, "_name")).Where(n => n != "").ToList();
+        }
+    }
+}
