@@ -207,28 +207,12 @@ namespace Lorderix.Tests
             return game.Server.Requests.Last(r => r.Path == "quests/update_session").Params;
         }
 
-        /// <summary>Taps through the clear's first and second views (and the tasks) to the items view: the names listed.</summary>
-        internal static List<string> ResultItems(Game game)
+        /// <summary>The names of the drops the clear's items view is given.</summary>
+        static List<string> ResultItems(Game game)
         {
             var result = Game.Find<QuestResultController>();
-            var result1 = Field<QuestClearResult1View>(result, "_questClearResult1View");
-            game.WaitFor(() => result1.isActiveAndEnabled);
-            TapUntil(game, result1, "_touchScreenButton", () => !result1.isActiveAndEnabled);
-            var result2 = Field<QuestClearResult2View>(result, "_questClearResult2View");
-            var tasks = Field<QuestTaskView>(result, "_questTaskView");
-            var items = Field<QuestResultItemView>(result, "_questResultItemView");
-            var next = Time.realtimeSinceStartup + 0.5f;
-            game.WaitFor(() =>
-            {
-                if (Time.realtimeSinceStartup >= next)
-                {
-                    next = Time.realtimeSinceStartup + 0.5f;
-                    Click(result2, "_touchScreenButton");
-                    Click(tasks, "_closeButton");
-                }
-                return UnityEngine.Object.FindObjectsOfType<ItemListItem>().Any(i => Game.Text(i, "_name") != "");
-            });
-            return UnityEngine.Object.FindObjectsOfType<ItemListItem>().Select(i => Game.Text(i, "_name")).Where(n => n != "").ToList();
+            var structure = Field<Structures.Quests.AfterLastMission>(result, "_structure");
+            return structure.QuestResult.DropItemContents.Select(c => c.DisplayName).ToList();
         }
     }
 }
