@@ -184,6 +184,34 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void ALostMissionIsRetriedWithARetryItemThenWithNoneHeldOnlyCreditIsOffered()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var state = game.Server.State;
+                    state.MasterRows("quest_missions").First()["hp"] = 100000;
+                    PlayToTheMission(game);
+                    var rows = LoseAndRetry(game);
+                    Assert.Equal(new[] { "リトライチケット", "キミサキダイヤ" }, rows.Select(r => Game.Text(r, "_name")));
+                    rows[0].transform.Find("_useButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Game.Dialog().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Find<ItemUseController>() == null && Game.Find<QuestResultController>() == null);
+                    Assert.Equal(5, Convert.ToInt32(LastUpdate(game)["quest_parameters[item_id]"]));
+                    Assert.Equal(0, Convert.ToInt32(state.PlayerRows("user_items").First(i => Convert.ToInt32(i["item_id"]) == 5)["amount"]));
+                    Assert.Equal("mission", Session(game)["phase"]);
+
+                    // lost again with no retry item left: only the credit is offered
+                    game.WaitFor(() => Game.Find<MissionEncounterAnimationController>() != null);
+                    rows = LoseAndRetry(game);
+                    Assert.Equal(new[] { "キミサキダイヤ" }, rows.Select(r => Game.Text(r, "_name")));
+                }
+            });
+        }
+
         // ---- the way there ----
 
         /// <summary>Turn 1 at the grounds: the actions offered there.</summary>
@@ -193,6 +221,20 @@ namespace Lorderix.Tests
             Click(quest, "SelectLocationView");
             game.WaitFor(() => Shown<SelectActionView>());
             return Game.Find<SelectActionView>();
+        }
+
+        /// <summary>From the mission's encounter: the deck attacks, loses, and the player asks to retry; the rows offered.</summary>
+        static List<ItemUses.ItemUseListItem> LoseAndRetry(Game game)
+        {
+            CloseEncounter(game);
+            Game.Find<BeforeMissionView>().OnClickedExecuteButton();
+            game.WaitFor(() => Game.Find<MissionAnimationSubController>() != null);
+            SkipBattle(game);
+            game.WaitFor(() => Game.Find<QuestResultController>() != null);
+            var failed = Field<QuestFailedResult1View>(Game.Find<QuestResultController>(), "_questFailedResult1View");
+            TapUntil(game, failed, "_retryButton", () => Game.Find<ItemUseController>() != null);
+            game.WaitFor(() => UnityEngine.Object.FindObjectsOfType<ItemUses.ItemUseListItem>().Any(r => Game.Text(r, "_name") == "キミサキダイヤ"));
+            return UnityEngine.Object.FindObjectsOfType<ItemUses.ItemUseListItem>().Where(r => Game.Text(r, "_name") != "").ToList();
         }
 
         /// <summary>Taps the character event's screen until its talk window says the text.</summary>
