@@ -234,6 +234,13 @@ namespace GameServer
             return QuestLocationEventStructures(locationEvent);
         }
 
+        /// <summary>A main stage always; an event's stage (event_chapter_id = the event's story chapter) while that event runs.</summary>
+        bool QuestStageInSeason(Dictionary<string, object> stage)
+        {
+            var chapter = State.Int(stage["event_chapter_id"]);
+            return chapter == 0 || State.MasterRows("events").Any(e => State.Int(e["story_chapter_id"]) == chapter && Active(e, DateTime.Now));
+        }
+
         // ---- retry items ----
 
         /// <summary>The player's retry items (one retries once) and the credit offer.</summary>

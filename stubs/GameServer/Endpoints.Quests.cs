@@ -56,12 +56,12 @@ namespace GameServer
             return FindById(State.PlayerRows("user_cleared_quest_stages"), "quest_stage_id", stageId);
         }
 
-        /// <summary>A stage is open when it is the first of the chain or the stage before it has been cleared.</summary>
+        /// <summary>A stage is open when it is the first of the chain or the stage before it has been cleared (an event's stage only while its event runs).</summary>
         List<Dictionary<string, object>> QuestOpenStages()
         {
             var stages = State.MasterRows("quest_stages");
-            return stages.Where(s => FindById(stages, "id", State.Int(s["previous_stage_id"])) == null
-                || QuestClearedStage(State.Int(s["previous_stage_id"])) != null).ToList();
+            return stages.Where(s => QuestStageInSeason(s) && (FindById(stages, "id", State.Int(s["previous_stage_id"])) == null
+                || QuestClearedStage(State.Int(s["previous_stage_id"])) != null)).ToList();
         }
 
         List<Dictionary<string, object>> QuestStageTasks(int stageId)

@@ -212,6 +212,54 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void TheEventTopsQuestButtonListsTheEventsStagesAndOneIsPlayed()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    game.Home();
+                    var banners = Game.Find<Mypages.MypageView>().transform.Find("_bannerList/_scrollRect").GetComponent<UnityEngine.UI.ScrollRect>().content;
+                    banners.GetChild(0).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    game.WaitFor(() => Game.Find<EventTopController>() != null && Game.Find<MypageController>() == null);
+                    Game.Find<EventTops.EventTopView>().OnClickedQuestStartButton();
+                    var stages = EventStages(game);
+                    Assert.Equal(new[] { "E-1 選挙戦の始まり" }, stages.Select(i => Game.Text(i, "_title")));
+
+                    Game.Find<QuestIndices.SelectEventStageView>().OnClickedSubmitButton();
+                    var index = Game.Find<QuestIndexController>();
+                    game.WaitFor(() => Shown<QuestIndices.SelectDeckView>());
+                    Assert.Equal(4, Convert.ToInt32(game.Server.Requests.Last(r => r.Path == "quests/get_select_deck").Params["stage_id"]));
+                    Game.Find<QuestIndices.SelectDeckView>().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Find<QuestController>() != null && Shown<SelectLocationView>());
+                    Assert.Equal(4, Convert.ToInt32(Session(game)["stage_id"]));
+                }
+            });
+        }
+
+        [Fact]
+        public void TheQuestIndexsEventButtonListsTheEventsStagesOnlyWhileTheEventRuns()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var index = QuestIndex(game);
+                    Click(index, "_selectQuestView/_eventQuestButton");
+                    Assert.Equal(new[] { "E-1 選挙戦の始まり" }, EventStages(game).Select(i => Game.Text(i, "_title")));
+
+                    // once the event is over the quest list has no event quest
+                    game.Server.State.MasterRows("events").First()["ended_at"] = "2025-01-02 00:00:00";
+                    AppApplication.SwitchController<MypageController>();
+                    game.WaitFor(() => Game.Find<QuestIndexController>() == null && Game.Find<Mypages.MypageView>() != null);
+                    Game.Find<Mypages.MypageView>().OnClickedQuestButton();
+                    game.WaitFor(() => Game.Find<QuestIndexController>() != null && Game.Find<QuestIndices.SelectQuestView>() != null && Game.Find<QuestIndices.SelectQuestView>().Initialized);
+                    Assert.False(Game.Find<QuestIndexController>().transform.Find("_selectQuestView/_eventQuestObject").gameObject.activeSelf);
+                }
+            });
+        }
+
         // ---- the way there ----
 
         /// <summary>Turn 1 at the grounds: the actions offered there.</summary>
@@ -235,6 +283,13 @@ namespace Lorderix.Tests
             TapUntil(game, failed, "_retryButton", () => Game.Find<ItemUseController>() != null);
             game.WaitFor(() => UnityEngine.Object.FindObjectsOfType<ItemUses.ItemUseListItem>().Any(r => Game.Text(r, "_name") == "キミサキダイヤ"));
             return UnityEngine.Object.FindObjectsOfType<ItemUses.ItemUseListItem>().Where(r => Game.Text(r, "_name") != "").ToList();
+        }
+
+        /// <summary>The event quest's stage list, as its rows show their titles.</summary>
+        static List<QuestIndices.SelectStageViewItem> EventStages(Game game)
+        {
+            game.WaitFor(() => Game.Find<QuestIndices.SelectEventStageView>() != null && Game.Find<QuestIndices.SelectEventStageView>().Initialized);
+            return UnityEngine.Object.FindObjectsOfType<QuestIndices.SelectStageViewItem>().Where(i => Game.Text(i, "_title") != "").ToList();
         }
 
         /// <summary>Taps the character event's screen until its talk window says the text.</summary>
