@@ -260,6 +260,63 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void ClearingStage7UnlocksTheReviewPromptAtHomeAndYesOpensTheStoreOnce()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var state = game.Server.State;
+                    foreach (var stage in new[] { 1, 2, 3 })
+                    {
+                        ((List<object>)state.Player["user_cleared_quest_stages"]).Add(new Dictionary<string, object>
+                        {
+                            { "user_id", state.User["id"] }, { "quest_stage_id", stage }, { "completed_task_ids", new List<object>() },
+                            { "defeated_mission_ids", new List<object>() }, { "created_at", "2026-01-01 00:00:00" }, { "updated_at", "2026-01-01 00:00:00" },
+                        });
+                    }
+                    state.User["st"] = 100;
+                    FillDeck(game);
+                    var index = QuestIndex(game);
+                    var quest3 = UnityEngine.Object.FindObjectsOfType<QuestIndices.QuestListWindowItem>().Single(i => i.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text.Contains("生徒会の試練")));
+                    Click(quest3, "_button");
+                    game.WaitFor(() => Game.Find<QuestIndices.SelectStageView>() != null && Game.Find<QuestIndices.SelectStageView>().Initialized);
+                    Game.Find<QuestIndices.SelectStageView>().OnClickedSubmitButton();
+                    game.WaitFor(() => Shown<QuestIndices.SelectDeckView>());
+                    Assert.Equal(7, Convert.ToInt32(game.Server.Requests.Last(r => r.Path == "quests/get_select_deck").Params["stage_id"]));
+                    Game.Find<QuestIndices.SelectDeckView>().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Find<QuestController>() != null && Shown<SelectLocationView>());
+                    var quest = Game.Find<QuestController>();
+                    for (var turn = 0; turn < 2; turn++)
+                    {
+                        GoTo(game, quest, 1);
+                        Click(quest, "SelectLocationView");
+                        game.WaitFor(() => Shown<CharacterEventView>());
+                        TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>() || Game.Find<MissionEncounterAnimationController>() != null);
+                    }
+                    CloseEncounter(game);
+                    Game.Find<BeforeMissionView>().OnClickedExecuteButton();
+                    game.WaitFor(() => Game.Find<MissionAnimationSubController>() != null);
+                    SkipBattle(game);
+                    game.WaitFor(() => Game.Find<QuestResultController>() != null);
+                    TapThroughTheResult(game);
+
+                    Game.Find<QuestIndexController>().OnClickedBackButton();
+                    game.WaitFor(() => Game.Find<MypageController>() != null && Game.Find<MypageController>().transform.Find("_reviewView").gameObject.activeInHierarchy);
+                    var url = game.OpenedUrl(() => Game.Find<MypageController>().OnClickedReviewYesButton());
+                    Assert.StartsWith("https://play.google.com/store/apps/details?id=", url);
+                    Assert.False(Game.Find<MypageController>().transform.Find("_reviewView").gameObject.activeSelf);
+
+                    Game.Find<Mypages.MypageView>().OnClickedQuestButton();
+                    game.WaitFor(() => Game.Find<QuestIndexController>() != null && Game.Find<QuestIndices.SelectQuestView>() != null && Game.Find<QuestIndices.SelectQuestView>().Initialized);
+                    Game.Find<QuestIndexController>().OnClickedBackButton();
+                    game.WaitFor(() => Game.Find<MypageController>() != null && Game.Find<Mypages.MypageView>() != null && Game.Find<Mypages.MypageView>().isActiveAndEnabled);
+                    Assert.False(Game.Find<MypageController>().transform.Find("_reviewView").gameObject.activeSelf);
+                }
+            });
+        }
+
         // ---- the way there ----
 
         /// <summary>Turn 1 at the grounds: the actions offered there.</summary>
@@ -290,6 +347,38 @@ namespace Lorderix.Tests
         {
             game.WaitFor(() => Game.Find<QuestIndices.SelectEventStageView>() != null && Game.Find<QuestIndices.SelectEventStageView>().Initialized);
             return UnityEngine.Object.FindObjectsOfType<QuestIndices.SelectStageViewItem>().Where(i => Game.Text(i, "_title") != "").ToList();
+        }
+
+        /// <summary>Taps the clear's views, the front one each time (the one whose button listens), and closes what they open, until the quest index is back.</summary>
+        static void TapThroughTheResult(Game game)
+        {
+            var result = Game.Find<QuestResultController>();
+            var buttons = new[]
+            {
+                Field<QuestResultItemView>(result, "_questResultItemView").transform.Find("_closeButton"),
+                Field<QuestTaskView>(result, "_questTaskView").transform.Find("_closeButton"),
+                Field<QuestClearResult2View>(result, "_questClearResult2View").transform.Find("_touchScreenButton"),
+                Field<QuestClearResult1View>(result, "_questClearResult1View").transform.Find("_touchScreenButton"),
+            }.Select(t => t.GetComponent<UnityEngine.UI.Button>()).ToList();
+            var calls = typeof(UnityEngine.Events.UnityEventBase).GetField("_calls", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var next = Time.realtimeSinceStartup + 0.5f;
+            game.WaitFor(() =>
+            {
+                if (Time.realtimeSinceStartup >= next && result)
+                {
+                    next = Time.realtimeSinceStartup + 0.5f;
+                    var front = buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy && ((System.Collections.IList)calls.GetValue(b.onClick)).Count > 0);
+                    if (front != null)
+                    {
+                        front.onClick.Invoke();
+                    }
+                }
+                if (Game.Find<CardModificationView>() != null)
+                {
+                    Game.Find<CardModificationView>().OnClickedCloseButton();
+                }
+                return Game.Find<QuestIndexController>() != null && Game.Find<QuestIndices.SelectQuestView>() != null;
+            });
         }
 
         /// <summary>Taps the character event's screen until its talk window says the text.</summary>
