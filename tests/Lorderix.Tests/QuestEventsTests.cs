@@ -317,6 +317,33 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void TheResultsSecondViewShowsTheTensionBonusWithTheCharactersChanges()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    WinTheMission(game);
+                    var result = Game.Find<QuestResultController>();
+                    var result1 = Field<QuestClearResult1View>(result, "_questClearResult1View");
+                    game.WaitFor(() => result1.isActiveAndEnabled);
+                    TapUntil(game, result1, "_touchScreenButton", () => !result1.isActiveAndEnabled);
+                    var result2 = Field<QuestClearResult2View>(result, "_questClearResult2View");
+                    game.WaitFor(() => Game.Text(result2, "_tensionBonus") != "");
+                    Assert.Equal("<color=#FD62B9>TENSIONボーナス</color>   <color=#1EBA00>5%UP</color>", Game.Text(result2, "_tensionBonus"));
+
+                    // each turn met one of them: her love points rose by an event's points, from the level she had
+                    var diffs = Field<Structures.Quests.AfterLastMission>(result, "_structure").QuestResult.UserModification.CharacterDiffs.OrderBy(d => d.Character.Id).ToList();
+                    Assert.Equal(new[] { "星野 ミナ", "水瀬 リコ" }, diffs.Select(d => d.Character.Name));
+                    Assert.Equal(new[] { 120, 10 }, diffs.Select(d => d.PreviousTotalLovePt));
+                    Assert.Equal(new[] { 125, 15 }, diffs.Select(d => d.UserCharacter.LovePt));
+                    Assert.Equal(new[] { 3, 1 }, diffs.Select(d => d.PreviousLoveLevel));
+                    Assert.Equal(50, diffs[0].LoveLevelPtMap[2]);
+                }
+            });
+        }
+
         // ---- the way there ----
 
         /// <summary>Turn 1 at the grounds: the actions offered there.</summary>
