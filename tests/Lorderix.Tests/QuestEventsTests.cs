@@ -228,7 +228,6 @@ namespace Lorderix.Tests
                     Assert.Equal(new[] { "E-1 選挙戦の始まり" }, stages.Select(i => Game.Text(i, "_title")));
 
                     Game.Find<QuestIndices.SelectEventStageView>().OnClickedSubmitButton();
-                    var index = Game.Find<QuestIndexController>();
                     game.WaitFor(() => Shown<QuestIndices.SelectDeckView>());
                     Assert.Equal(4, Convert.ToInt32(game.Server.Requests.Last(r => r.Path == "quests/get_select_deck").Params["stage_id"]));
                     Game.Find<QuestIndices.SelectDeckView>().OnClickedSubmitButton();
@@ -344,6 +343,42 @@ namespace Lorderix.Tests
             });
         }
 
+        [Fact]
+        public void TheQuestEventSampleListsTheEventsAndPlaysACharacterEventsChoiceAndATouchEvent()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game("QuestEventSample"))
+                {
+                    StartSample(game, "ミナの相談");
+                    var quest = Game.Find<QuestController>();
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectionWindows0/_text") != "");
+                    Click(quest, "CharacterEventView/_selectionWindows0");
+                    TalkUntil(game, quest, "ありがとう！じゃあ、手を出して？");
+                    var choice = game.Server.Requests.Single(r => r.Path == "debug/quests/update_character_event").Params;
+                    Assert.Equal(1, Convert.ToInt32(choice["character_event_id"]));
+                    Assert.Equal("1", choice["selection_key"]);
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Find<QuestEventSampleController>() != null);
+
+                    // the touch events' tab
+                    game.WaitFor(() => Game.Find<QuestController>() == null);
+                    Game.Find<QuestEventSampleController>().transform.Find("toggles1").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
+                    StartSample(game, "ミナとハイタッチ");
+                    quest = Game.Find<QuestController>();
+                    TalkUntil(game, quest, "はい、タッチ！");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => !quest.transform.Find(Event).gameObject.activeInHierarchy);
+                    var marks = Game.Find<PointHitArea>();
+                    game.WaitFor(() => Field<object>(marks, "_groupImageMap") != null);
+                    Click(quest, "CharacterEventView/_screenClickTarget");
+                    game.WaitFor(() => game.Server.Requests.Any(r => r.Path == "debug/quests/update_touch_event"));
+                    var part = (string)game.Server.Requests.Single(r => r.Path == "debug/quests/update_touch_event").Params["touched_part"];
+                    var reaction = (Dictionary<string, object>)((Dictionary<string, object>)game.Server.State.MasterRows("quest_touch_events").First()["reactions"])[part];
+                    TalkUntil(game, quest, (string)reaction["text"]);
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Find<QuestEventSampleController>() != null);
+                }
+            });
+        }
+
         // ---- the way there ----
 
         /// <summary>Turn 1 at the grounds: the actions offered there.</summary>
@@ -406,6 +441,15 @@ namespace Lorderix.Tests
                 }
                 return Game.Find<QuestIndexController>() != null && Game.Find<QuestIndices.SelectQuestView>() != null;
             });
+        }
+
+        /// <summary>The sample's list row of that name, pressed: the quest plays that one event.</summary>
+        static void StartSample(Game game, string name)
+        {
+            Func<QuestEventSamples.QuestEventListItem> row = () => UnityEngine.Object.FindObjectsOfType<QuestEventSamples.QuestEventListItem>().FirstOrDefault(i => i.Text == name);
+            game.WaitFor(() => row() != null);
+            Click(row(), "_button");
+            game.WaitFor(() => Game.Find<QuestController>() != null && Shown<CharacterEventView>());
         }
 
         /// <summary>Taps the character event's screen until its talk window says the text.</summary>
