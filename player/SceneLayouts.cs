@@ -19,6 +19,9 @@ namespace Player
             SceneLayout.Hidden(typeof(RaidMissionIndexController), "_activeMissionsView", "_finishedMissionsView");
             SceneLayout.Hidden(typeof(AlbumController), "_characterListView", "_characterCardListView");
             SceneLayout.Hidden(typeof(MixerGachaController), "_cardListView", "_bonusResultView", "_cardResultView");
+            SceneLayout.Hidden(typeof(StoryController), "_storyView", "_unlockStoryView", "_rewardView", "_nextStoryView");
+            SceneLayout.Hidden(typeof(Lorderix.Stories.StoryView), "_stopAutoModal");
+            SceneLayout.Hidden(typeof(Lorderix.Stories.SettingView), "_mainView", "_logView", "_unhideModal");
             SceneLayout.Hidden(typeof(Lorderix.TakeOvers.TakeOverView), "_successPopupWindow");
             SceneLayout.Hidden(typeof(Lorderix.Decks.DeckView), "_cardListView");
             SceneLayout.Beside(typeof(Lorderix.Decks.DeckView), "_cardListView");

@@ -61,10 +61,13 @@ namespace Lorderix.Tests
             return Find<MypageController>();
         }
 
-        /// <summary>Home, Quest, then the header's menu button (the header sits on the quest screen): the menu's items.</summary>
+        /// <summary>Home (booting if not there yet), Quest, then the header's menu button (the header sits on the quest screen): the menu's items.</summary>
         public CommonHeaders.Menu HeaderMenu()
         {
-            Home();
+            if (Find<Mypages.MypageView>() == null)
+            {
+                Home();
+            }
             Find<Mypages.MypageView>().OnClickedQuestButton();
             WaitFor(() => Find<MypageController>() == null && Find<QuestIndices.SelectQuestView>() != null);
             Find<CommonHeader>().OnClickedMenuButton();

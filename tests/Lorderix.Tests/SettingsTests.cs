@@ -164,7 +164,7 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Game.Find<TakeOvers.TakeOverView>() != null);
                     var view = Game.Find<TakeOvers.TakeOverView>();
                     var popup = view.transform.Find("_successPopupWindow").gameObject;
-                    popup.SetActive(false); // the scene keeps it hidden until a take-over succeeds
+                    Assert.False(popup.activeSelf); // the scene keeps it hidden until a take-over succeeds
                     Child<InputField>(view, "_codeInputField").text = (string)game.Server.State.Player["take_over_code"];
                     Child<InputField>(view, "_passwordInputField").text = "secret42";
                     view.OnClickedCodeTakeOverButton();
@@ -237,7 +237,7 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Game.Find<TakeOvers.TakeOverView>() != null);
                     var view = Game.Find<TakeOvers.TakeOverView>();
                     var popup = view.transform.Find("_successPopupWindow").gameObject;
-                    popup.SetActive(false); // the scene keeps it hidden until a take-over succeeds
+                    Assert.False(popup.activeSelf); // the scene keeps it hidden until a take-over succeeds
                     Child<InputField>(view, "_codeInputField").text = (string)game.Server.State.Player["take_over_code"];
                     Child<InputField>(view, "_passwordInputField").text = "wrong-one";
                     view.OnClickedCodeTakeOverButton();

@@ -104,6 +104,27 @@ namespace Lorderix.Tests
         }
 
         [Fact]
+        public void AStoryIsReadByTapsOnItsScreen()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    OpenChapterOne(game, OpenIndex(game));
+                    Click(Row<StoryListViewItem>(r => r.StoryId == 101), "_readButton");
+                    game.WaitFor(() => Game.Find<StoryOpeningAnimationController>() != null);
+                    Game.Find<StoryOpeningAnimationController>().OnClickedScreen();
+                    var story = Game.Find<StoryController>();
+                    // The player's click on the story's tap target (an EventTrigger, no Button).
+                    game.WaitFor(() => Player.ConsoleCommands.Run("click StoryController/_storyView/_screenClickTarget") != null
+                        && story.transform.Find("_rewardView").gameObject.activeSelf);
+                    var view = story.transform.Find("_storyView").GetComponent<Stories.StoryView>();
+                    Assert.Equal(new[] { "今日から生徒会の書記になりました。", "ミナ、おめでとう！", "がんばるね。" }, view.TalkLogs.Select(l => l.message));
+                }
+            });
+        }
+
+        [Fact]
         public void TheOpeningShowsTheStoryTitleAndWriterAndATapStartsTheScript()
         {
             Isolated.Run(() =>
