@@ -44,7 +44,8 @@ namespace Player
                         Console.WriteLine("> " + line);
                         try
                         {
-                            Console.Write(ConsoleCommands.Run(line));
+                            var output = ConsoleCommands.Run(line);
+                            Console.Write(output.Length == 0 || output.EndsWith("\n") ? output : output + Environment.NewLine);
                         }
                         catch (Exception e)
                         {
