@@ -18,15 +18,18 @@ namespace Player
                 "_communityView", "_friendChatView", "_newTalkPopup", "_stampListView");
             SceneLayout.Hidden(typeof(RaidMissionIndexController), "_activeMissionsView", "_finishedMissionsView");
             SceneLayout.Hidden(typeof(AlbumController), "_characterListView", "_characterCardListView");
+            SceneLayout.Hidden(typeof(GachaController), "_cardsView");
             SceneLayout.Hidden(typeof(MixerGachaController), "_cardListView", "_bonusResultView", "_cardResultView");
             SceneLayout.Hidden(typeof(StoryController), "_storyView", "_unlockStoryView", "_rewardView", "_nextStoryView");
             SceneLayout.Hidden(typeof(Lorderix.Stories.StoryView), "_stopAutoModal");
             SceneLayout.Hidden(typeof(Lorderix.Stories.SettingView), "_mainView", "_logView", "_unhideModal");
             SceneLayout.Hidden(typeof(Lorderix.TakeOvers.TakeOverView), "_successPopupWindow");
+            SceneLayout.Hidden(typeof(Lorderix.Infos.TimelinesWindow), "_closeWebviewButton", "_webViewBackground");
             SceneLayout.Hidden(typeof(Lorderix.Decks.DeckView), "_cardListView");
             SceneLayout.Beside(typeof(Lorderix.Decks.DeckView), "_cardListView");
             SceneLayout.Shared(typeof(MypageController), "_characterController",
                 typeof(Lorderix.Mypages.MypageView), typeof(Lorderix.Mypages.CharacterRoomView), typeof(Lorderix.CharacterRooms.VoiceListView));
+            SceneLayout.Hidden(typeof(Lorderix.EventTops.EventTopView), "_nowRecordWindow", "_finalRecordWindow", "_rankingRewardView");
             SceneLayout.Badge(typeof(Lorderix.EventTops.EventTopView), "_achievedRewardCount", "_finalAchievedRewardCount", "_eventLimitedStoryCount");
             SceneLayout.Badge(typeof(Lorderix.Talks.RequestListView), "_requestorOffCountText");
             SceneLayout.Badge(typeof(Lorderix.Talks.FriendListItem), "_lastPostMessageText");
