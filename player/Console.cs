@@ -1,4 +1,4 @@
-// The host's part: the console screen and input of the player (show, click, call, type, toggle, slide, hold, back, pause, wait, quit).
+// The host's part: the console screen and input of the player (show, click, call, type, toggle, slide (a Slider or a Dropdown), hold, back, pause, wait, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -59,6 +59,12 @@ namespace Player
                     target.GetComponent<Toggle>().isOn = words[2] == "on";
                     return "";
                 case "slide":
+                    var dropdown = target.GetComponent<Dropdown>();
+                    if (dropdown != null)
+                    {
+                        dropdown.value = int.Parse(words[2], CultureInfo.InvariantCulture);
+                        return "";
+                    }
                     target.GetComponent<Slider>().value = float.Parse(words[2], CultureInfo.InvariantCulture);
                     return "";
                 case "hold":
