@@ -138,7 +138,6 @@ namespace Lorderix.Tests
             {
                 using (var game = new Game())
                 {
-                    game.Server.State.User["card_exp_pt"] = 20000;
                     Cards(game);
                     var view = Detail(game, 2);
                     view.OnClickedOpenCardTrainingViewButton();
