@@ -52,6 +52,11 @@ namespace GameServer
             var stage = new Dictionary<string, object> { { "stage_id", Tutorial["quest_stage_id"] }, { "deck_id", State.User["favorite_deck_id"] } };
             var reply = CreateQuestSession(new Request("quests/create_session", request.Method, stage, request.ClientId, request.Ck, request.Version));
             SetQuestPoints("st", st);
+            if (QuestSession != null)
+            {
+                // the tutorial's turns are its own: the stage's location events (Endpoints.QuestEvents.cs) wait for the quest proper
+                QuestSession["done_location_event_ids"] = State.MasterRows("quest_location_events").Select(e => e["id"]).ToList();
+            }
             return reply;
         }
 
