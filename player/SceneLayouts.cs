@@ -36,6 +36,8 @@ namespace Player
             SceneLayout.Badge(typeof(Lorderix.Talks.FollowCommunityListItem), "_lastPost");
             SceneLayout.Badge(typeof(Lorderix.EventRankings.RewardItem), "_borderScore");
             SceneLayout.Count(typeof(Lorderix.CardViews.CardDescriptionView), "_imageChangeOffButtons", 4);
+            // The sound service makes its pool itself when it wakes: its saved list was empty.
+            SceneLayout.Count(typeof(AudioPlayService), "_audioObjects", 0);
             SceneLayout.Hidden(typeof(CommonHeader), "_selectHealTypeWindow");
 
             // Prefab contents: the header's menu, whose root puts its parts in place when it starts.

@@ -557,7 +557,8 @@ namespace GameServer
 
         Dictionary<string, object> QuestCardLevelExpMap()
         {
-            return Enumerable.Range(1, 60).ToDictionary(l => l.ToString(), l => (object)(l * l * 10));
+            // level → the total exp that leaves it; level 0 ends at 0, where level 1 starts (the client reads level - 1)
+            return Enumerable.Range(0, 61).ToDictionary(l => l.ToString(), l => (object)(l * l * 10));
         }
 
         Dictionary<string, object> QuestResult(Dictionary<string, object> stage, bool succeeded, List<object> deckCards)

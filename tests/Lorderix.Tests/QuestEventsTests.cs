@@ -339,6 +339,17 @@ namespace Lorderix.Tests
                     Assert.Equal(new[] { 125, 15 }, diffs.Select(d => d.UserCharacter.LovePt));
                     Assert.Equal(new[] { 3, 1 }, diffs.Select(d => d.PreviousLoveLevel));
                     Assert.Equal(50, diffs[0].LoveLevelPtMap[2]);
+
+                    // the view draws a row for each of them in the reply's order, with her gain; the other slots are hidden
+                    var rows = Field<List<CharacterLovePtItem>>(result2, "_characterLovePtItems");
+                    var shown = rows.Where(r => r.gameObject.activeSelf).ToList();
+                    Assert.Equal(Field<Structures.Quests.AfterLastMission>(result, "_structure").QuestResult.UserModification.CharacterDiffs.Select(d => d.Character.FirstName), shown.Select(r => Game.Text(r, "_name")));
+                    Assert.Equal(2, shown.Count);
+                    Assert.All(shown, r => Assert.Equal("+5UP", Game.Text(r, "_increasedLovePt")));
+                    // her bar fills from where she was to her new points within her level
+                    Func<string[]> drawn = () => shown.OrderBy(r => Game.Text(r, "_name"), StringComparer.Ordinal)
+                        .Select(r => Game.Text(r, "_name") + " " + Game.Text(r, "_loveLevelValue") + " " + Game.Text(r, "_lovePtValue")).ToArray();
+                    game.WaitFor(() => drawn().SequenceEqual(new[] { "ミナ Lv. 3 25/100", "リコ Lv. 1 15/50" }));
                 }
             });
         }

@@ -186,6 +186,18 @@ namespace UnityEngine
             }
             if (IsList(ft))
             {
+                // Lists of slots as arrays: the field's initializer (an empty list) is what the saved scene overwrote.
+                var element = ft.GetGenericArguments()[0];
+                if ((current == null || ((IList)current).Count == 0) && owner != null && count > 0
+                    && (typeof(Component).IsAssignableFrom(element) || element == typeof(GameObject) || IsArt(element)))
+                {
+                    var items = (IList)Activator.CreateInstance(ft);
+                    for (var i = 0; i < count; i++)
+                    {
+                        items.Add(FillValue(element, null, name + i, owner, path));
+                    }
+                    return items;
+                }
                 return current ?? Activator.CreateInstance(ft);
             }
             if (current != null && !IsSerializableClass(ft))
