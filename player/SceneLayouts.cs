@@ -1,7 +1,8 @@
 // The host's part: what the saved scenes held beyond their fields' types (the engine stand-in fills the rest):
-// views saved hidden that the code shows itself, one object that several components use, badges in a child of
-// their own, a view built beside the view that hides itself for it, slot counts other than five, and the prefab
-// contents that the code needs but never asks for by type (the header's menu, the Live2D sample's list button).
+// views saved hidden that the code shows itself, one object that several components use, badges in a child of their
+// own, a view built beside the view that hides itself for it, views inside another field's view, slot counts other
+// than five, and the prefab contents that the code needs but never asks for by type (the header's menu, the Live2D
+// sample's list button).
 using Lorderix;
 using UnityEngine;
 
@@ -25,6 +26,8 @@ namespace Player
             SceneLayout.Hidden(typeof(Lorderix.Stories.SettingView), "_mainView", "_logView", "_unhideModal");
             SceneLayout.Hidden(typeof(Lorderix.TakeOvers.TakeOverView), "_successPopupWindow");
             SceneLayout.Hidden(typeof(Lorderix.Infos.TimelinesWindow), "_closeWebviewButton", "_webViewBackground");
+            SceneLayout.Hidden(typeof(QuestResultController), "_questClearResult2View", "_questTaskView", "_questResultItemView", "_questFailedResult1View", "_questFailedResult2View");
+            SceneLayout.Under(typeof(Lorderix.Quests.CharacterEventView), "_selectionWindows", "_selectView");
             SceneLayout.Hidden(typeof(Lorderix.Decks.DeckView), "_cardListView");
             SceneLayout.Beside(typeof(Lorderix.Decks.DeckView), "_cardListView");
             SceneLayout.Shared(typeof(MypageController), "_characterController",

@@ -64,9 +64,9 @@ namespace Lorderix.Tests
                     GoTo(game, quest, 2);
                     Click(quest, "SelectLocationView");
                     TalkUntil(game, quest, "手を貸す？");
-                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectionWindows0/_text") != "");
-                    Assert.Equal("手を貸す", Game.Text(quest, "CharacterEventView/_selectionWindows0/_text"));
-                    Click(quest, "CharacterEventView/_selectionWindows0");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectView/_selectionWindows0/_text") != "");
+                    Assert.Equal("手を貸す", Game.Text(quest, "CharacterEventView/_selectView/_selectionWindows0/_text"));
+                    Click(quest, "CharacterEventView/_selectView/_selectionWindows0");
 
                     game.WaitFor(() => Game.Find<QuestRiskyEventAnimationController>() != null);
                     game.WaitFor(() =>
@@ -130,8 +130,8 @@ namespace Lorderix.Tests
                     GoTo(game, quest, 2);
                     Click(quest, "SelectLocationView");
                     TalkUntil(game, quest, "手を貸す？");
-                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectionWindows1/_text") != "");
-                    Click(quest, "CharacterEventView/_selectionWindows1");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectView/_selectionWindows1/_text") != "");
+                    Click(quest, "CharacterEventView/_selectView/_selectionWindows1");
                     TalkUntil(game, quest, "今日はやめておいた。");
                     TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>());
 
@@ -161,11 +161,12 @@ namespace Lorderix.Tests
                     GoTo(game, quest, 0);
                     Click(quest, "SelectLocationView");
                     TalkUntil(game, quest, "ねえ、ちょっと相談があるんだけど…聞いてくれる？");
-                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectionWindows0/_text") != "");
-                    Assert.Equal("もちろん！", Game.Text(quest, "CharacterEventView/_selectionWindows0/_text"));
-                    Click(quest, "CharacterEventView/_selectionWindows0");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectView/_selectionWindows0/_text") != "");
+                    Assert.Equal("もちろん！", Game.Text(quest, "CharacterEventView/_selectView/_selectionWindows0/_text"));
+                    Click(quest, "CharacterEventView/_selectView/_selectionWindows0");
                     TalkUntil(game, quest, "ありがとう！じゃあ、手を出して？");
                     Assert.Equal("1", LastUpdate(game)["quest_parameters[selection]"]);
+                    Assert.False(quest.transform.Find("CharacterEventView/_selectView/_selectionWindows0").gameObject.activeInHierarchy);
                     TalkUntil(game, quest, "星野 ミナの信頼度が10アップ！");
                     TalkUntil(game, quest, "はい、タッチ！");
 
@@ -363,8 +364,8 @@ namespace Lorderix.Tests
                 {
                     StartSample(game, "ミナの相談");
                     var quest = Game.Find<QuestController>();
-                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectionWindows0/_text") != "");
-                    Click(quest, "CharacterEventView/_selectionWindows0");
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Text(quest, "CharacterEventView/_selectView/_selectionWindows0/_text") != "");
+                    Click(quest, "CharacterEventView/_selectView/_selectionWindows0");
                     TalkUntil(game, quest, "ありがとう！じゃあ、手を出して？");
                     var choice = game.Server.Requests.Single(r => r.Path == "debug/quests/update_character_event").Params;
                     Assert.Equal(1, Convert.ToInt32(choice["character_event_id"]));

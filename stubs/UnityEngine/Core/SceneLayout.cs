@@ -1,8 +1,8 @@
 // Stand-in of what the saved scenes and prefabs held beyond their fields' types (not Unity's API): the host names,
 // by the type that declares a field and the field's name, the views saved hidden, the fields that refer to one
-// object another component holds, badge texts in a child of their own, views built beside their holder, slot
-// counts, and prefab contents the code needs but never asks for by type; the serialization stand-in reads it when
-// it fills fields.
+// object another component holds, views that sit in another field's view, badge texts in a child of their own,
+// views built beside their holder, slot counts, and prefab contents the code needs but never asks for by type; the
+// serialization stand-in reads it when it fills fields.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,6 +14,7 @@ namespace UnityEngine
         private static readonly HashSet<string> HiddenFields = new HashSet<string>();
         private static readonly HashSet<string> BadgeFields = new HashSet<string>();
         private static readonly HashSet<string> BesideFields = new HashSet<string>();
+        private static readonly Dictionary<string, string> UnderFields = new Dictionary<string, string>();
         private static readonly Dictionary<string, int> Counts = new Dictionary<string, int>();
         private static readonly Dictionary<string, Type> SharedHolders = new Dictionary<string, Type>();
         private static readonly Dictionary<string, Func<object>> Contents = new Dictionary<string, Func<object>>();
@@ -39,6 +40,12 @@ namespace UnityEngine
         public static void Beside(Type holder, params string[] fields)
         {
             Array.ForEach(fields, f => BesideFields.Add(Key(holder, f)));
+        }
+
+        /// <summary>A view that sits in the view of the holder's other field (declared before it), shown and hidden with it.</summary>
+        public static void Under(Type holder, string field, string parentField)
+        {
+            UnderFields[Key(holder, field)] = parentField;
         }
 
         /// <summary>An array of slots with a count other than five.</summary>
@@ -99,11 +106,21 @@ namespace UnityEngine
         }
 
         // The object under which the field's new child is made.
-        internal static GameObject Parent(Type holder, FieldInfo f, GameObject owner)
+        internal static GameObject Parent(Type holder, FieldInfo f, GameObject owner, object target)
         {
             if (owner == null)
             {
                 return null;
+            }
+            string parentField;
+            if (UnderFields.TryGetValue(Key(holder, f.Name), out parentField))
+            {
+                var parent = holder.GetField(parentField, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+                var parentObject = parent as GameObject ?? (parent as Component)?.gameObject;
+                if (parentObject != null)
+                {
+                    return parentObject;
+                }
             }
             if (BesideFields.Contains(Key(holder, f.Name)) && !ReferenceEquals(owner.transform._parent, null))
             {

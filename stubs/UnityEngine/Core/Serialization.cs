@@ -130,7 +130,7 @@ namespace UnityEngine
                     var content = current == null ? SceneLayout.ContentOf(t, f) : null;
                     var value = holder != null ? current ?? Shared(holder, f.Name)
                         : content != null ? content()
-                        : FillValue(f.FieldType, current, f.Name, current == null ? SceneLayout.Parent(t, f, owner) : owner, path, SceneLayout.CountOf(t, f));
+                        : FillValue(f.FieldType, current, f.Name, current == null ? SceneLayout.Parent(t, f, owner, target) : owner, path, SceneLayout.CountOf(t, f));
                     if (!ReferenceEquals(value, current) && holder == null && SceneLayout.IsHidden(t, f))
                     {
                         var hidden = value as GameObject ?? (value as Component)?.gameObject;
