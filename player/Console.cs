@@ -1,4 +1,4 @@
-// The host's part: the console screen and input of the player (show, click, call, type, toggle, slide (a Slider or a Dropdown), hold, back, pause, wait, quit).
+// The host's part: the console screen and input of the player (show, click (at an optional screen point), call, type, toggle, slide (a Slider or a Dropdown), hold, back, pause, wait, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -39,6 +39,7 @@ namespace Player
                     {
                         return "no button: " + words[1];
                     }
+                    EngineHost.PointAt(words.Count > 2 ? Vector(words[2]) : Vector2.zero);
                     if (button != null)
                     {
                         button.OnPointerClick(new PointerEventData(EventSystem.current));
@@ -47,6 +48,7 @@ namespace Player
                     {
                         handler.OnPointerClick(new PointerEventData(EventSystem.current));
                     }
+                    EngineHost.PointAt(Vector2.zero);
                     return "";
                 case "call":
                     return Call(target, words[2], words.Count > 3 ? words[3] : null);
@@ -59,7 +61,7 @@ namespace Player
                     target.GetComponent<Toggle>().isOn = words[2] == "on";
                     return "";
                 case "slide":
-                    var dropdown = target.GetComponent<Dropdown>();
+                    var dropdown = target.GetComponents<Dropdown>().FirstOrDefault();
                     if (dropdown != null)
                     {
                         dropdown.value = int.Parse(words[2], CultureInfo.InvariantCulture);

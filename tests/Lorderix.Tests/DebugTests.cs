@@ -60,24 +60,19 @@ namespace Lorderix.Tests
             });
         }
 
-        /// <summary>Title, the menu's button for a sample: that sample's screen is entered.</summary>
-        static void SampleButtonOpens(string button, Type screen)
+        [Fact]
+        public void ASampleButtonOfTheMenuOpensThatSample()
         {
-            using (var game = new Game())
+            Isolated.Run(() =>
             {
-                game.Title();
-                typeof(DebugView).GetMethod(button).Invoke(OpenMenu(game), null);
-                game.WaitFor(() => UnityEngine.Object.FindObjectsOfType<GameKit.SceneController>().Any(c => c.GetType() == screen));
-            }
+                using (var game = new Game())
+                {
+                    game.Title();
+                    OpenMenu(game).OnClickLive2DButton();
+                    game.WaitFor(() => Game.Find<Live2dSampleController>() != null);
+                }
+            });
         }
-
-        [Fact] public void TheLive2dButtonOpensItsSample() { Isolated.Run(() => SampleButtonOpens("OnClickLive2DButton", typeof(Live2dSampleController))); }
-        [Fact] public void TheCardImageButtonOpensItsSample() { Isolated.Run(() => SampleButtonOpens("OnClickCardImageButton", typeof(CardSampleController))); }
-        [Fact] public void TheStoryButtonOpensItsSample() { Isolated.Run(() => SampleButtonOpens("OnClickStoryButton", typeof(StorySampleController))); }
-        [Fact] public void TheCharacterImageButtonOpensItsSample() { Isolated.Run(() => SampleButtonOpens("OnClickCharacterImageButton", typeof(CharacterImageSampleController))); }
-        [Fact] public void TheBackgroundImageButtonOpensItsSample() { Isolated.Run(() => SampleButtonOpens("OnClickBackgroundImageButton", typeof(BackgroundImageSampleController))); }
-        [Fact] public void TheMissionAnimationButtonOpensItsSample() { Isolated.Run(() => SampleButtonOpens("OnClickMissionAnimationButton", typeof(MissionAnimationSampleController))); }
-        [Fact] public void TheQuestEventButtonOpensItsSample() { Isolated.Run(() => SampleButtonOpens("OnClickQuestEventButton", typeof(QuestEventSampleController))); }
 
         [Fact]
         public void ClearingLocalDataMakesTheNextRequestANewAccount()

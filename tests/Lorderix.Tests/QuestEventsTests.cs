@@ -381,9 +381,11 @@ namespace Lorderix.Tests
                     TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => !quest.transform.Find(Event).gameObject.activeInHierarchy);
                     var marks = Game.Find<PointHitArea>();
                     game.WaitFor(() => Field<object>(marks, "_groupImageMap") != null);
-                    Click(quest, "CharacterEventView/_screenClickTarget");
+                    // a tap high on the screen, where her head is
+                    Player.ConsoleCommands.Run("click QuestController/CharacterEventView/_screenClickTarget 540,1500");
                     game.WaitFor(() => game.Server.Requests.Any(r => r.Path == "debug/quests/update_touch_event"));
                     var part = (string)game.Server.Requests.Single(r => r.Path == "debug/quests/update_touch_event").Params["touched_part"];
+                    Assert.Equal("head", part);
                     var reaction = (Dictionary<string, object>)((Dictionary<string, object>)game.Server.State.MasterRows("quest_touch_events").First()["reactions"])[part];
                     TalkUntil(game, quest, (string)reaction["text"]);
                     TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Find<QuestEventSampleController>() != null);

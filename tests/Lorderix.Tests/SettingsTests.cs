@@ -61,7 +61,7 @@ namespace Lorderix.Tests
                     view.OnChangedTalkToggle();
                     game.WaitFor(() => false.Equals(Setting(game, "enable_talk_notification")));
 
-                    Child<Slider>(view, "_bgmSlider").value = 0.25f;
+                    Assert.Equal("", Player.ConsoleCommands.Run("slide SettingController/_applicationSettingView/_bgmSlider 0.25"));
                     view.OnChangedBgmSlider();
                     game.WaitFor(() => LocalUserSetting.SharedInstance.VolumeSettingExists);
                     Assert.Equal(0.25f, LocalUserSetting.SharedInstance.BgmVolume);

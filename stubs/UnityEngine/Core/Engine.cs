@@ -510,6 +510,12 @@ namespace UnityEngine
             Input.Press(key);
         }
 
+        /// <summary>The screen point Input.mousePosition reports (a click's point; zero when it ends).</summary>
+        public static void PointAt(Vector2 point)
+        {
+            Input.mousePosition = point;
+        }
+
         /// <summary>The app goes to (true) or comes back from (false) the background: OnApplicationPause to the active behaviours.</summary>
         public static void Pause(bool paused)
         {
@@ -592,10 +598,8 @@ namespace UnityEngine
 
         public static bool multiTouchEnabled { get; set; } = true;
 
-        public static Vector3 mousePosition
-        {
-            get { return Vector3.zero; }
-        }
+        /// <summary>The screen point of the pointer: where the host's click points during that click, else (0,0).</summary>
+        public static Vector3 mousePosition { get; internal set; }
 
         public static bool GetKeyDown(KeyCode key)
         {
@@ -624,6 +628,7 @@ namespace UnityEngine
             Pressed.Clear();
             Down.Clear();
             multiTouchEnabled = true;
+            mousePosition = Vector3.zero;
         }
     }
 }
