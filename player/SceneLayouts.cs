@@ -47,6 +47,50 @@ namespace Player
             SceneLayout.Beside(typeof(Lorderix.Tutorials.ProfileView), "_confirmView");
             SceneLayout.Shared(typeof(SelectFavoriteCharacterController), "_tutorialRoot", typeof(Lorderix.Tutorials.ConfirmView));
             SceneLayout.Hidden(typeof(MypageController), "_beforeTouchView", "_afterTouchView", "_nicknameView", "_reviewView");
+            // Home and room: the pop-ups each button opens, the heal pop-up, the subtitle shown with a line.
+            SceneLayout.Hidden(typeof(Lorderix.Mypages.CharacterRoomView), "_profileView", "_lovePointUpView", "_useItemsView", "_voiceListView", "_dressListView");
+            SceneLayout.Hidden(typeof(Lorderix.CharacterRooms.ProfileView), "_detailView");
+            SceneLayout.Hidden(typeof(Lorderix.CharacterRooms.CharacterController), "_defaultTalkView", "_wideTalkView");
+            SceneLayout.Hidden(typeof(Lorderix.Mypages.MypageView), "_healPopup");
+            // Title and settings: the download window (with its bar and percent), the password and nickname pop-ups.
+            SceneLayout.Hidden(typeof(Lorderix.Titles.TopView), "_assetBundleLoadWindow");
+            SceneLayout.Under(typeof(Lorderix.Titles.TopView), "_downloadSlider", "_assetBundleLoadWindow");
+            SceneLayout.Under(typeof(Lorderix.Titles.TopView), "_percent", "_assetBundleLoadWindow");
+            SceneLayout.Hidden(typeof(Lorderix.Settings.UserSettingView), "_takeOverPasswordView", "_updateNickNameView");
+            // Cards, decks, exchange and gacha result: the views their buttons open.
+            SceneLayout.Hidden(typeof(Lorderix.CardViews.CardView), "_cardDescriptionView", "_cardTrainingView");
+            SceneLayout.Hidden(typeof(Lorderix.CardViews.AlbumView), "_cardDescriptionView");
+            SceneLayout.Hidden(typeof(Lorderix.CardViews.CardDescriptionView), "_cardZoomView");
+            SceneLayout.Hidden(typeof(Lorderix.Decks.DeckView), "_deckListView", "_synchronizeSkillView", "_recommendDeckView");
+            SceneLayout.Hidden(typeof(Lorderix.Decks.DeckListView), "_editNameView");
+            SceneLayout.Hidden(typeof(Lorderix.MixerGachas.CardListView), "_mixerGachaListView", "_confirmExchangeView");
+            SceneLayout.Hidden(typeof(GachaResultController), "_bonusResultView", "_tutorialCardButton");
+            // Stories: one unlocked-story view at a time; the talk window, tap target, place name and auto speed shown by the script.
+            SceneLayout.Hidden(typeof(UnlockedStoryController), "_unlockedStoryView", "_unlockedStoriesView", "_unlockedStorySelectReadView");
+            SceneLayout.Hidden(typeof(Lorderix.Stories.StoryView), "_talkWindow", "_screenClickTarget", "_backgroundNameWindow", "_playSpeed1Text", "_playSpeed2Text", "_playSpeed3Text");
+            SceneLayout.Under(typeof(Lorderix.Stories.StoryView), "_backgroundName", "_backgroundNameWindow");
+            // The unlock view's ticket part: what the code fills only when a ticket can unlock the story.
+            SceneLayout.Under(typeof(Lorderix.StoryIndices.UnlockConditionView), "_itemImage", "_unlockItemView");
+            SceneLayout.Under(typeof(Lorderix.StoryIndices.UnlockConditionView), "_itemName", "_unlockItemView");
+            SceneLayout.Under(typeof(Lorderix.StoryIndices.UnlockConditionView), "_itemAmount", "_unlockItemView");
+            SceneLayout.Under(typeof(Lorderix.StoryIndices.UnlockConditionView), "_beganAt", "_unlockItemView");
+            SceneLayout.Under(typeof(Lorderix.StoryIndices.UnlockConditionView), "_useButton", "_unlockItemView");
+            // Quests: the pause view, the mission's panel, the event's talk window and tap target, the tension rewards.
+            SceneLayout.Hidden(typeof(QuestController), "_suspensionView");
+            SceneLayout.Hidden(typeof(Lorderix.Quests.MissionView), "_beforeMissionView");
+            SceneLayout.Hidden(typeof(Lorderix.Quests.CharacterEventView), "_talkWindow", "_screenClickTarget");
+            SceneLayout.Hidden(typeof(Lorderix.QuestIndices.SelectDeckView), "_tensionRewardView");
+            // Talk: the stamp list of a chat and of a community.
+            SceneLayout.Hidden(typeof(Lorderix.Talks.FriendChatView), "_stampListView");
+            SceneLayout.Hidden(typeof(Lorderix.Talks.CommunityView), "_stampListView");
+            // Events and raids: the ranking's reward tab, a limited card's detail, the raid's supporters.
+            SceneLayout.Hidden(typeof(Lorderix.EventRankings.EventRankingView), "_rewardScrollRect");
+            SceneLayout.Hidden(typeof(Lorderix.EventLimitedCardLists.EventLimitedCardListView), "_cardDetailView");
+            SceneLayout.Hidden(typeof(RaidMissionController), "_supportedFriendsView");
+            // Samples and items: the chat sample's stamp pop-up, a post's photo.
+            SceneLayout.Hidden(typeof(UserChatSampleController), "_stampModal");
+            SceneLayout.Under(typeof(UserChatSampleController), "_stampWindow", "_stampModal");
+            SceneLayout.Hidden(typeof(TweetView), "_photo");
 
             // Prefab contents: the header's menu, whose root puts its parts in place when it starts.
             SceneLayout.Holds(typeof(CommonHeader), "_menuPrefab", () => SceneLayout.Prefab("Menu", typeof(Lorderix.CommonHeaders.CommonHeaderMenuObjects)));

@@ -349,6 +349,7 @@ namespace Lorderix.Tests
                     var description = view.transform.Find("_cardDescriptionView").GetComponent<CardDescriptionView>();
                     var field = typeof(CardDescriptionView).GetField("_imageChangeOffButtons", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                     field.SetValue(description, ((Button[])field.GetValue(description)).Take(4).ToArray());
+                    Assert.DoesNotContain(new[] { "_cardDescriptionView", "_cardTrainingView" }, popup => view.transform.Find(popup).gameObject.activeSelf);
                     view.OnClickedDescriptionButton();
                     game.WaitFor(() => description.gameObject.activeInHierarchy && Game.Text(description, "_comment") != "");
                     Assert.Equal("書類の山を前に一息つくミナ。", Game.Text(description, "_description"));

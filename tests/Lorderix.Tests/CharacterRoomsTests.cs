@@ -67,6 +67,7 @@ namespace Lorderix.Tests
                     Assert.Equal("20", Menu(room, "_lovePt"));
                     Assert.True(room.transform.Find("_characterRoomMenuView/_favoriteMarkOn").gameObject.activeSelf);
                     Assert.Equal("1", Menu(room, "_unlockedUnreadIcon/_countText"));
+                    Assert.DoesNotContain(new[] { "_profileView", "_lovePointUpView", "_useItemsView", "_voiceListView", "_dressListView" }, view => room.transform.Find(view).gameObject.activeSelf);
 
                     // A tap on the middle of her head, as the Live2D panel passes it on.
                     var model = Character(room).GetComponentInChildren<Live2dController>();

@@ -238,7 +238,7 @@ namespace Lorderix.Tests
                     Assert.Contains("こんにちは", content.GetChild(0).GetComponent<Text>().text);
 
                     chat.OnClickedShowStampModalWindow();
-                    var stamps = chat.transform.Find("_stampWindow").GetComponent<ScrollRect>().content;
+                    var stamps = chat.transform.Find("_stampModal/_stampWindow").GetComponent<ScrollRect>().content;
                     Assert.Equal(60, stamps.childCount);
                     stamps.GetChild(2).GetComponent<Button>().onClick.Invoke();
                     game.WaitFor(() => content.childCount == 2 && content.GetChild(1).GetComponent<Image>().sprite != null);

@@ -136,6 +136,8 @@ namespace Lorderix.Tests
                     Game.Find<CardModificationView>().OnClickedCloseButton();
                     game.WaitFor(() => Game.Find<Stories.UnlockedStoryView>() != null);
                     Assert.Equal(story["title"] + "  " + story["sub_title"], Game.Text(Game.Find<Stories.UnlockedStoryView>(), "_storyName"));
+                    Assert.Null(Game.Find<Stories.UnlockedStoriesView>());
+                    Assert.Null(Game.Find<Stories.UnlockedStorySelectReadView>());
                     Assert.Contains(story["id"], (List<object>)game.Server.State.Player["unlocked_story_ids"]);
 
                     Game.Find<UnlockedStoryController>().OnClickedBackButton();

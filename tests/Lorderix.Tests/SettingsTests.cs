@@ -80,6 +80,7 @@ namespace Lorderix.Tests
                     var view = Child<UserSettingView>(OpenSettings(game), "_userSettingWindow");
                     Assert.Equal("プレイヤー", Game.Text(view, "_nickName"));
                     Assert.Equal(game.Server.State.Player["take_over_code"], Game.Text(view, "_takeOverCodeLabel"));
+                    Assert.DoesNotContain(new[] { "_updateNickNameView", "_takeOverPasswordView" }, popup => view.transform.Find(popup).gameObject.activeSelf);
 
                     view.OnClickOpenUpdateNickNameView();
                     Child<InputField>(view, "_updateNickNameView/_updateNickNameField").text = "あたらしい名前";
@@ -220,7 +221,7 @@ namespace Lorderix.Tests
                     Assert.False(File.Exists(cached));
                     game.WaitFor(() => game.Server.Requests.Count(r => r.Path == "titles/get_title_voice_asset") == 2);
                     Assert.Equal(2, game.Server.Requests.Count(r => r.Path == "settings/get_initial_settings"));
-                    Assert.Equal("100%", Game.Text(top, "_percent"));
+                    Assert.Equal("100%", Game.Text(top, "_assetBundleLoadWindow/_percent"));
                 }
             });
         }

@@ -52,7 +52,7 @@ namespace Lorderix.Tests
                 using (var game = new Game())
                 {
                     var top = game.Title();
-                    game.WaitFor(() => Game.Text(top, "_percent") == "100%");
+                    game.WaitFor(() => Game.Text(top, "_assetBundleLoadWindow/_percent") == "100%");
                     Assert.Contains(game.Server.Requests, r => r.Path == "settings/get_initial_settings");
                 }
             });
@@ -153,7 +153,7 @@ namespace Lorderix.Tests
                 using (var game = new Game())
                 {
                     SetAndOpenGacha(game, "min_asset_bundle_version", 2);
-                    game.WaitFor(() => Game.Find<Titles.TopView>() != null && Game.Text(Game.Find<Titles.TopView>(), "_percent") == "100%");
+                    game.WaitFor(() => Game.Find<Titles.TopView>() != null && Game.Text(Game.Find<Titles.TopView>(), "_assetBundleLoadWindow/_percent") == "100%");
                     Assert.Equal(2, ServerConsts.AssetBundleVersion);
                     Assert.Null(Game.Find<GachaController>());
                     Assert.Equal(2, game.Server.Requests.Count(r => r.Path == "settings/get_initial_settings"));

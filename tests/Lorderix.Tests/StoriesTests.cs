@@ -87,7 +87,7 @@ namespace Lorderix.Tests
                     game.WaitFor(() => story.transform.Find("_rewardView").gameObject.activeSelf && Game.Text(story, "_rewardView/_amount") != "");
 
                     Assert.Equal(new[] { "今日から生徒会の書記になりました。", "ミナ、おめでとう！", "がんばるね。" }, view.TalkLogs.Select(l => l.message));
-                    Assert.Equal("生徒会室", Game.Text(view, "_backgroundName"));
+                    Assert.Equal("生徒会室", Game.Text(view, "_backgroundNameWindow/_backgroundName"));
                     Assert.Equal("×10", Game.Text(story, "_rewardView/_amount"));
                     Assert.Contains(101, ReadIds(game));
                     Assert.Equal(credit + 10, (int)game.Server.State.Player["credit"]);
@@ -218,8 +218,8 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Game.Text(index, "_storyDetailView/_buttonText") == "解放する");
                     Assert.Equal("放課後の約束  後編", Game.Text(index, "_storyDetailView/_storyName"));
                     Click(index, "_storyDetailView/_readOrUnlockButton");
-                    Assert.Equal("1個", Game.Text(index, "_unlockConditionView/_itemAmount"));
-                    Click(index, "_unlockConditionView/_useButton");
+                    Assert.Equal("1個", Game.Text(index, "_unlockConditionView/_unlockItemView/_itemAmount"));
+                    Click(index, "_unlockConditionView/_unlockItemView/_useButton");
                     game.WaitFor(() => Game.Dialog() != null);
                     Game.Dialog().OnClickedSubmitButton();
 

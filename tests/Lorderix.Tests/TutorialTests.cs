@@ -140,7 +140,7 @@ namespace Lorderix.Tests
                     TapMessage();
                     home.OnClickedRoomButton();
                     var room = home.transform.Find("_characterRoomView").GetComponent<Mypages.CharacterRoomView>();
-                    game.WaitFor(() => room.isActiveAndEnabled && Game.Find<CharacterRooms.LovePointUpView>() != null);
+                    game.WaitFor(() => room.isActiveAndEnabled);
                     room.OnClickedShowLovePointUpButton();
                     var loveUp = room.transform.Find("_lovePointUpView").GetComponent<CharacterRooms.LovePointUpView>();
                     game.WaitFor(() => Game.Text(loveUp, "_expectedLv") == "Lv 2");

@@ -42,7 +42,7 @@ namespace UnityEngine
             Array.ForEach(fields, f => BesideFields.Add(Key(holder, f)));
         }
 
-        /// <summary>A view that sits in the view of the holder's other field (declared before it), shown and hidden with it.</summary>
+        /// <summary>A view that sits in the view of the holder's other field, shown and hidden with it.</summary>
         public static void Under(Type holder, string field, string parentField)
         {
             UnderFields[Key(holder, field)] = parentField;
@@ -92,6 +92,11 @@ namespace UnityEngine
         {
             int count;
             return Counts.TryGetValue(Key(holder, f.Name), out count) ? count : 5;
+        }
+
+        internal static bool IsUnder(Type holder, FieldInfo f)
+        {
+            return UnderFields.ContainsKey(Key(holder, f.Name));
         }
 
         internal static bool IsHidden(Type holder, FieldInfo f)

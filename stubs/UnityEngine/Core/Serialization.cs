@@ -118,7 +118,8 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                foreach (var f in t.GetFields(Declared))
+                // A field inside another field's view is filled after that view, wherever it is declared.
+                foreach (var f in t.GetFields(Declared).OrderBy(x => SceneLayout.IsUnder(t, x)))
                 {
                     if (!IsSerialized(f))
                     {
