@@ -8,7 +8,7 @@ namespace GameServer
 {
     public sealed partial class Server
     {
-        /// <summary>master.cards.json card_rules: save/take-out limits, exp per level, deck counts, usage ranks, exchange costs.</summary>
+        /// <summary>master.cards.json card_rules: save/take-out limits, exp per level, deck counts, usage ranks, exchange costs and bonus.</summary>
         Dictionary<string, object> CardRules { get { return (Dictionary<string, object>)State.Master["card_rules"]; } }
 
         int CardRule(string key)
@@ -54,12 +54,12 @@ namespace GameServer
             return CardRule("base_max_level") + CardRule("max_level_per_rare") * State.Int(userCard["rare_type_id"]);
         }
 
-        /// <summary>Each extra copy breaks the limit once, as does each limit-break item used.</summary>
-        static int CardLimitBrokenCount(Dictionary<string, object> userCard)
+        /// <summary>Each extra copy breaks the limit once, as does each limit-break item used, up to the rule's max breaks.</summary>
+        int CardLimitBrokenCount(Dictionary<string, object> userCard)
         {
             object byItem;
             userCard.TryGetValue("item_limit_break_count", out byItem);
-            return Math.Max(0, State.Int(userCard["count"]) - 1) + State.Int(byItem);
+            return Math.Min(CardRule("max_limit_break_count"), Math.Max(0, State.Int(userCard["count"]) - 1) + State.Int(byItem));
         }
 
         static bool CardEvolved(Dictionary<string, object> userCard)
@@ -103,6 +103,25 @@ namespace GameServer
         int CardExpToLeave(int level)
         {
             return CardRule("exp_per_level_squared") * level * level;
+        }
+
+        /// <summary>
+        /// Adds exp to a card, whose exp is the exp within its level (as the client reads it): the level rises while the
+        /// total reaches the level's end, up to the card's current max level, where exp stops; returns the exp taken.
+        /// </summary>
+        int CardAddExp(Dictionary<string, object> userCard, int exp)
+        {
+            var level = State.Int(userCard["level"]);
+            var maxLevel = State.Int(userCard["current_max_level"]);
+            var start = CardExpToLeave(level - 1) + State.Int(userCard["exp"]);
+            var total = Math.Min(start + exp, CardExpToLeave(maxLevel - 1));
+            while (level < maxLevel && total >= CardExpToLeave(level))
+            {
+                level++;
+            }
+            userCard["level"] = level;
+            userCard["exp"] = total - CardExpToLeave(level - 1);
+            return total - start;
         }
 
         Dictionary<string, object> CardUserAlbum(int cardId)
@@ -190,10 +209,10 @@ namespace GameServer
                 var costs = new Dictionary<string, object>();
                 for (var next = level + 1; next <= maxLevel; next++)
                 {
-                    costs[next.ToString()] = CardExpToLeave(next - 1) - State.Int(userCard["exp"]);
+                    costs[next.ToString()] = CardExpToLeave(next - 1) - CardExpToLeave(level - 1) - State.Int(userCard["exp"]);
                 }
                 reply["level_required_exp_map"] = costs;
-                reply["required_exp_to_next_level"] = level < maxLevel ? CardExpToLeave(level) : 0;
+                reply["required_exp_to_next_level"] = level < maxLevel ? CardExpToLeave(level) - CardExpToLeave(level - 1) : 0;
             }
             return reply;
         }
@@ -364,21 +383,11 @@ namespace GameServer
                 return Error("the card is at its max level");
             }
             var before = new Dictionary<string, object>(userCard);
-            var level = State.Int(userCard["level"]);
-            var cardExp = State.Int(userCard["exp"]) + exp;
-            while (level < maxLevel && cardExp >= CardExpToLeave(level))
+            var spent = CardAddExp(userCard, exp);
+            if (State.Int(userCard["level"]) == maxLevel)
             {
-                level++;
-            }
-            var spent = exp;
-            if (level == maxLevel)
-            {
-                spent -= cardExp - CardExpToLeave(maxLevel - 1);
-                cardExp = CardExpToLeave(maxLevel - 1);
                 userCard["evolved"] = true;
             }
-            userCard["level"] = level;
-            userCard["exp"] = cardExp;
             userCard["updated_at"] = State.Now();
             State.User["card_exp_pt"] = State.Int(State.User["card_exp_pt"]) - spent;
             CardRecordAlbum(userCard);
@@ -712,12 +721,15 @@ namespace GameServer
                     diffs.Add(GiveCard(card, 1, "mixer_gacha"));
                 }
             }
+            // an exchange that gives cards gives the rule's bonus contents too
+            var bonuses = cards.Count == 0 ? new List<object>()
+                : ((List<object>)CardRules["mixer_additional_content_maps"]).Select(c => (object)GiveContent((Dictionary<string, object>)c)).ToList();
             return new Dictionary<string, object>
             {
                 { "gacha_result", new Dictionary<string, object>
                     {
                         { "cards", cards }, { "new_card_ids", newIds }, { "album_card_ids", new List<object>() }, { "time_range", "1" },
-                        { "specials", cards.Select(c => (object)false).ToList() }, { "additional_contents", new List<object>() },
+                        { "specials", cards.Select(c => (object)false).ToList() }, { "additional_contents", bonuses },
                         { "voice_assets", cards.Select(c => (object)null).ToList() },
                     }
                 },
@@ -727,10 +739,10 @@ namespace GameServer
 
         readonly Random _mixerRandom = new Random();
 
-        /// <summary>A card joins the party at level 1, or an owned one gains copies (each past the first a limit break); its CardDiff.</summary>
+        /// <summary>A card joins the party at level 1, or an owned one (in the party or the album) gains copies (each past the first a limit break); its CardDiff.</summary>
         Dictionary<string, object> GiveCard(Dictionary<string, object> card, int amount, string type)
         {
-            var userCard = FindById(PartyCards(), "card_id", State.Int(card["id"]));
+            var userCard = FindById(PartyCards(), "card_id", State.Int(card["id"])) ?? FindById(StoredCards(), "card_id", State.Int(card["id"]));
             if (userCard == null)
             {
                 userCard = new Dictionary<string, object>
@@ -746,8 +758,8 @@ namespace GameServer
                 State.AddPlayerRow("user_cards", userCard);
             }
             var before = new Dictionary<string, object>(userCard);
-            var breaks = State.Int(before["count"]) > 0 ? amount : amount - 1;
             userCard["count"] = State.Int(userCard["count"]) + amount;
+            var breaks = CardLimitBrokenCount(userCard) - CardLimitBrokenCount(before);
             userCard["current_max_level"] = State.Int(userCard["current_max_level"]) + breaks * CardRule("max_level_per_limit_break");
             userCard["updated_at"] = State.Now();
             CardRecordAlbum(userCard);

@@ -558,7 +558,7 @@ namespace GameServer
         Dictionary<string, object> QuestCardLevelExpMap()
         {
             // level → the total exp that leaves it; level 0 ends at 0, where level 1 starts (the client reads level - 1)
-            return Enumerable.Range(0, 61).ToDictionary(l => l.ToString(), l => (object)(l * l * 10));
+            return Enumerable.Range(0, 61).ToDictionary(l => l.ToString(), l => (object)CardExpToLeave(l));
         }
 
         Dictionary<string, object> QuestResult(Dictionary<string, object> stage, bool succeeded, List<object> deckCards)
@@ -575,7 +575,6 @@ namespace GameServer
                 State.User["level"] = State.Int(State.User["level"]) + 1;
             }
             var cardExp = (int)(State.Int(stage["card_exp"]) * rate);
-            var levelExp = QuestCardLevelExpMap();
             var cardDiffs = deckCards.Select(c =>
             {
                 var userCard = (Dictionary<string, object>)((Dictionary<string, object>)c)["user_card"];
@@ -586,11 +585,7 @@ namespace GameServer
                     { "previous_at", ((Dictionary<string, object>)c)["offense_power"] }, { "previous_df", ((Dictionary<string, object>)c)["defense_power"] },
                     { "previous_evolved", false }, { "previous_special", userCard["special"] }, { "previous_amount", userCard["count"] }, { "previous_limit_broken_count", 0 },
                 };
-                userCard["exp"] = State.Int(userCard["exp"]) + cardExp;
-                while (State.Int(userCard["level"]) < State.Int(userCard["current_max_level"]) && State.Int(levelExp[userCard["level"].ToString()]) <= State.Int(userCard["exp"]))
-                {
-                    userCard["level"] = State.Int(userCard["level"]) + 1;
-                }
+                CardAddExp(userCard, cardExp);
                 userCard["updated_at"] = State.Now();
                 var now = CardViewBattle(userCard);
                 diff["user_card"] = userCard;

@@ -116,6 +116,7 @@ namespace Lorderix.Tests
                     var view = Detail(game, 1);
                     Assert.Equal("10", Game.Text(view, "_level"));
                     Assert.Equal("/40", Game.Text(view, "_maxLevel"));
+                    Assert.Equal("50/190", Game.Text(view, "_exp"));
                     var pointsBefore = (int)game.Server.State.User["card_exp_pt"];
                     view.OnClickedOpenCardTrainingViewButton();
                     var training = Game.Find<CardTrainingView>();
@@ -126,6 +127,7 @@ namespace Lorderix.Tests
                     // The change result (no new copies to list) completes at once and the detail shows the new level.
                     game.WaitFor(() => Game.Text(view, "_level") == "12" && Game.Find<CardModificationAnimationSubController>() == null);
                     Assert.Equal(12, (int)UserCard(game, 1)["level"]);
+                    Assert.Equal("0/230", Game.Text(view, "_exp"));
                     Assert.Equal(pointsBefore - cost, (int)game.Server.State.User["card_exp_pt"]);
                 }
             });
@@ -225,12 +227,22 @@ namespace Lorderix.Tests
                     list.OnClickedExchangeButton();
                     game.WaitFor(() => Game.Find<MixerGachas.ConfirmExchangeView>() != null && Game.Text(Game.Find<MixerGachas.ConfirmExchangeView>(), "_expect") != "");
                     Assert.Contains("カード1枚", Game.Text(Game.Find<MixerGachas.ConfirmExchangeView>(), "_expect"));
-                    var owned = game.Server.State.PlayerRows("user_cards").Sum(c => (int)c["count"]);
+                    var state = game.Server.State;
+                    var books = (int)state.PlayerRows("user_items").Single(i => (int)i["item_id"] == 4)["amount"];
+                    var owned = state.PlayerRows("user_cards").Concat(state.PlayerRows("stored_user_cards")).Sum(c => (int)c["count"]);
                     list.OnClickedConfirmExchangeOkButton();
                     CloseDialog(game);
                     game.WaitFor(() => Game.Find<CardModificationAnimationSubController>() != null);
-                    Assert.Equal(owned - 2 + 1, game.Server.State.PlayerRows("user_cards").Sum(c => (int)c["count"]));
-                    Assert.Equal(4, (int)game.Server.State.PlayerRows("user_mixer_gachas").Single(g => (int)g["rare_type_id"] == 1)["consumed_amount"]);
+                    Assert.Equal(owned - 2 + 1, state.PlayerRows("user_cards").Concat(state.PlayerRows("stored_user_cards")).Sum(c => (int)c["count"]));
+                    Assert.Equal(4, (int)state.PlayerRows("user_mixer_gachas").Single(g => (int)g["rare_type_id"] == 1)["consumed_amount"]);
+
+                    // the card result, closed, leads to the rule's bonus, which the player has got
+                    Game.Find<CardModificationView>().OnClickedCloseButton();
+                    game.WaitFor(() => Game.Find<MixerGachas.CardResultView>() != null && Game.Find<CardModificationAnimationSubController>() == null);
+                    Game.Find<MixerGachas.CardResultView>().transform.Find("_button").GetComponent<Button>().onClick.Invoke();
+                    game.WaitFor(() => Game.Find<GachaBonusResultView>() != null);
+                    Assert.Equal("限界突破の書", Game.Text(Game.Find<GachaBonusResultView>(), "_content/_itemPrefab(Clone)/_title"));
+                    Assert.Equal(books + 1, (int)state.PlayerRows("user_items").Single(i => (int)i["item_id"] == 4)["amount"]);
                 }
             });
         }

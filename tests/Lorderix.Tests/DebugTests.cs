@@ -116,7 +116,7 @@ namespace Lorderix.Tests
                     Type(menu, "_gachaPt", "10");
                     Type(menu, "_gachaId", "1");
                     Type(menu, "_itemId", "2");
-                    Type(menu, "_cardId", "4");
+                    Type(menu, "_cardId", "8");
                     var items = (int)state.PlayerRows("user_items").Single(i => (int)i["item_id"] == 2)["amount"];
                     var cardExpPt = (int)state.User["card_exp_pt"];
                     menu.GetComponent<DataChangeView>().OnClickSubmitButton();
@@ -125,7 +125,7 @@ namespace Lorderix.Tests
                     Assert.Contains(103, Ids(state.Player, "unlocked_story_ids"));
                     Assert.Equal(cardExpPt + 50, state.User["card_exp_pt"]);
                     Assert.Equal(1, state.PlayerRows("user_gacha_tickets").Single(t => (int)t["gacha_id"] == 1)["amount"]);
-                    Assert.Contains(state.PlayerRows("user_cards"), c => (int)c["card_id"] == 4);
+                    Assert.Contains(state.PlayerRows("user_cards"), c => (int)c["card_id"] == 8);
                     Assert.Equal(310, state.User["gacha_pt"]);
                     Assert.Equal(40, state.Player["impression_pt"]);
                     Assert.Equal(items + 1, state.PlayerRows("user_items").Single(i => (int)i["item_id"] == 2)["amount"]);
@@ -162,7 +162,7 @@ namespace Lorderix.Tests
                     game.Home();
                     var menu = OpenMenu(game);
                     Type(menu, "_daiaAmount", "100");
-                    Type(menu, "_cardId", "4");
+                    Type(menu, "_cardId", "8");
                     menu.GetComponent<DataChangeView>().OnClickSubmitButton();
                     DialogMessage(game);
                     Assert.Equal(350, game.Server.State.Player["credit"]);
@@ -170,7 +170,7 @@ namespace Lorderix.Tests
                     menu.OnClickResetButton();
                     Assert.Equal("リセットしました", DialogMessage(game));
                     Assert.Equal(250, game.Server.State.Player["credit"]);
-                    Assert.DoesNotContain(game.Server.State.PlayerRows("user_cards"), c => (int)c["card_id"] == 4);
+                    Assert.DoesNotContain(game.Server.State.PlayerRows("user_cards"), c => (int)c["card_id"] == 8);
                 }
             });
         }

@@ -99,15 +99,23 @@ namespace Lorderix.Tests
                 using (var game = new Game())
                 {
                     OpenGacha(game);
-                    PoolOf(game, 2);
+                    // the album keeps card 4, its limit broken by copies up to the cap (4)
+                    var kept = game.Server.State.PlayerRows("stored_user_cards").Single(c => (int)c["card_id"] == 4);
+                    kept["count"] = 5;
+                    var maxLevel = kept["current_max_level"];
+                    PoolOf(game, 4);
                     var credit = (int)game.Server.State.Player["credit"];
                     var drinks = (int)game.Server.State.PlayerRows("user_items").First(i => (int)i["item_id"] == 1)["amount"];
                     Draw(game, "_singleExecuteButton");
 
                     Assert.Equal(credit - 30, (int)game.Server.State.Player["credit"]);
-                    Assert.Equal(2, (int)UserCard(game, 2)["count"]);
+                    // the copy joins the kept card: not new, no second card, no break past the cap
+                    Assert.Equal(6, (int)kept["count"]);
+                    Assert.Equal(maxLevel, kept["current_max_level"]);
+                    Assert.Null(UserCard(game, 4));
                     var result = Game.Find<Gachas.CardResultItem>();
-                    Assert.Equal("×1", Game.Text(result, "_limitBreakCount"));
+                    Assert.Equal("×4", Game.Text(result, "_limitBreakCount"));
+                    Assert.False(result.transform.Find("_newIcon").gameObject.activeSelf);
                     Assert.Equal(credit - 30, UserService.SharedInstance.Credit);
 
                     Game.Find<CardModificationView>().OnClickedCloseButton();
@@ -127,6 +135,8 @@ namespace Lorderix.Tests
                     OpenGacha(game);
                     var card = game.Server.State.MasterRows("cards").First(c => (int)c["unlock_story_id"] != 0);
                     var story = game.Server.State.MasterRows("stories").Single(s => s["id"].Equals(card["unlock_story_id"]));
+                    // a player who has never had the card (the seed keeps it in the album)
+                    ((List<object>)game.Server.State.Player["stored_user_cards"]).Clear();
                     PoolOf(game, (int)card["id"]);
                     Assert.Null(UserCard(game, (int)card["id"]));
                     Draw(game, "_singleExecuteButton");

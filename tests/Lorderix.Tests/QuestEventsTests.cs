@@ -81,8 +81,11 @@ namespace Lorderix.Tests
                     TalkUntil(game, quest, told);
                     var session = Session(game);
                     Assert.Equal(meetFirst ? 55 : 20, Convert.ToInt32(session["tension"]));
-                    Assert.Equal(meetFirst ? 10 : 0, Convert.ToInt32(session["luck"]));
+                    Assert.Equal(meetFirst ? 1 : 0, Convert.ToInt32(session["luck"]));
                     Assert.Equal(meetFirst ? 50 : 30, Convert.ToInt32(session["stamina"]));
+                    // the header shows the luck (0..5) and the quest goes on
+                    TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>() || Game.Find<MissionEncounterAnimationController>() != null);
+                    Assert.Equal(meetFirst, quest.transform.Find("_header/_reputationGaugeIcon0").gameObject.activeSelf);
                 }
         }
 

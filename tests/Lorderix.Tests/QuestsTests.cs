@@ -124,6 +124,12 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Game.Text(result1, "_expWindow/_increasedExp") != "");
                     Assert.Equal("+60UP", Game.Text(result1, "_expWindow/_increasedExp"));
                     Assert.Equal("50/100", Game.Text(result1, "_statusWindow/_tensionValue"));
+                    // card exp is the exp within the level: the Lv1 card's 40 take it to Lv3, the Lv10 card's 50 + 40 keep it at Lv10
+                    Assert.Equal("+40UP", Game.Text(result1, "_characterExpItems1/_increasedExpText"));
+                    game.WaitFor(() => Game.Text(result1, "_characterExpItems0/_expValue") == "90/190");
+                    Assert.Equal("Lv.10", Game.Text(result1, "_characterExpItems0/_level"));
+                    var card = state.PlayerRows("user_cards").Single(c => Convert.ToInt32(c["card_id"]) == 2);
+                    Assert.Equal(new[] { 3, 0 }, new[] { Convert.ToInt32(card["level"]), Convert.ToInt32(card["exp"]) });
                     TapUntil(game, result1, "_touchScreenButton", () => !result1.isActiveAndEnabled);
                     var result2 = Field<QuestClearResult2View>(result, "_questClearResult2View");
                     game.WaitFor(() => result2.isActiveAndEnabled);
