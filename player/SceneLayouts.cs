@@ -1,8 +1,9 @@
 // The host's part: what the saved scenes held beyond their fields' types (the engine stand-in fills the rest):
 // views saved hidden that the code shows itself, one object that several components use, badges in a child of their
 // own, a view built beside the view that hides itself for it, views inside another field's view, slot counts other
-// than five, and the prefab contents that the code needs but never asks for by type (the header's menu, the Live2D
-// sample's list button).
+// than five, the subclass an abstract field type gets, and the prefab contents that the code needs but never asks for
+// by type (the header's menu, the mission's BP toggles, the Live2D sample's list button).
+using System.Reflection;
 using Lorderix;
 using UnityEngine;
 
@@ -17,6 +18,8 @@ namespace Player
                 "_characterListView", "_storyTypeListView", "_storyDetailView", "_chapterTagListView", "_unlockConditionView");
             SceneLayout.Hidden(typeof(TalkController), "_friendListView", "_followCommunityListView", "_friendSearchView", "_communityListView", "_applyListView",
                 "_communityView", "_friendChatView", "_newTalkPopup", "_stampListView");
+            SceneLayout.Shared(typeof(TalkController), "_friendChatView", typeof(Lorderix.Talks.FriendListView));
+            SceneLayout.Shared(typeof(TalkController), "_communityView", typeof(Lorderix.Talks.FollowCommunityListView), typeof(Lorderix.Talks.CommunityListView));
             SceneLayout.Hidden(typeof(RaidMissionIndexController), "_activeMissionsView", "_finishedMissionsView");
             SceneLayout.Hidden(typeof(AlbumController), "_characterListView", "_characterCardListView");
             SceneLayout.Hidden(typeof(GachaController), "_cardsView");
@@ -24,12 +27,15 @@ namespace Player
             SceneLayout.Hidden(typeof(StoryController), "_storyView", "_unlockStoryView", "_rewardView", "_nextStoryView");
             SceneLayout.Hidden(typeof(Lorderix.Stories.StoryView), "_stopAutoModal");
             SceneLayout.Hidden(typeof(Lorderix.Stories.SettingView), "_mainView", "_logView", "_unhideModal");
+            SceneLayout.Shared(typeof(StoryController), "_storyView", typeof(Lorderix.Stories.SettingView));
             SceneLayout.Hidden(typeof(Lorderix.TakeOvers.TakeOverView), "_successPopupWindow");
             SceneLayout.Hidden(typeof(Lorderix.Infos.TimelinesWindow), "_closeWebviewButton", "_webViewBackground");
             SceneLayout.Hidden(typeof(QuestResultController), "_questClearResult2View", "_questTaskView", "_questResultItemView", "_questFailedResult1View", "_questFailedResult2View");
             SceneLayout.Under(typeof(Lorderix.Quests.CharacterEventView), "_selectionWindows", "_selectView");
             SceneLayout.Hidden(typeof(Lorderix.Decks.DeckView), "_cardListView");
             SceneLayout.Beside(typeof(Lorderix.Decks.DeckView), "_cardListView");
+            SceneLayout.Hidden(typeof(Lorderix.ItemUses.ItemUseListView), "_itemUseCountSelectView", "_emptyTextObject");
+            SceneLayout.Beside(typeof(Lorderix.ItemUses.ItemUseListView), "_itemUseCountSelectView");
             SceneLayout.Shared(typeof(MypageController), "_characterController",
                 typeof(Lorderix.Mypages.MypageView), typeof(Lorderix.Mypages.CharacterRoomView), typeof(Lorderix.CharacterRooms.VoiceListView));
             SceneLayout.Hidden(typeof(Lorderix.EventTops.EventTopView), "_nowRecordWindow", "_finalRecordWindow", "_rankingRewardView");
@@ -47,17 +53,34 @@ namespace Player
             SceneLayout.Beside(typeof(Lorderix.Tutorials.ProfileView), "_confirmView");
             SceneLayout.Shared(typeof(SelectFavoriteCharacterController), "_tutorialRoot", typeof(Lorderix.Tutorials.ConfirmView));
             SceneLayout.Hidden(typeof(MypageController), "_beforeTouchView", "_afterTouchView", "_nicknameView", "_reviewView");
+            // Image loaders: web images load only as a texture, and bundle images load as either.
+            SceneLayout.Subclass(typeof(AsyncImageLoader), typeof(AsyncTextureLoader));
 
             // Prefab contents: the header's menu, whose root puts its parts in place when it starts.
-            SceneLayout.Holds(typeof(CommonHeader), "_menuPrefab", () => SceneLayout.Prefab("Menu", typeof(Lorderix.CommonHeaders.CommonHeaderMenuObjects)));
-            SceneLayout.Holds(typeof(Lorderix.CommonHeaders.CommonHeaderMenuObjects), "_Prefabs", () => new[]
+            SceneLayout.Holds(typeof(CommonHeader), "_menuPrefab", _ => SceneLayout.Prefab("Menu", typeof(Lorderix.CommonHeaders.CommonHeaderMenuObjects)));
+            SceneLayout.Holds(typeof(Lorderix.CommonHeaders.CommonHeaderMenuObjects), "_Prefabs", _ => new[]
             {
                 SceneLayout.Prefab("Items", typeof(Lorderix.CommonHeaders.Menu)),
                 SceneLayout.Prefab("Home", typeof(Lorderix.CommonHeaders.HomeButton)),
                 SceneLayout.Prefab("Close", typeof(Lorderix.CommonHeaders.CloseButton))
             });
+            // The mission's BP choice: four toggles in the group, costing 0 to 3 BP, each with its "Use" label.
+            SceneLayout.Holds(typeof(Lorderix.Quests.BeforeMissionView), "_bpToggleGroup", view =>
+            {
+                var group = SceneLayout.Prefab("_bpToggleGroup", typeof(UnityEngine.UI.ToggleGroup));
+                group.transform.SetParent(view.transform, false);
+                for (var cost = 0; cost < 4; cost++)
+                {
+                    var toggle = SceneLayout.Prefab("BpToggle" + cost, typeof(Lorderix.Quests.BpToggle));
+                    toggle.transform.SetParent(group.transform, false);
+                    toggle.GetComponent<UnityEngine.UI.Toggle>().group = group.GetComponent<UnityEngine.UI.ToggleGroup>();
+                    typeof(Lorderix.Quests.BpToggle).GetField("_bpCost", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(toggle.GetComponent<Lorderix.Quests.BpToggle>(), cost);
+                    SceneLayout.Prefab("Use", typeof(UnityEngine.UI.Text)).transform.SetParent(toggle.transform, false);
+                }
+                return group.GetComponent<UnityEngine.UI.ToggleGroup>();
+            });
             // The Live2D sample's list button: a Button whose first child is its label.
-            SceneLayout.Holds(typeof(Live2dSampleController), "_motionButtonPrefab", () =>
+            SceneLayout.Holds(typeof(Live2dSampleController), "_motionButtonPrefab", _ =>
             {
                 var button = SceneLayout.Prefab("ListButton", typeof(UnityEngine.UI.Button));
                 SceneLayout.Prefab("Text", typeof(UnityEngine.UI.Text)).transform.SetParent(button.transform, false);

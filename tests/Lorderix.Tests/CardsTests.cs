@@ -220,6 +220,8 @@ namespace Lorderix.Tests
                     CardMenu(game).OnClickedMixerGachaButton();
                     game.WaitFor(() => Game.Find<MixerGachas.CardListViewItem>() != null);
                     var list = Game.Find<MixerGachas.CardListView>();
+                    // an item in view overlaps the list's mask (the canvas of the scene's root measures both)
+                    Assert.True(Game.Find<MixerGachas.CardListViewItem>().GetComponent<MaskChecker>().OverlapsMask(0));
                     Object.FindObjectsOfType<MixerGachas.CardListViewItem>().Single(i => !i.transform.Find("_partyCardMark").gameObject.activeSelf)
                         .GetComponent<Button>().onClick.Invoke();
                     list.OnClickedExchangeButton();
@@ -371,6 +373,7 @@ namespace Lorderix.Tests
                     deck.transform.Find("_slots4/_button").GetComponent<Button>().onClick.Invoke();
                     // The deck view hides once the picker beside it shows.
                     game.WaitFor(() => !deck.gameObject.activeSelf && Object.FindObjectsOfType<Decks.CardListViewItem>().Length > 0);
+                    Assert.True(Game.Find<Decks.CardListViewItem>().GetComponent<MaskChecker>().OverlapsMask(0));
                     Object.FindObjectsOfType<Decks.CardListViewItem>().Single(i => !i.transform.Find("_deckCardMark").gameObject.activeSelf)
                         .GetComponent<Button>().onClick.Invoke();
                     game.WaitFor(() => deck.gameObject.activeInHierarchy && Game.Text(deck, "_slots4/_level") == "3/20");

@@ -72,6 +72,14 @@ namespace Lorderix.Tests
                     raid.OnClickedExecuteButton();
                     game.WaitFor(() => Game.Find<ItemUseController>() != null && Game.Find<ItemUses.ItemUseListItem>() != null);
                     Assert.Equal(1, game.Server.Requests.Count(r => r.Path == "event/raid_missions/attack"));
+
+                    // three candies would fill the BP: the picker beside the list offers 1 to 3
+                    Assert.False(Game.Find<ItemUseController>().transform.Find("_itemUseListView/_emptyTextObject").gameObject.activeSelf);
+                    UnityEngine.Object.FindObjectsOfType<ItemUses.ItemUseListItem>().Single(r => Game.Text(r, "_name") == "BPキャンディ")
+                        .transform.Find("_useButton").GetComponent<Button>().onClick.Invoke();
+                    var picker = Game.Find<ItemUses.ItemUseCountSelectView>();
+                    Assert.True(picker != null && picker.isActiveAndEnabled);
+                    Assert.Equal(3, picker.GetComponentsInChildren<ItemUses.ItemUseCountSelectItem>().Length);
                 }
             });
         }

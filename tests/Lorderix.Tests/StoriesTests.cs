@@ -120,6 +120,14 @@ namespace Lorderix.Tests
                         && story.transform.Find("_rewardView").gameObject.activeSelf);
                     var view = story.transform.Find("_storyView").GetComponent<Stories.StoryView>();
                     Assert.Equal(new[] { "今日から生徒会の書記になりました。", "ミナ、おめでとう！", "がんばるね。" }, view.TalkLogs.Select(l => l.message));
+
+                    // the story menu works on the story shown: its log lists what was said, its auto plays it on
+                    var menu = story.transform.Find("_settingView").GetComponent<Stories.SettingView>();
+                    menu.OnClickedSettingButton();
+                    menu.OnClickedLogButton();
+                    Assert.Equal(3, story.transform.Find("_settingView/_logView").GetComponentInChildren<ScrollRect>().content.childCount);
+                    menu.OnClickedPlayAutoButton();
+                    Assert.True(view.transform.Find("_stopAutoModal").gameObject.activeSelf);
                 }
             });
         }

@@ -60,17 +60,23 @@ namespace Lorderix.Tests
                     Assert.Equal("今度のイベント一緒に頑...", Game.Text(haruka, "_lastPostMessageTextBadge/_lastPostMessageText"));
 
                     Click(haruka, "_showChatButton");
-                    var chat = talk.transform.Find("_friendListView/_friendChatView").GetComponent<FriendChatView>();
-                    game.WaitFor(() => Rows<Response>(talk, "_friendListView/_friendChatView").Count == 3);
+                    var chat = talk.transform.Find("_friendChatView").GetComponent<FriendChatView>();
+                    game.WaitFor(() => Rows<Response>(talk, "_friendChatView").Count == 3);
                     Assert.Equal("ハルカ", Game.Text(chat, "_roomTitle"));
 
                     chat.transform.Find("_inputField").GetComponent<InputField>().text = "また明日！";
                     chat.OnClickedPostButton();
-                    game.WaitFor(() => Rows<Response>(talk, "_friendListView/_friendChatView").Count == 4);
-                    Assert.Equal("また明日！", Game.Text(Rows<Response>(talk, "_friendListView/_friendChatView").Last(), "_message"));
+                    game.WaitFor(() => Rows<Response>(talk, "_friendChatView").Count == 4);
+                    Assert.Equal("また明日！", Game.Text(Rows<Response>(talk, "_friendChatView").Last(), "_message"));
                     var saved = Table(game.Server.State.Player, "chat_responses").Last();
                     Assert.Equal("また明日！", saved["message"]);
                     Assert.Equal("room-10001-20001", saved["room_id"]);
+
+                    // back from the open chat (the one chat view the list opened): the friend list again
+                    talk.OnClickedBackButton();
+                    game.WaitFor(() => game.Server.Requests.Count(r => r.Path == "friendships/get_friend_users") == 2);
+                    Assert.False(chat.gameObject.activeSelf);
+                    Assert.True(Game.Find<TalkController>() != null && talk.transform.Find("_friendListView").gameObject.activeInHierarchy);
                 }
             });
         }
@@ -93,14 +99,14 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Rows<FollowCommunityListItem>(talk, "_followCommunityListView").Count == 2);
                     var followed = Rows<FollowCommunityListItem>(talk, "_followCommunityListView").Single(row => Game.Text(row, "_name") == "雑談広場");
                     Click(followed, "_showCommunityChatButton");
-                    var community = talk.transform.Find("_followCommunityListView/_communityView").GetComponent<CommunityView>();
-                    game.WaitFor(() => Rows<Response>(talk, "_followCommunityListView/_communityView").Count == 2);
-                    Assert.Equal("こんにちは！はじめまして", Game.Text(Rows<Response>(talk, "_followCommunityListView/_communityView")[0], "_message"));
+                    var community = talk.transform.Find("_communityView").GetComponent<CommunityView>();
+                    game.WaitFor(() => Rows<Response>(talk, "_communityView").Count == 2);
+                    Assert.Equal("こんにちは！はじめまして", Game.Text(Rows<Response>(talk, "_communityView")[0], "_message"));
 
                     community.transform.Find("_inputField").GetComponent<InputField>().text = "よろしくお願いします";
                     community.OnClickedPostButton();
-                    game.WaitFor(() => Rows<Response>(talk, "_followCommunityListView/_communityView").Count == 3);
-                    Assert.Equal("よろしくお願いします", Game.Text(Rows<Response>(talk, "_followCommunityListView/_communityView")[2], "_message"));
+                    game.WaitFor(() => Rows<Response>(talk, "_communityView").Count == 3);
+                    Assert.Equal("よろしくお願いします", Game.Text(Rows<Response>(talk, "_communityView")[2], "_message"));
 
                     talk.OnClickedUpperMenuCommunityListToggle(true);
                     game.WaitFor(() => Rows<CommunityListItem>(talk, "_communityListView").Any(row => Game.Text(row, "_communityName") == "雑談広場(3)"));
@@ -152,6 +158,10 @@ namespace Lorderix.Tests
                     Assert.Equal("S0U0T2A2", Game.Text(profile, "_userIdText"));
                     Assert.Equal("2/30", Game.Text(profile, "_friendCountText"));
                     Assert.True(profile.transform.Find("_friendBreakOffButton").gameObject.activeSelf);
+                    // the leader's card, a web image, loads as a texture
+                    var leader = profile.transform.Find("_leaderCardImage").GetComponent<AsyncImageLoader>();
+                    game.WaitFor(() => leader.ImageAsset != null);
+                    Assert.NotNull(leader.GetComponent<RawImage>().texture);
 
                     profile.OnClickedBreakOffButton();
                     game.WaitFor(() => Game.Dialog() != null);
@@ -174,8 +184,8 @@ namespace Lorderix.Tests
                     talk.OnClickedUpperMenuFriendListToggle(true);
                     game.WaitFor(() => Rows<FriendListItem>(talk, "_friendListView").Count == 2);
                     Click(Rows<FriendListItem>(talk, "_friendListView").Single(row => Game.Text(row, "_friendNameText") == "ハルカ"), "_showChatButton");
-                    game.WaitFor(() => Rows<Response>(talk, "_friendListView/_friendChatView").Count == 3);
-                    var rows = Rows<Response>(talk, "_friendListView/_friendChatView");
+                    game.WaitFor(() => Rows<Response>(talk, "_friendChatView").Count == 3);
+                    var rows = Rows<Response>(talk, "_friendChatView");
                     Assert.False(Part(rows[0], "_removeButton").activeSelf);
                     Assert.True(Part(rows[1], "_removeButton").activeSelf);
 
@@ -196,8 +206,8 @@ namespace Lorderix.Tests
                 {
                     var talk = Talk(game);
                     Click(Rows<CommunityListItem>(talk, "_communityListView").Single(row => Game.Text(row, "_communityName") == "攻略相談室(1)"), "_showCommunityButton");
-                    var community = talk.transform.Find("_communityListView/_communityView").GetComponent<CommunityView>();
-                    game.WaitFor(() => Rows<Response>(talk, "_communityListView/_communityView").Count == 1);
+                    var community = talk.transform.Find("_communityView").GetComponent<CommunityView>();
+                    game.WaitFor(() => Rows<Response>(talk, "_communityView").Count == 1);
 
                     community.OnClickedStampButton();
                     var stamps = community.transform.Find("_stampListView").GetComponent<StampListView>();
@@ -206,8 +216,8 @@ namespace Lorderix.Tests
                     Assert.True(stamps.transform.Find("_checkPopup").gameObject.activeSelf);
                     stamps.OnClickedCheckPopupPost();
 
-                    game.WaitFor(() => Rows<Response>(talk, "_communityListView/_communityView").Count == 2);
-                    var posted = Rows<Response>(talk, "_communityListView/_communityView")[1];
+                    game.WaitFor(() => Rows<Response>(talk, "_communityView").Count == 2);
+                    var posted = Rows<Response>(talk, "_communityView")[1];
                     Assert.True(Part(posted, "_rightStamp").activeSelf);
                     Assert.Equal("", Game.Text(posted, "_message"));
                     Assert.Equal(2, game.Server.State.MasterRows("community_responses").Last()["stamp_id"]);

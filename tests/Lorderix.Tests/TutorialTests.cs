@@ -54,7 +54,13 @@ namespace Lorderix.Tests
                         Tap(quest, "CharacterEventView/_screenClickTarget");
                     });
                     TapUntil(game, () => Game.Find<MissionEncounterAnimationController>() == null, () => Game.Find<MissionEncounterAnimationController>()?.OnClickedScreen());
+                    // the mission's BP choice: the finger leads to the toggle that spends 3 BP
+                    TapUntil(game, () => Says("よ～し、<color=#fe4e46>BP</color>も３つ"), TapMessage);
+                    TapUntil(game, () => UnityEngine.Object.FindObjectsOfType<TutorialHookButton>().Any(), TapMessage);
+                    TapHook();
                     Game.Find<BeforeMissionView>().OnClickedExecuteButton();
+                    game.WaitFor(() => game.Server.Requests.Last(r => r.Path == "tutorials/update_session").Params.ContainsKey("quest_parameters[cost]"));
+                    Assert.Equal(3, Convert.ToInt32(game.Server.Requests.Last(r => r.Path == "tutorials/update_session").Params["quest_parameters[cost]"]));
                     TapUntil(game, () => Game.Find<QuestResultController>() != null, () => Game.Find<MissionAnimationSubController>()?.OnClickedSkipButton());
                     var result = Game.Find<QuestResultController>();
                     foreach (var button in new[] { "1View/_touchScreenButton", "1View/_touchScreenButton", "1View/_touchScreenButton", "2View/_touchScreenButton", "2View/_touchScreenButton", "2View/_touchScreenButton" })
@@ -97,6 +103,10 @@ namespace Lorderix.Tests
                     profile.OnClickedSelectButton();
                     var confirm = Game.Find<ConfirmView>();
                     Assert.True(confirm.isActiveAndEnabled);
+                    // "No" goes back to the profile, whose Select asks again
+                    confirm.OnClickedNoButton();
+                    Assert.True(profile.isActiveAndEnabled && !confirm.isActiveAndEnabled);
+                    profile.OnClickedSelectButton();
                     Assert.Equal("「水瀬 リコ」を選択するの？", Game.Text(confirm, "_text"));
                     confirm.OnClickedYesButton();
                     game.WaitFor(() => Says("オッケー♪それじゃあ"));

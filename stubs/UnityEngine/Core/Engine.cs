@@ -519,10 +519,12 @@ namespace UnityEngine
             }
         }
 
+        // A saved scene's root object; a UI scene's root holds its Canvas.
         public static GameObject CreatePlaceholder(string name)
         {
             var go = Serialization.NewPlaceholder(name);
             Engine.AddRoot(go, Engine.TargetScene());
+            go.AddComponentInternal(typeof(Canvas), null);
             return go;
         }
 

@@ -1,8 +1,8 @@
 // Stand-in of what the saved scenes and prefabs held beyond their fields' types (not Unity's API): the host names,
 // by the type that declares a field and the field's name, the views saved hidden, the fields that refer to one
 // object another component holds, views that sit in another field's view, badge texts in a child of their own,
-// views built beside their holder, slot counts, and prefab contents the code needs but never asks for by type; the
-// serialization stand-in reads it when it fills fields.
+// views built beside their holder, slot counts, the subclass an abstract field type gets, and prefab contents the code
+// needs but never asks for by type; the serialization stand-in reads it when it fills fields.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -17,7 +17,8 @@ namespace UnityEngine
         private static readonly Dictionary<string, string> UnderFields = new Dictionary<string, string>();
         private static readonly Dictionary<string, int> Counts = new Dictionary<string, int>();
         private static readonly Dictionary<string, Type> SharedHolders = new Dictionary<string, Type>();
-        private static readonly Dictionary<string, Func<object>> Contents = new Dictionary<string, Func<object>>();
+        private static readonly Dictionary<string, Func<GameObject, object>> Contents = new Dictionary<string, Func<GameObject, object>>();
+        private static readonly Dictionary<Type, Type> Subclasses = new Dictionary<Type, Type>();
 
         private static string Key(Type holder, string field)
         {
@@ -60,10 +61,16 @@ namespace UnityEngine
             Array.ForEach(users, u => SharedHolders[Key(u, field)] = owner);
         }
 
-        /// <summary>What the field holds (a prefab, a list of prefabs), made when the field is filled.</summary>
-        public static void Holds(Type holder, string field, Func<object> content)
+        /// <summary>What the field holds (a prefab, a list of prefabs, a view made under the field's owner, given), made when the field is filled.</summary>
+        public static void Holds(Type holder, string field, Func<GameObject, object> content)
         {
             Contents[Key(holder, field)] = content;
+        }
+
+        /// <summary>The subclass that every field of that abstract type gets.</summary>
+        public static void Subclass(Type abstractType, Type subclass)
+        {
+            Subclasses[abstractType] = subclass;
         }
 
         /// <summary>A prefab (an asset in no scene; Instantiate copies it) holding those components, filled.</summary>
@@ -82,10 +89,16 @@ namespace UnityEngine
             return prefab;
         }
 
-        internal static Func<object> ContentOf(Type holder, FieldInfo f)
+        internal static Func<GameObject, object> ContentOf(Type holder, FieldInfo f)
         {
-            Func<object> content;
+            Func<GameObject, object> content;
             return Contents.TryGetValue(Key(holder, f.Name), out content) ? content : null;
+        }
+
+        internal static Type SubclassOf(Type abstractType)
+        {
+            Type subclass;
+            return Subclasses.TryGetValue(abstractType, out subclass) ? subclass : null;
         }
 
         internal static int CountOf(Type holder, FieldInfo f)

@@ -129,15 +129,11 @@ namespace UnityEngine
                     var holder = sharedOwner == null ? null : Above(owner, sharedOwner);
                     var content = current == null ? SceneLayout.ContentOf(t, f) : null;
                     var value = holder != null ? current ?? Shared(holder, f.Name)
-                        : content != null ? content()
+                        : content != null ? content(owner)
                         : FillValue(f.FieldType, current, f.Name, current == null ? SceneLayout.Parent(t, f, owner, target) : owner, path, SceneLayout.CountOf(t, f));
-                    if (!ReferenceEquals(value, current) && holder == null && SceneLayout.IsHidden(t, f))
+                    if (!ReferenceEquals(value, current) && holder == null)
                     {
-                        var hidden = value as GameObject ?? (value as Component)?.gameObject;
-                        if (hidden != null)
-                        {
-                            hidden._activeSelf = false;
-                        }
+                        HideIfSaved(t, f, value);
                     }
                     if (!ReferenceEquals(value, current))
                     {
@@ -155,12 +151,27 @@ namespace UnityEngine
                 var f = t.GetField(name, Declared);
                 if (f != null)
                 {
-                    var value = f.GetValue(holder) ?? FillValue(f.FieldType, null, name, holder.gameObject, new List<Type> { holder.GetType() });
-                    f.SetValue(holder, value);
+                    var value = f.GetValue(holder);
+                    if (value == null)
+                    {
+                        value = FillValue(f.FieldType, null, name, holder.gameObject, new List<Type> { holder.GetType() });
+                        HideIfSaved(t, f, value);
+                        f.SetValue(holder, value);
+                    }
                     return value;
                 }
             }
             return null;
+        }
+
+        // A view that the code shows itself starts hidden, as the saved scene held it.
+        private static void HideIfSaved(Type holder, FieldInfo f, object value)
+        {
+            var hidden = value as GameObject ?? (value as Component)?.gameObject;
+            if (hidden != null && SceneLayout.IsHidden(holder, f))
+            {
+                hidden._activeSelf = false;
+            }
         }
 
         private static object FillValue(Type ft, object current, string name, GameObject owner, List<Type> path, int count = 5)
@@ -210,10 +221,10 @@ namespace UnityEngine
             }
             if (typeof(Component).IsAssignableFrom(ft))
             {
-                // The missing scene held some concrete subclass of an abstract field type: take the first by name.
+                // The missing scene held some concrete subclass of an abstract field type: the host's, else the first by name.
                 if (ft.IsAbstract && !IsEngineType(ft))
                 {
-                    ft = ft.Assembly.GetTypes().Where(s => ft.IsAssignableFrom(s) && CanCreateComponent(s))
+                    ft = SceneLayout.SubclassOf(ft) ?? ft.Assembly.GetTypes().Where(s => ft.IsAssignableFrom(s) && CanCreateComponent(s))
                         .OrderBy(s => s.FullName, StringComparer.Ordinal).FirstOrDefault() ?? ft;
                 }
                 if (owner != null && path.Contains(ft))
@@ -252,12 +263,21 @@ namespace UnityEngine
             return current;
         }
 
-        // A field of a project type that an object above holds refers to that component (the scene's reference), else null.
+        // A field of a project type that an object above holds refers to that component (the scene's reference); in a
+        // view built beside its holder, to the holder beside it; else null.
         private static Component Above(GameObject owner, Type type)
         {
             for (var t = owner.transform; !ReferenceEquals(t, null); t = t._parent)
             {
                 var c = t._go.FindComponent(type);
+                if (c != null)
+                {
+                    return c;
+                }
+            }
+            for (var t = owner.transform; !ReferenceEquals(t._parent, null); t = t._parent)
+            {
+                var c = t._parent._children.Select(s => s._go.FindComponent(type)).FirstOrDefault(s => s != null);
                 if (c != null)
                 {
                     return c;

@@ -191,8 +191,9 @@ namespace UnityEngine.UI
             {
                 if (_content == null && (_content = UIParts.Find<RectTransform>(this, "Viewport/Content")) != null)
                 {
-                    // As Unity's Scroll View: the viewport masks the content.
+                    // As Unity's Scroll View: the viewport masks the content (a Mask, and a RectMask2D for the code that looks for one).
                     viewport.GetComponent<Mask>();
+                    viewport.GetComponent<RectMask2D>();
                 }
                 return _content;
             }
