@@ -39,6 +39,8 @@ namespace Player
             SceneLayout.Badge(typeof(Lorderix.Talks.FollowCommunityListItem), "_lastPost");
             SceneLayout.Badge(typeof(Lorderix.EventRankings.RewardItem), "_borderScore");
             SceneLayout.Count(typeof(Lorderix.CardViews.CardDescriptionView), "_imageChangeOffButtons", 4);
+            // One image per remaining turn count, 0 to the tutorial quest's 10 (SelectLocationView's tutorial steps).
+            SceneLayout.Count(typeof(Lorderix.Quests.Header), "_remainingTurnCountTexture", 11);
             // The sound service makes its pool itself when it wakes: its saved list was empty.
             SceneLayout.Count(typeof(AudioPlayService), "_audioObjects", 0);
             SceneLayout.Hidden(typeof(CommonHeader), "_selectHealTypeWindow");

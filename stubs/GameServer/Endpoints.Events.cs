@@ -112,6 +112,24 @@ namespace GameServer
             return row == null ? 0 : State.Int(row["point"]);
         }
 
+        /// <summary>An event stage's clear: the stage's event_pt go to the player's points of its event's running chapter.</summary>
+        void AddEventPoints(Dictionary<string, object> stage)
+        {
+            var ev = State.MasterRows("events").FirstOrDefault(e => State.Int(e["story_chapter_id"]) == State.Int(stage["event_chapter_id"]));
+            var chapter = ev == null ? null : ActiveChapter(ev);
+            if (chapter == null)
+            {
+                return;
+            }
+            var row = State.PlayerRows("event_points").FirstOrDefault(p => State.Int(p["chapter_id"]) == State.Int(chapter["id"]));
+            if (row == null)
+            {
+                row = new Dictionary<string, object> { { "user_id", TalkPlayerId }, { "chapter_id", chapter["id"] }, { "point", 0 } };
+                State.AddPlayerRow("event_points", row);
+            }
+            row["point"] = State.Int(row["point"]) + State.Int(stage["event_pt"]);
+        }
+
         [Route("event/tops")]
         Dictionary<string, object> EventTop(Request request)
         {

@@ -102,7 +102,7 @@ namespace GameServer
                 { "image_asset", new Dictionary<string, object> { { "code", "image/card/square/frame/" + card["id"] + ".png.unity3d" } } },
                 { "display_name", card["sub_name"] + " " + card["main_name"] },
                 { "amount", amount },
-                { "amount_with_suffix", "×" + amount },
+                { "amount_with_suffix", amount + "枚" },
                 { "description", card["description"] },
             };
         }

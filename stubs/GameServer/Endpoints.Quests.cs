@@ -112,6 +112,7 @@ namespace GameServer
             var allTasks = allStages.SelectMany(s => QuestStageTasks(State.Int(s["id"]))).ToList();
             var cleared = allStages.Select(s => QuestClearedStage(State.Int(s["id"]))).Where(c => c != null).ToList();
             var characterIds = stages.SelectMany(s => ((List<object>)s["character_ids"]).Select(State.Int)).Distinct().ToList();
+            var ev = CurrentEvent();
             return new Dictionary<string, object>
             {
                 { "cleared_quest_stages", cleared },
@@ -121,8 +122,8 @@ namespace GameServer
                 { "favorite_character_id", State.Int(State.Player["favorite_character_id"]) },
                 { "stages_progress", (float)cleared.Count / allStages.Count },
                 { "tasks_progress", allTasks.Count == 0 ? 0f : (float)cleared.Sum(c => ((List<object>)c["completed_task_ids"]).Count) / allTasks.Count },
-                { "event_ranking", 0 },
-                { "event_pt", 0 },
+                { "event_ranking", ev == null ? 0 : RankOf(EventRanking(ev, false), TalkPlayerId) },
+                { "event_pt", ev == null ? 0 : PlayerEventScore(ev) },
                 { "event_joinable", State.MasterRows("events").Any(e => Active(e, DateTime.Now)) },
             };
         }
@@ -647,6 +648,7 @@ namespace GameServer
                 result["first_clear_content"] = ViewContent(firstClear);
             }
             cleared["updated_at"] = State.Now();
+            AddEventPoints(stage);
             var defeated = (List<object>)cleared["defeated_mission_ids"];
             if (!defeated.Select(State.Int).Contains(State.Int(QuestLastMission(stageId)["id"])))
             {

@@ -44,13 +44,13 @@ namespace GameServer
             return TutorialScreen();
         }
 
-        /// <summary>The tutorial quest: the tutorial's stage by the quest rules, with the player's deck and no AP paid.</summary>
+        /// <summary>The tutorial quest: the tutorial's own stage by the quest rules, with the player's deck and no AP paid.</summary>
         [Route("tutorials/create_session")]
         Dictionary<string, object> CreateTutorialSession(Request request)
         {
             var st = QuestPoints("st");
-            var stage = new Dictionary<string, object> { { "stage_id", Tutorial["quest_stage_id"] }, { "deck_id", State.User["favorite_deck_id"] } };
-            var reply = CreateQuestSession(new Request("quests/create_session", request.Method, stage, request.ClientId, request.Ck, request.Version));
+            var stage = new Dictionary<string, object> { { "stage_id", ((Dictionary<string, object>)Tutorial["quest_stage"])["id"] }, { "deck_id", State.User["favorite_deck_id"] } };
+            var reply = WithTutorialQuest(() => CreateQuestSession(new Request("quests/create_session", request.Method, stage, request.ClientId, request.Ck, request.Version)));
             SetQuestPoints("st", st);
             if (QuestSession != null)
             {
@@ -63,7 +63,7 @@ namespace GameServer
         [Route("tutorials/resume_session")]
         Dictionary<string, object> ResumeTutorialSession(Request request)
         {
-            return TutorialItemImages(ResumeQuestSession(request));
+            return TutorialItemImages(WithTutorialQuest(() => ResumeQuestSession(request)));
         }
 
         /// <summary>The header shows each item found so far with its image: one image asset per item id.</summary>
@@ -87,7 +87,7 @@ namespace GameServer
         {
             var session = QuestSession;
             var firstTurn = session != null && State.Int(session["elapsed_turn_count"]) == 0 && request.Params.ContainsKey("quest_parameters[location_id]");
-            var reply = UpdateQuestSession(request);
+            var reply = WithTutorialQuest(() => UpdateQuestSession(request));
             if (reply.ContainsKey("app_status_code"))
             {
                 return reply;
@@ -134,7 +134,7 @@ namespace GameServer
                 var touch = (Dictionary<string, object>)Tutorial["touch_messages"];
                 foreach (var key in new[] { "before", "after" })
                 {
-                    reply[key + "_messages"] = ((List<object>)touch[key]).Select(text => (object)new Dictionary<string, object>(template) { ["text"] = text }).ToList();
+                    reply[key + "_messages"] = State.Rows(touch, key).Select(row => (object)new Dictionary<string, object>(template) { ["id"] = row["id"], ["text"] = row["text"] }).ToList();
                 }
             }
             return reply;
@@ -150,28 +150,34 @@ namespace GameServer
         [Route("tutorials/get_gacha_list")]
         Dictionary<string, object> TutorialGachas(Request request)
         {
-            return WithTutorialGacha(() => Gachas(request));
+            return WithTutorialRows(() => Gachas(request), "gachas", "gacha");
         }
 
         [Route("tutorials/execute_gacha")]
         Dictionary<string, object> TutorialExecuteGacha(Request request)
         {
-            return WithTutorialGacha(() => ExecuteGacha(request));
+            return WithTutorialRows(() => ExecuteGacha(request), "gachas", "gacha");
         }
 
-        /// <summary>The gacha rules, with the tutorial's gacha among the gachas for this one request.</summary>
-        Dictionary<string, object> WithTutorialGacha(Func<Dictionary<string, object>> rules)
+        /// <summary>The quest rules, with the tutorial quest's stage and its last mission among the master's for this one request.</summary>
+        Dictionary<string, object> WithTutorialQuest(Func<Dictionary<string, object>> rules)
         {
-            var gachas = (List<object>)State.Master["gachas"];
-            var gacha = Tutorial["gacha"];
-            gachas.Add(gacha);
+            return WithTutorialRows(() => WithTutorialRows(rules, "quest_missions", "quest_mission"), "quest_stages", "quest_stage");
+        }
+
+        /// <summary>The rules, with the tutorial's own row (e.g. its gacha) in a master table for this one request.</summary>
+        Dictionary<string, object> WithTutorialRows(Func<Dictionary<string, object>> rules, string table, string key)
+        {
+            var rows = (List<object>)State.Master[table];
+            var row = Tutorial[key];
+            rows.Add(row);
             try
             {
                 return rules();
             }
             finally
             {
-                gachas.Remove(gacha);
+                rows.Remove(row);
             }
         }
 

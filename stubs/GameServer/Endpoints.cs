@@ -243,7 +243,7 @@ namespace GameServer
                 { "image_asset", new Dictionary<string, object> { { "code", code } } },
                 { "display_name", name },
                 { "amount", amount },
-                { "amount_with_suffix", "×" + amount },
+                { "amount_with_suffix", amount + "個" },
                 { "description", description },
             };
         }

@@ -59,6 +59,7 @@ namespace Lorderix.Tests
                     Assert.Equal("1200pt", Game.Text(top, "_currentScore"));
                     Assert.Equal("1位まであと4001pt", Game.Text(top, "_nextRewardScore"));
                     Assert.Equal("あと800pt", Game.Text(top, "_nextAchievedScoreRewardScore"));
+                    Assert.Equal("スタミナドリンク×1個まで", Game.Text(top, "_nextAchievedScoreRewardName"));
                     Assert.Equal("2", Game.Text(top, "_achievedRewardCountBadge/_achievedRewardCount"));
                     Assert.True(top.transform.Find("_nowRecordWindow").gameObject.activeSelf);
                 }

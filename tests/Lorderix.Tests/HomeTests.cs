@@ -133,7 +133,7 @@ namespace Lorderix.Tests
                     Assert.Equal("1/3", Game.Text(box, "_pageText"));
                     var rows = Rows<PresentListItem>();
                     Assert.Equal(new[] { "スタミナドリンク", "BPキャンディ" }, rows.Select(r => Game.Text(r, "_name")));
-                    Assert.Equal("×3", Game.Text(rows[1], "_amount"));
+                    Assert.Equal("3個", Game.Text(rows[1], "_amount"));
 
                     box.transform.Find("_listWindow").GetComponent<PresentListWindow>().OnClickedLastButton();
                     game.WaitFor(() => Game.Text(box, "_pageText") == "3/3" && Rows<PresentListItem>().Count == 1);

@@ -227,6 +227,8 @@ namespace Lorderix.Tests
                     Game.Find<EventTops.EventTopView>().OnClickedQuestStartButton();
                     var stages = EventStages(game);
                     Assert.Equal(new[] { "E-1 選挙戦の始まり" }, stages.Select(i => Game.Text(i, "_title")));
+                    Assert.Equal("3位", Game.Text(Game.Find<QuestIndices.SelectEventStageView>(), "_eventRanking"));
+                    Assert.Equal("1200pt", Game.Text(Game.Find<QuestIndices.SelectEventStageView>(), "_eventPoint"));
 
                     Game.Find<QuestIndices.SelectEventStageView>().OnClickedSubmitButton();
                     game.WaitFor(() => Shown<QuestIndices.SelectDeckView>());
@@ -234,6 +236,14 @@ namespace Lorderix.Tests
                     Game.Find<QuestIndices.SelectDeckView>().OnClickedSubmitButton();
                     game.WaitFor(() => Game.Find<QuestController>() != null && Shown<SelectLocationView>());
                     Assert.Equal(4, Convert.ToInt32(Session(game)["stage_id"]));
+
+                    // the clear adds the stage's 700pt: 1900pt passes the 1800pt of the second place
+                    WinTheMission(game, Game.Find<QuestController>());
+                    TapThroughTheResult(game);
+                    Click(Game.Find<QuestIndexController>(), "_selectQuestView/_eventQuestButton");
+                    EventStages(game);
+                    Assert.Equal("2位", Game.Text(Game.Find<QuestIndices.SelectEventStageView>(), "_eventRanking"));
+                    Assert.Equal("1900pt", Game.Text(Game.Find<QuestIndices.SelectEventStageView>(), "_eventPoint"));
                 }
             });
         }

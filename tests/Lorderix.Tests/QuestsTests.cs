@@ -203,11 +203,11 @@ namespace Lorderix.Tests
             game.WaitFor(() => Talk(quest, "SelectLocationView/_talkWindow") != "どこに行こうかな？");
         }
 
-        /// <summary>Both turns in the classroom (an event each), then the last mission's encounter; the deck is filled to its five slots.</summary>
-        internal static QuestController PlayToTheMission(Game game)
+        /// <summary>Both turns in the classroom (an event each) of the first stage or the quest begun, then the last mission's encounter; the deck is filled to its five slots.</summary>
+        internal static QuestController PlayToTheMission(Game game, QuestController quest = null)
         {
             FillDeck(game);
-            var quest = StartStage(game);
+            quest = quest ?? StartStage(game);
             for (var turn = 0; turn < 2; turn++)
             {
                 GoTo(game, quest, 1);
@@ -220,9 +220,9 @@ namespace Lorderix.Tests
             return quest;
         }
 
-        internal static void WinTheMission(Game game)
+        internal static void WinTheMission(Game game, QuestController quest = null)
         {
-            PlayToTheMission(game);
+            PlayToTheMission(game, quest);
             CloseEncounter(game);
             Game.Find<BeforeMissionView>().OnClickedExecuteButton();
             game.WaitFor(() => Game.Find<MissionAnimationSubController>() != null);

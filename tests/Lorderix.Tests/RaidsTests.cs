@@ -93,7 +93,7 @@ namespace Lorderix.Tests
                     Assert.Equal("0", Game.Text(raid, "_hpText"));
                     Assert.True(raid.transform.Find("_clearTextImage").gameObject.activeSelf);
                     Assert.Equal("助かったわ、ありがとう！", Game.Text(raid, "_messageText"));
-                    Assert.Equal("×20", Game.Text(raid, "_rewardView/_scrollRect/Viewport/Content/_itemPrefab(Clone)/_amountText"));
+                    Assert.Equal("20個", Game.Text(raid, "_rewardView/_scrollRect/Viewport/Content/_itemPrefab(Clone)/_amountText"));
                     Assert.Equal(presents + 1, game.Server.State.PlayerRows("user_presents").Count);
                     Assert.Equal("レイド報酬（星野 ミナ Lv.3）", game.Server.State.PlayerRows("user_presents").Last()["message"]);
                 }

@@ -103,7 +103,7 @@ namespace Lorderix.Tests
                 {
                     game.Home();
                     Settle(game);
-                    ConsoleCommands.Run("pause 5");
+                    ConsoleCommands.Run("pause 300");
                     EngineHost.RunFor(2);
                     Assert.NotNull(Game.Find<Mypages.MypageView>());
 

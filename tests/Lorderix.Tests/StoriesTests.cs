@@ -88,7 +88,7 @@ namespace Lorderix.Tests
 
                     Assert.Equal(new[] { "今日から生徒会の書記になりました。", "ミナ、おめでとう！", "がんばるね。" }, view.TalkLogs.Select(l => l.message));
                     Assert.Equal("生徒会室", Game.Text(view, "_backgroundName"));
-                    Assert.Equal("×10", Game.Text(story, "_rewardView/_amount"));
+                    Assert.Equal("10個", Game.Text(story, "_rewardView/_amount"));
                     Assert.Contains(101, ReadIds(game));
                     Assert.Equal(credit + 10, (int)game.Server.State.Player["credit"]);
 

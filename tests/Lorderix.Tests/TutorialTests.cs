@@ -31,23 +31,45 @@ namespace Lorderix.Tests
                         game.Server.Requests.Select(r => r.Path).Where(p => p.StartsWith("tutorials")));
                     var quest = Game.Find<QuestController>();
 
-                    // the first turn finds the tutorial's item: the hint at id 2
-                    Click(quest, "SelectLocationView/_locationButtons1");
-                    Click(quest, "SelectLocationView/_submitButton");
-                    game.WaitFor(() => game.Server.Requests.Count(r => r.Path == "tutorials/update_session") == 1);
+                    // the first of ten turns: the guide's hints lead to the classroom, where the tutorial's item is found (the hint at id 2)
+                    Func<int[]> visited = () => game.Server.Requests.Where(r => r.Path == "tutorials/update_session" && r.Params.ContainsKey("quest_parameters[location_id]"))
+                        .Select(r => Convert.ToInt32(r.Params["quest_parameters[location_id]"])).ToArray();
+                    game.WaitFor(() => Says("やっほ、なつみだよ。"));
+                    TapUntil(game, () => Hooks() == 1, TapMessage);
+                    TapHook();
+                    TapHook();
+                    game.WaitFor(() => visited().Length == 1);
                     TapUntil(game, () => Says("たまに<color=#fe4e46>アイテム</color>を手に入れることができるよ"),
                         () => Click(quest, "SelectLocationView"));
 
-                    // the rest of the quest: the event, the last turn's messages, the mission, the result
+                    // the other turns: each one's hints (turns 3 and 2 are the player's choice), the events, up to the last turn's hint
+                    var said = new System.Collections.Generic.List<string>();
                     TapUntil(game, () => Shown<SelectLocationView>() && Says("3ターン経ったから"), () =>
                     {
+                        said.Add(Message());
                         TapMessage();
+                        if (Message() == null && Hooks() > 0)
+                        {
+                            TapHook();
+                        }
+                        else if (Message() == null && quest.TurnCount <= 3 && visited().Length + quest.TurnCount == 10
+                            && QuestsTests.Talk(quest, "SelectLocationView/_talkWindow") == "どこに行こうかな？")
+                        {
+                            Click(quest, "SelectLocationView/_locationButtons1");
+                            Click(quest, "SelectLocationView/_submitButton");
+                        }
+                        Tap(quest, "SelectLocationView");
                         Tap(quest, "CharacterEventView/_screenClickTarget");
                     });
+                    Assert.Contains(said, m => m != null && m.StartsWith("う～ん……今回も雑談で終わっちゃったね"));
+                    Assert.Contains(said, m => m != null && m.StartsWith("怪しかったけど、効き目はばっちりだったね"));
+
+                    // the last turn's finger: home, the fourth location
                     TapUntil(game, () => Message() == null, TapMessage);
-                    Click(quest, "SelectLocationView/_locationButtons2");
-                    Click(quest, "SelectLocationView/_submitButton");
-                    game.WaitFor(() => game.Server.Requests.Count(r => r.Path == "tutorials/update_session") == 3);
+                    TapHook();
+                    TapHook();
+                    game.WaitFor(() => visited().Length == 10);
+                    Assert.Equal(new[] { 2, 2, 3, 3, 4, 1, 2, 2, 2, 4 }, visited());
                     TapUntil(game, () => Game.Find<MissionEncounterAnimationController>() != null, () =>
                     {
                         Tap(quest, "SelectLocationView");
@@ -68,7 +90,7 @@ namespace Lorderix.Tests
                     Tap(result, "_questResultItemView/_closeButton");
                     game.WaitFor(() => Says("お疲れさま、かっこよかったよ♪"));
                     Assert.Equal(4, Convert.ToInt32(game.Server.State.User["current_tutorial_id"]));
-                    Assert.Contains(game.Server.State.PlayerRows("user_cleared_quest_stages"), s => Convert.ToInt32(s["quest_stage_id"]) == 1);
+                    Assert.Contains(game.Server.State.PlayerRows("user_cleared_quest_stages"), s => Convert.ToInt32(s["quest_stage_id"]) == 90);
                 }
             });
         }
@@ -135,6 +157,8 @@ namespace Lorderix.Tests
                     nickname.OnClickedUpdateNickNameButton();
                     game.WaitFor(() => home.transform.Find("_afterTouchView").gameObject.activeInHierarchy);
                     Assert.Equal("ミサキ", state.User["name"]);
+                    // each line is its own message: the first after the nickname is not the first before it
+                    game.WaitFor(() => Game.Text(home, "_characterController/_wideTalkView/_text") == "素敵な名前だね！");
 
                     TapUntil(game, () => Says("クエストで手に入れた"), home.OnClickedAfterTouchViewButton);
                     TapMessage();
@@ -287,6 +311,12 @@ namespace Lorderix.Tests
         {
             var hook = UnityEngine.Object.FindObjectsOfType<TutorialHookButton>().Last();
             hook.GetComponentInChildren<UnityEngine.EventSystems.EventTrigger>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+        }
+
+        /// <summary>How many tutorial hooks (taps where a finger points) are on screen.</summary>
+        static int Hooks()
+        {
+            return UnityEngine.Object.FindObjectsOfType<TutorialHookButton>().Length;
         }
 
         /// <summary>The title's tutorial reset; the server then stands at the step given (as the chain before it leaves it); Start.</summary>
