@@ -36,6 +36,9 @@ namespace Player
             SceneLayout.Beside(typeof(Lorderix.Decks.DeckView), "_cardListView");
             SceneLayout.Hidden(typeof(Lorderix.ItemUses.ItemUseListView), "_itemUseCountSelectView", "_emptyTextObject");
             SceneLayout.Beside(typeof(Lorderix.ItemUses.ItemUseListView), "_itemUseCountSelectView");
+            // A picker row's amount on each of its two backgrounds, one shown at a time.
+            SceneLayout.Under(typeof(Lorderix.ItemUses.ItemUseCountSelectItem), "_count", "_background");
+            SceneLayout.Under(typeof(Lorderix.ItemUses.ItemUseCountSelectItem), "_selectedCount", "_selectedBackground");
             SceneLayout.Shared(typeof(MypageController), "_characterController",
                 typeof(Lorderix.Mypages.MypageView), typeof(Lorderix.Mypages.CharacterRoomView), typeof(Lorderix.CharacterRooms.VoiceListView));
             SceneLayout.Hidden(typeof(Lorderix.EventTops.EventTopView), "_nowRecordWindow", "_finalRecordWindow", "_rankingRewardView");
