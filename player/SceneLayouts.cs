@@ -20,6 +20,7 @@ namespace Player
                 "_communityView", "_friendChatView", "_newTalkPopup", "_stampListView");
             SceneLayout.Shared(typeof(TalkController), "_friendChatView", typeof(Lorderix.Talks.FriendListView));
             SceneLayout.Shared(typeof(TalkController), "_communityView", typeof(Lorderix.Talks.FollowCommunityListView), typeof(Lorderix.Talks.CommunityListView));
+            SceneLayout.Shared(typeof(TalkController), "_stampListView", typeof(Lorderix.Talks.FriendChatView), typeof(Lorderix.Talks.CommunityView));
             SceneLayout.Hidden(typeof(RaidMissionIndexController), "_activeMissionsView", "_finishedMissionsView");
             SceneLayout.Hidden(typeof(AlbumController), "_characterListView", "_characterCardListView");
             SceneLayout.Hidden(typeof(GachaController), "_cardsView");
@@ -91,9 +92,6 @@ namespace Player
             SceneLayout.Hidden(typeof(Lorderix.Quests.MissionView), "_beforeMissionView");
             SceneLayout.Hidden(typeof(Lorderix.Quests.CharacterEventView), "_talkWindow", "_screenClickTarget");
             SceneLayout.Hidden(typeof(Lorderix.QuestIndices.SelectDeckView), "_tensionRewardView");
-            // Talk: the stamp list of a chat and of a community.
-            SceneLayout.Hidden(typeof(Lorderix.Talks.FriendChatView), "_stampListView");
-            SceneLayout.Hidden(typeof(Lorderix.Talks.CommunityView), "_stampListView");
             // Events and raids: the ranking's reward tab, a limited card's detail, the raid's supporters.
             SceneLayout.Hidden(typeof(Lorderix.EventRankings.EventRankingView), "_rewardScrollRect");
             SceneLayout.Hidden(typeof(Lorderix.EventLimitedCardLists.EventLimitedCardListView), "_cardDetailView");

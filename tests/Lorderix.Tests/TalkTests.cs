@@ -210,8 +210,14 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Rows<Response>(talk, "_communityView").Count == 1);
 
                     community.OnClickedStampButton();
-                    var stamps = community.transform.Find("_stampListView").GetComponent<StampListView>();
+                    var stamps = talk.transform.Find("_stampListView").GetComponent<StampListView>();
                     game.WaitFor(() => Rows<StampListItem>(stamps, null).Count == 2);
+                    // back closes the stamp list first, the community stays
+                    talk.OnClickedBackButton();
+                    Assert.False(stamps.isActiveAndEnabled);
+                    Assert.True(community.isActiveAndEnabled);
+                    community.OnClickedStampButton();
+                    game.WaitFor(() => stamps.isActiveAndEnabled && Rows<StampListItem>(stamps, null).Count == 2);
                     Click(Rows<StampListItem>(stamps, null)[1], "_selectButton");
                     Assert.True(stamps.transform.Find("_checkPopup").gameObject.activeSelf);
                     stamps.OnClickedCheckPopupPost();
