@@ -44,6 +44,15 @@ namespace Player
                 typeof(Lorderix.Mypages.MypageView), typeof(Lorderix.Mypages.CharacterRoomView), typeof(Lorderix.CharacterRooms.VoiceListView));
             SceneLayout.Hidden(typeof(Lorderix.EventTops.EventTopView), "_nowRecordWindow", "_finalRecordWindow", "_rankingRewardView");
             SceneLayout.Badge(typeof(Lorderix.EventTops.EventTopView), "_achievedRewardCount", "_finalAchievedRewardCount", "_eventLimitedStoryCount");
+            // The running event's record and the final one, each in its window.
+            foreach (var field in new[] { "_eventEndedTime", "_firstHalfEndedTime", "_currentRank", "_currentScore", "_nextRewardScore",
+                "_nextAchievedScoreRewardImage", "_nextAchievedScoreRewardScore", "_nextAchievedScoreRewardName", "_achievedRewardCount" })
+            {
+                SceneLayout.Under(typeof(Lorderix.EventTops.EventTopView), field, "_nowRecordWindow");
+            }
+            SceneLayout.Under(typeof(Lorderix.EventTops.EventTopView), "_finalRank", "_finalRecordWindow");
+            SceneLayout.Under(typeof(Lorderix.EventTops.EventTopView), "_finalScore", "_finalRecordWindow");
+            SceneLayout.Under(typeof(Lorderix.EventTops.EventTopView), "_finalAchievedRewardCount", "_finalRecordWindow");
             SceneLayout.Badge(typeof(Lorderix.Talks.RequestListView), "_requestorOffCountText");
             SceneLayout.Badge(typeof(Lorderix.Talks.FriendListItem), "_lastPostMessageText");
             SceneLayout.Badge(typeof(Lorderix.Talks.FollowCommunityListItem), "_lastPost");
@@ -111,7 +120,7 @@ namespace Player
                 SceneLayout.Prefab("Home", typeof(Lorderix.CommonHeaders.HomeButton)),
                 SceneLayout.Prefab("Close", typeof(Lorderix.CommonHeaders.CloseButton))
             });
-            // The mission's BP choice: four toggles in the group, costing 0 to 3 BP, each with its "Use" label.
+            // The mission's BP choice: four toggles in the group, costing 0 to 3 BP, each with its "Use" label, wired to the view.
             SceneLayout.Holds(typeof(Lorderix.Quests.BeforeMissionView), "_bpToggleGroup", view =>
             {
                 var group = SceneLayout.Prefab("_bpToggleGroup", typeof(UnityEngine.UI.ToggleGroup));
@@ -123,9 +132,12 @@ namespace Player
                     toggle.GetComponent<UnityEngine.UI.Toggle>().group = group.GetComponent<UnityEngine.UI.ToggleGroup>();
                     typeof(Lorderix.Quests.BpToggle).GetField("_bpCost", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(toggle.GetComponent<Lorderix.Quests.BpToggle>(), cost);
                     SceneLayout.Prefab("Use", typeof(UnityEngine.UI.Text)).transform.SetParent(toggle.transform, false);
+                    toggle.GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(view.GetComponent<Lorderix.Quests.BeforeMissionView>().OnChangedBpToggle);
                 }
                 return group.GetComponent<UnityEngine.UI.ToggleGroup>();
             });
+            // A gacha's draw button is the Button it sits on (the panel hands that one to the tutorial's hook).
+            SceneLayout.Holds(typeof(Lorderix.Gachas.ExecuteGachaButton), "_button", button => button.GetComponent<UnityEngine.UI.Button>());
             // The Live2D sample's list button: a Button whose first child is its label.
             SceneLayout.Holds(typeof(Live2dSampleController), "_motionButtonPrefab", _ =>
             {

@@ -55,12 +55,12 @@ namespace Lorderix.Tests
                 using (var game = new Game())
                 {
                     var top = EventTop(game);
-                    Assert.Equal("3位", Game.Text(top, "_currentRank"));
-                    Assert.Equal("1200pt", Game.Text(top, "_currentScore"));
-                    Assert.Equal("1位まであと4001pt", Game.Text(top, "_nextRewardScore"));
-                    Assert.Equal("あと800pt", Game.Text(top, "_nextAchievedScoreRewardScore"));
-                    Assert.Equal("スタミナドリンク×1個まで", Game.Text(top, "_nextAchievedScoreRewardName"));
-                    Assert.Equal("2", Game.Text(top, "_achievedRewardCountBadge/_achievedRewardCount"));
+                    Assert.Equal("3位", Game.Text(top, "_nowRecordWindow/_currentRank"));
+                    Assert.Equal("1200pt", Game.Text(top, "_nowRecordWindow/_currentScore"));
+                    Assert.Equal("1位まであと4001pt", Game.Text(top, "_nowRecordWindow/_nextRewardScore"));
+                    Assert.Equal("あと800pt", Game.Text(top, "_nowRecordWindow/_nextAchievedScoreRewardScore"));
+                    Assert.Equal("スタミナドリンク×1個まで", Game.Text(top, "_nowRecordWindow/_nextAchievedScoreRewardName"));
+                    Assert.Equal("2", Game.Text(top, "_nowRecordWindow/_achievedRewardCountBadge/_achievedRewardCount"));
                     Assert.True(top.transform.Find("_nowRecordWindow").gameObject.activeSelf);
                 }
             });

@@ -26,7 +26,7 @@ namespace Lorderix.Tests
         /// <summary>Presses a draw button of the first panel, says yes, and taps through the animation to the result.</summary>
         static void Draw(Game game, string button, int panel = 0)
         {
-            Game.Find<GachaController>().transform.Find("_panelRoot").GetChild(panel).Find(button + "/_button").GetComponent<Button>().onClick.Invoke();
+            Game.Find<GachaController>().transform.Find("_panelRoot").GetChild(panel).Find(button).GetComponent<Button>().onClick.Invoke();
             game.WaitFor(() => Game.Dialog() != null);
             Game.Dialog().OnClickedSubmitButton();
             game.WaitFor(() => Game.Find<GachaAnimationController>() != null);
@@ -262,7 +262,7 @@ namespace Lorderix.Tests
                     OpenGacha(game);
                     var panel = Game.Find<GachaController>().transform.Find("_panelRoot").GetChild(0);
                     Assert.Equal("300個", Game.Text(panel, "_multiExecuteButton/_cost"));
-                    panel.Find("_multiExecuteButton/_button").GetComponent<Button>().onClick.Invoke();
+                    panel.Find("_multiExecuteButton").GetComponent<Button>().onClick.Invoke();
                     game.WaitFor(() => Game.Dialog() != null);
                     Game.Dialog().OnClickedSubmitButton();
                     game.WaitFor(() => Game.Find<PurchaseController>() != null);

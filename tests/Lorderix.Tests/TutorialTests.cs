@@ -211,7 +211,9 @@ namespace Lorderix.Tests
                     TapUntil(game, () => Message() == null, TapMessage);
                     var panel = Game.Find<GachaController>().transform.Find("_panelRoot").GetComponentsInChildren<Gachas.GachaPanel>().Single();
                     Assert.Equal("チュートリアルガチャ", Game.Text(panel, "_gachaName"));
-                    Click(panel, "_multiExecuteButton/_button");
+                    // the finger's hook presses the ten-draw button the panel handed over
+                    game.WaitFor(() => Hooks() > 0);
+                    TapHook();
                     game.WaitFor(() => Game.Dialog() != null);
                     Game.Dialog().OnClickedSubmitButton();
                     game.WaitFor(() => Game.Find<GachaAnimationController>() != null);

@@ -130,25 +130,19 @@ namespace UnityEngine
             {
                 return null;
             }
+            var place = owner;
             string parentField;
             if (UnderFields.TryGetValue(Key(holder, f.Name), out parentField))
             {
                 var parent = holder.GetField(parentField, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-                var parentObject = parent as GameObject ?? (parent as Component)?.gameObject;
-                if (parentObject != null)
-                {
-                    return parentObject;
-                }
+                place = parent as GameObject ?? (parent as Component)?.gameObject ?? owner;
             }
-            if (BesideFields.Contains(Key(holder, f.Name)) && !ReferenceEquals(owner.transform._parent, null))
+            else if (BesideFields.Contains(Key(holder, f.Name)) && !ReferenceEquals(owner.transform._parent, null))
             {
-                return owner.transform._parent._go;
+                place = owner.transform._parent._go;
             }
-            if (BadgeFields.Contains(Key(holder, f.Name)))
-            {
-                return Serialization.NewPlaceholderChild(f.Name + "Badge", owner);
-            }
-            return owner;
+            // A badge sits in a child of its own, in the place the field's view is.
+            return BadgeFields.Contains(Key(holder, f.Name)) ? Serialization.NewPlaceholderChild(f.Name + "Badge", place) : place;
         }
     }
 }
