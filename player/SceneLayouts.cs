@@ -29,6 +29,14 @@ namespace Player
             SceneLayout.Hidden(typeof(Lorderix.Stories.StoryView), "_stopAutoModal");
             SceneLayout.Hidden(typeof(Lorderix.Stories.SettingView), "_mainView", "_logView", "_unhideModal");
             SceneLayout.Shared(typeof(StoryController), "_storyView", typeof(Lorderix.Stories.SettingView));
+            // One quest header, and one tutorial root in each scene, that the scene's views use.
+            SceneLayout.Shared(typeof(QuestController), "_header", typeof(Lorderix.Quests.SelectLocationView), typeof(Lorderix.Quests.BeforeMissionView));
+            SceneLayout.Shared(typeof(QuestController), "_tutorialRoot",
+                typeof(Lorderix.Quests.SelectLocationView), typeof(Lorderix.Quests.BeforeMissionView), typeof(Lorderix.Quests.CharacterEventView));
+            SceneLayout.Shared(typeof(CardViewSceneController), "_tutorialRoot", typeof(Lorderix.CardViews.CardView), typeof(Lorderix.CardViews.CardTrainingView));
+            SceneLayout.Shared(typeof(MypageController), "_tutorialRoot",
+                typeof(Lorderix.Mypages.CharacterRoomView), typeof(Lorderix.CharacterRooms.CharacterController), typeof(Lorderix.CharacterRooms.LovePointUpView));
+            SceneLayout.Shared(typeof(DeckController), "_tutorialRoot", typeof(Lorderix.Decks.DeckView), typeof(Lorderix.Decks.RecommendDeckView));
             SceneLayout.Hidden(typeof(Lorderix.TakeOvers.TakeOverView), "_successPopupWindow");
             SceneLayout.Hidden(typeof(Lorderix.Infos.TimelinesWindow), "_closeWebviewButton", "_webViewBackground");
             SceneLayout.Hidden(typeof(QuestResultController), "_questClearResult2View", "_questTaskView", "_questResultItemView", "_questFailedResult1View", "_questFailedResult2View");
@@ -60,6 +68,12 @@ namespace Player
             SceneLayout.Count(typeof(Lorderix.CardViews.CardDescriptionView), "_imageChangeOffButtons", 4);
             // One image per remaining turn count, 0 to the tutorial quest's 10 (SelectLocationView's tutorial steps).
             SceneLayout.Count(typeof(Lorderix.Quests.Header), "_remainingTurnCountTexture", 11);
+            // Slots indexed by a fixed range: the year tabs, luck 0 to 5, the achievement filters, the sample's two views, the animation's three layers.
+            SceneLayout.Count(typeof(Lorderix.StoryIndices.CharacterListView), "_onTabObjects", 4);
+            SceneLayout.Count(typeof(Lorderix.Quests.Header), "_reputationValueTexture", 6);
+            SceneLayout.Count(typeof(Lorderix.Achievements.AchievementListView), "_tabToggles", 3);
+            SceneLayout.Count(typeof(QuestEventSampleController), "toggles", 2);
+            SceneLayout.Count(typeof(MissionAnimationSubController), "_spriteStudioLayers", 3);
             // The sound service makes its pool itself when it wakes: its saved list was empty.
             SceneLayout.Count(typeof(AudioPlayService), "_audioObjects", 0);
             SceneLayout.Hidden(typeof(CommonHeader), "_selectHealTypeWindow");
@@ -86,9 +100,10 @@ namespace Player
             SceneLayout.Hidden(typeof(Lorderix.Decks.DeckListView), "_editNameView");
             SceneLayout.Hidden(typeof(Lorderix.MixerGachas.CardListView), "_mixerGachaListView", "_confirmExchangeView");
             SceneLayout.Hidden(typeof(GachaResultController), "_bonusResultView", "_tutorialCardButton");
-            // Stories: one unlocked-story view at a time; the talk window, tap target, place name and auto speed shown by the script.
+            // Stories: one unlocked-story view at a time; the talk window, tap target, place name, auto speed and still shown by the script.
             SceneLayout.Hidden(typeof(UnlockedStoryController), "_unlockedStoryView", "_unlockedStoriesView", "_unlockedStorySelectReadView");
-            SceneLayout.Hidden(typeof(Lorderix.Stories.StoryView), "_talkWindow", "_screenClickTarget", "_backgroundNameWindow", "_playSpeed1Text", "_playSpeed2Text", "_playSpeed3Text");
+            SceneLayout.Hidden(typeof(Lorderix.Stories.StoryView), "_talkWindow", "_screenClickTarget", "_backgroundNameWindow", "_playSpeed1Text", "_playSpeed2Text", "_playSpeed3Text",
+                "_stillImage", "_stillBackGroundImage");
             SceneLayout.Under(typeof(Lorderix.Stories.StoryView), "_backgroundName", "_backgroundNameWindow");
             // The unlock view's ticket part: what the code fills only when a ticket can unlock the story.
             SceneLayout.Under(typeof(Lorderix.StoryIndices.UnlockConditionView), "_itemImage", "_unlockItemView");

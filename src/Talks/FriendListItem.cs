@@ -63,9 +63,9 @@ namespace Lorderix.Talks
             if (response != null)
             {
                 int lastReadChatResponse = GameKit.SingletonInstance<LastReadTalkResponseOrderNum>.SharedInstance.GetChatOrderNum(response.Response.RoomId);
-                // The mark is shown only when this response's OrderNum is below the stored read
+                // The mark is shown only when this response's OrderNum is above the stored read
                 // value for its room.
-                _unreadMark.gameObject.SetActive(response.Response.OrderNum < lastReadChatResponse);
+                _unreadMark.gameObject.SetActive(response.Response.OrderNum > lastReadChatResponse);
             }
             else
             {

@@ -33,11 +33,19 @@ namespace GameServer
             return new Dictionary<string, object>();
         }
 
-        /// <summary>The tutorial finished: the user's game status and tutorial id as the finished tutorial leaves them.</summary>
+        /// <summary>
+        /// The tutorial finished: the user's game status and tutorial id as the finished tutorial leaves them, and where no
+        /// favourite is chosen yet, the seed's favourite registered as the tutorial registers it (its room included).
+        /// </summary>
         [Route("debug/lists/skip")]
         Dictionary<string, object> DebugSkipTutorial(Request request)
         {
             var finished = (Dictionary<string, object>)DebugSettings["tutorial_finished"];
+            if (State.Int(State.Player["favorite_character_id"]) == 0)
+            {
+                var favorite = new Dictionary<string, object> { { "character_id", finished["favorite_character_id"] } };
+                UpdateRoomCharacter(new Request("tutorials/register_favorite_character", request.Method, favorite, request.ClientId, request.Ck, request.Version));
+            }
             State.User["game_status"] = finished["game_status"];
             State.User["current_tutorial_id"] = finished["current_tutorial_id"];
             State.User["updated_at"] = State.Now();

@@ -166,7 +166,7 @@ namespace GameServer
                 { "event_ended", now >= State.Date(ev["ended_at"]) },
                 { "event_reward_receipt_ended", now >= State.Date(ev["reward_ended_at"]) },
                 { "active_raid_mission_exists", HasActiveRaidMission() },
-                { "limted_story_unlocked_unread_count", 0 },
+                { "limted_story_unlocked_unread_count", State.MasterRows("stories").Count(s => State.Int(s["chapter_id"]) == State.Int(ev["story_chapter_id"]) && StoryStatus(s) == StoryUnlockedAndUnread) },
                 { "story_chapter_name", ev["story_chapter_name"] },
             };
 

@@ -212,7 +212,7 @@ namespace GameServer
 
             var rates = ((Dictionary<string, object>)gacha["card_id_rate_map"]).ToDictionary(r => int.Parse(r.Key), r => State.Int(r.Value));
             var drawn = Enumerable.Range(0, count).Select(_ => PickByRate(rates)).ToList();
-            var owned = PartyCards().Concat(StoredCards()).Select(c => State.Int(c["card_id"])).ToList();
+            var owned = State.PlayerRows("user_albums").Select(c => State.Int(c["card_id"])).ToList();
             var newCardIds = drawn.Distinct().Where(id => !owned.Contains(id)).ToList();
             var diffs = drawn.GroupBy(id => id).Select(g => GiveCard(CardMaster(g.Key), g.Count(), "gacha")).ToList();
 

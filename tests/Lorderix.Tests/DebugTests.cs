@@ -177,15 +177,20 @@ namespace Lorderix.Tests
             {
                 using (var game = new Game())
                 {
-                    game.Server.State.User["game_status"] = (int)GameStatus.tutorial;
-                    game.Server.State.User["current_tutorial_id"] = 1;
+                    // right after the title's tutorial reset: no favourite chosen yet
                     game.Title();
+                    Game.Find<TitleController>().OnClickedTutorialResetButton();
+                    game.WaitFor(() => Game.Dialog() != null);
+                    Game.Dialog().OnClickedSubmitButton();
+                    game.WaitFor(() => Game.Dialog() == null);
                     OpenMenu(game).OnClickTutorialSkipButton();
                     Assert.Equal("チュートリアル終了しました", DialogMessage(game));
                     Assert.Equal(2, game.Server.State.User["game_status"]);
                     Assert.Equal(99, game.Server.State.User["current_tutorial_id"]);
                     Assert.False(UserService.SharedInstance.User.GameStatus.IsTutorial());
                     game.Home();
+                    Assert.Equal(1, game.Server.State.Player["favorite_character_id"]);
+                    Assert.Single(game.Server.State.PlayerRows("user_character_rooms"));
                 }
             });
         }

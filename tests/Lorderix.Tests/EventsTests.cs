@@ -67,6 +67,24 @@ namespace Lorderix.Tests
         }
 
         [Fact]
+        public void TheLimitedStoriesListTheEventChaptersStories()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var top = EventTop(game);
+                    Assert.Equal("1", Game.Text(top, "_eventLimitedStoryCountBadge/_eventLimitedStoryCount"));
+                    top.OnClickedLimitedStoryButton();
+                    game.WaitFor(() => Object.FindObjectsOfType<StoryIndices.StoryListViewItem>().Length == 2);
+                    var story = Object.FindObjectsOfType<StoryIndices.StoryListViewItem>().Single(r => r.StoryId == 401);
+                    story.transform.Find("_readButton").GetComponent<Button>().onClick.Invoke();
+                    game.WaitFor(() => game.Server.Requests.Any(r => r.Path == "stories/read_script" && r.Params["story_id"].ToString() == "401"));
+                }
+            });
+        }
+
+        [Fact]
         public void TheRankingOpensOnThePlayersPlace()
         {
             Isolated.Run(() =>

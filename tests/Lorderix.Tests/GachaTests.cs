@@ -121,6 +121,13 @@ namespace Lorderix.Tests
                     Game.Find<CardModificationView>().OnClickedCloseButton();
                     game.WaitFor(() => Game.Find<GachaBonusResultView>() != null && Game.Find<CardModificationView>() == null);
                     Assert.Equal(drinks + 1, (int)game.Server.State.PlayerRows("user_items").First(i => (int)i["item_id"] == 1)["amount"]);
+
+                    // a card the album records but the player no longer holds (seed card 8) is not new either
+                    Game.Find<GachaResultController>().OnClickedSwitchGachaTop();
+                    game.WaitFor(() => Game.Find<Gachas.GachaPanel>() != null && Game.Find<GachaResultController>() == null);
+                    PoolOf(game, 8);
+                    Draw(game, "_singleExecuteButton");
+                    Assert.False(Game.Find<Gachas.CardResultItem>().transform.Find("_newIcon").gameObject.activeSelf);
                 }
             });
         }
@@ -137,6 +144,7 @@ namespace Lorderix.Tests
                     var story = game.Server.State.MasterRows("stories").Single(s => s["id"].Equals(card["unlock_story_id"]));
                     // a player who has never had the card (the seed keeps it in the album)
                     ((List<object>)game.Server.State.Player["stored_user_cards"]).Clear();
+                    ((List<object>)game.Server.State.Player["user_albums"]).RemoveAll(a => ((Dictionary<string, object>)a)["card_id"].Equals(card["id"]));
                     PoolOf(game, (int)card["id"]);
                     Assert.Null(UserCard(game, (int)card["id"]));
                     Draw(game, "_singleExecuteButton");

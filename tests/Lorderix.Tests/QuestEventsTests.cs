@@ -60,6 +60,8 @@ namespace Lorderix.Tests
                         Click(quest, "SelectLocationView");
                         game.WaitFor(() => Shown<CharacterEventView>());
                         TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>());
+                        // one step below the most luck: the success reaches it (chance time)
+                        Session(game)["luck"] = 4;
                     }
                     GoTo(game, quest, 2);
                     Click(quest, "SelectLocationView");
@@ -81,11 +83,12 @@ namespace Lorderix.Tests
                     TalkUntil(game, quest, told);
                     var session = Session(game);
                     Assert.Equal(meetFirst ? 55 : 20, Convert.ToInt32(session["tension"]));
-                    Assert.Equal(meetFirst ? 1 : 0, Convert.ToInt32(session["luck"]));
+                    Assert.Equal(meetFirst ? 5 : 0, Convert.ToInt32(session["luck"]));
                     Assert.Equal(meetFirst ? 50 : 30, Convert.ToInt32(session["stamina"]));
                     // the header shows the luck (0..5) and the quest goes on
                     TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>() || Game.Find<MissionEncounterAnimationController>() != null);
                     Assert.Equal(meetFirst, quest.transform.Find("_header/_reputationGaugeIcon0").gameObject.activeSelf);
+                    Assert.Equal(meetFirst, quest.transform.Find("_header/_chanceTimeAnimationRoot").gameObject.activeSelf);
                 }
         }
 

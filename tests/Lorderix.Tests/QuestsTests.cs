@@ -66,6 +66,9 @@ namespace Lorderix.Tests
                     Assert.Equal("おっ、いいところに！一緒に走ろうよ！", Talk(quest, "CharacterEventView/_talkWindow"));
                     TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Shown<SelectLocationView>());
                     Assert.Equal("どこに行こうかな？", Talk(quest, "SelectLocationView/_talkWindow"));
+                    // the location view's header is the quest's one, with the turn's values
+                    game.WaitFor(() => Game.Text(quest, "_header/_tensionLabel") == Session(game)["tension"].ToString(), 10);
+                    Assert.Equal(Game.Text(quest, "_header/_tensionLabel"), Game.Text(Field<Quests.Header>(Game.Find<SelectLocationView>(), "_header"), "_tensionLabel"));
                 }
             });
         }
@@ -81,6 +84,7 @@ namespace Lorderix.Tests
                     CloseEncounter(game);
                     Assert.Equal("星野 ミナ", Game.Text(quest, "MissionView/_beforeMissionView/_characterName"));
                     Assert.Equal("3000", Game.Text(quest, "MissionView/_beforeMissionView/_hpLabel"));
+                    Assert.False(quest.transform.Find("_header/_frontHeader").gameObject.activeSelf);
                     Assert.Equal("mission", Session(game)["phase"]);
                 }
             });

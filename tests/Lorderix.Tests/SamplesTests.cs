@@ -126,9 +126,13 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Child<RawImage>(sample, "_baseImage").texture != null && expression.sprite != null);
 
                     sample.OnClickedRightButton();
+                    dresses.value = 1;
+                    sample.OnValueChangedDropdownDress();
                     characters.value = 1;
                     sample.OnValueChangedDropdownCharacter();
                     Assert.Equal(new[] { "school/1" }, dresses.options.Select(o => o.text));
+                    // the second dress is past the new character's one: the choice comes back within the options
+                    Assert.Equal(0, dresses.value);
                     game.WaitFor(() => expression.gameObject.activeSelf && sample.gameObject.activeSelf);
                 }
             });

@@ -68,6 +68,26 @@ namespace Lorderix.Tests
         }
 
         [Fact]
+        public void TheCharacterListsYearTabsShowOnlyThatYearsCharacters()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    var index = OpenIndex(game);
+                    Click(index, "_topView/_characterStoryButton");
+                    Func<List<string>> names = () => UnityEngine.Object.FindObjectsOfType<CharacterListViewItem>().Where(r => r.gameObject.activeInHierarchy).Select(r => Game.Text(r, "_name")).ToList();
+                    game.WaitFor(() => names().Count == 2);
+                    index.OnClickedCharacterListYearType2Button();
+                    Assert.Equal(new[] { "星野 ミナ" }, names());
+                    Assert.True(index.transform.Find("_characterListView/_onTabObjects2").gameObject.activeSelf);
+                    index.OnClickedCharacterListAllButton();
+                    Assert.Equal(2, names().Count);
+                }
+            });
+        }
+
+        [Fact]
         public void ReadingAStoryToItsEndMarksItReadGivesTheRewardAndGoesOnToTheNext()
         {
             Isolated.Run(() =>
@@ -88,6 +108,9 @@ namespace Lorderix.Tests
 
                     Assert.Equal(new[] { "今日から生徒会の書記になりました。", "ミナ、おめでとう！", "がんばるね。" }, view.TalkLogs.Select(l => l.message));
                     Assert.Equal("生徒会室", Game.Text(view, "_backgroundNameWindow/_backgroundName"));
+                    // no still covers the background, so the place name slid in
+                    Assert.False(view.transform.Find("_stillImage").gameObject.activeSelf);
+                    Assert.False(QuestsTests.Field<bool>(view, "_reservationBackgroundNameAnimation"));
                     Assert.Equal("10個", Game.Text(story, "_rewardView/_amount"));
                     Assert.Contains(101, ReadIds(game));
                     Assert.Equal(credit + 10, (int)game.Server.State.Player["credit"]);

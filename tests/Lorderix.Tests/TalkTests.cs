@@ -58,6 +58,7 @@ namespace Lorderix.Tests
                     game.WaitFor(() => Rows<FriendListItem>(talk, "_friendListView").Count == 2);
                     var haruka = Rows<FriendListItem>(talk, "_friendListView").Single(row => Game.Text(row, "_friendNameText") == "ハルカ");
                     Assert.Equal("今度のイベント一緒に頑...", Game.Text(haruka, "_lastPostMessageTextBadge/_lastPostMessageText"));
+                    Assert.True(haruka.transform.Find("_unreadMark").gameObject.activeSelf);
 
                     Click(haruka, "_showChatButton");
                     var chat = talk.transform.Find("_friendChatView").GetComponent<FriendChatView>();
@@ -77,6 +78,8 @@ namespace Lorderix.Tests
                     game.WaitFor(() => game.Server.Requests.Count(r => r.Path == "friendships/get_friend_users") == 2);
                     Assert.False(chat.gameObject.activeSelf);
                     Assert.True(Game.Find<TalkController>() != null && talk.transform.Find("_friendListView").gameObject.activeInHierarchy);
+                    // read now: no mark on her row
+                    game.WaitFor(() => !Rows<FriendListItem>(talk, "_friendListView").Single(row => Game.Text(row, "_friendNameText") == "ハルカ").transform.Find("_unreadMark").gameObject.activeSelf);
                 }
             });
         }

@@ -315,13 +315,14 @@ namespace UnityEngine.UI
             }
         }
 
-        // The caption label shows the chosen option's text.
+        // The caption label shows the chosen option's text; a value past the options comes back within them.
         public void RefreshShownValue()
         {
+            _value = Mathf.Clamp(_value, 0, Math.Max(0, _options.Count - 1));
             var label = UIParts.Find<Text>(this, "Label");
             if (label != null)
             {
-                label.text = _value < _options.Count ? _options[_value].text : "";
+                label.text = _options.Count > 0 ? _options[_value].text : "";
             }
         }
     }
