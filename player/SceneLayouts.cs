@@ -48,6 +48,11 @@ namespace Player
             // A picker row's amount on each of its two backgrounds, one shown at a time.
             SceneLayout.Under(typeof(Lorderix.ItemUses.ItemUseCountSelectItem), "_count", "_background");
             SceneLayout.Under(typeof(Lorderix.ItemUses.ItemUseCountSelectItem), "_selectedCount", "_selectedBackground");
+            // Likewise a ticket gacha row's title and a dress row's name.
+            SceneLayout.Under(typeof(Lorderix.Gachas.TicketGachaItem), "_title", "_backGround");
+            SceneLayout.Under(typeof(Lorderix.Gachas.TicketGachaItem), "_selectedTitle", "_selectedBackGround");
+            SceneLayout.Under(typeof(Lorderix.CharacterRooms.DressListItem), "_dressName", "_background");
+            SceneLayout.Under(typeof(Lorderix.CharacterRooms.DressListItem), "_dressNameSelected", "_selectedBackground");
             SceneLayout.Shared(typeof(MypageController), "_characterController",
                 typeof(Lorderix.Mypages.MypageView), typeof(Lorderix.Mypages.CharacterRoomView), typeof(Lorderix.CharacterRooms.VoiceListView));
             SceneLayout.Hidden(typeof(Lorderix.EventTops.EventTopView), "_nowRecordWindow", "_finalRecordWindow", "_rankingRewardView");

@@ -221,7 +221,9 @@ namespace Lorderix.Tests
                     room.OnClickedDressButton();
                     var dresses = room.transform.Find("_dressListView").GetComponent<DressListView>();
                     game.WaitFor(() => Rows(dresses).Count == 3);
-                    Assert.Equal(new[] { "制服", "私服", "体操服" }, Rows(dresses).Select(row => Game.Text(row, "_dressName")));
+                    // each row shows one name: the chosen one's on its selected background
+                    Assert.Equal(new[] { "制服", "私服", "体操服" }, Rows(dresses).Select(row => row.GetComponentsInChildren<Text>().Single().text));
+                    Assert.True(Rows(dresses)[0].Find("_selectedBackground/_dressNameSelected").gameObject.activeInHierarchy);
 
                     Click(Rows(dresses)[2]);
                     game.WaitFor(() => Game.Dialog() != null);

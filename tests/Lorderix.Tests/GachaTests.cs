@@ -165,6 +165,27 @@ namespace Lorderix.Tests
         }
 
         [Fact]
+        public void ATicketOnlyGachaIsDrawnWithItsTicket()
+        {
+            Isolated.Run(() =>
+            {
+                using (var game = new Game())
+                {
+                    ((List<object>)game.Server.State.Player["user_gacha_tickets"]).Add(new Dictionary<string, object> { { "user_id", game.Server.State.User["id"] }, { "gacha_id", 3 }, { "amount", 1 } });
+                    OpenGacha(game).transform.Find("_ticketTabRoot").GetChild(0).GetComponent<Button>().onClick.Invoke();
+                    // the chosen row shows its title once, on its selected background
+                    var item = Object.FindObjectOfType<Gachas.TicketGachaItem>();
+                    Assert.Equal("チケットガチャ", Game.Text(item, "_selectedBackGround/_selectedTitle"));
+                    Assert.False(item.transform.Find("_backGround").gameObject.activeSelf);
+
+                    Draw(game, "_singleExecuteButton", 2);
+                    Assert.Equal(0, game.Server.State.PlayerRows("user_gacha_tickets").Single()["amount"]);
+                    Assert.Equal("0枚", Game.Text(Game.Find<GachaResultController>(), "_ticketOrPtAmountText"));
+                }
+            });
+        }
+
+        [Fact]
         public void APointGachaDrawIsPaidWithGachaPt()
         {
             Isolated.Run(() =>
