@@ -143,7 +143,7 @@ namespace Lorderix.Tests
                     Assert.Equal("アプリへのご要望", Game.Text(Game.Find<MailpageView>(), "_appText"));
 
                     var url = game.OpenedUrl(Game.Find<MailpageController>().OnClickedCoinButton);
-                    Assert.StartsWith("mailto:support@example.com?subject=", url);
+                    Assert.StartsWith("mailto:support@example.com?subject=" + Uri.EscapeDataString("お問い合わせ 購入エラー") + "&body=", url);
                     Assert.Contains(AccountService.SharedInstance.GetOrCreateAccount(), Uri.UnescapeDataString(url));
 
                     Game.Find<MailpageController>().OnClickedCloseButton();

@@ -56,7 +56,7 @@ namespace Lorderix.API.Inquiry
             {
                 // Subject and body are escaped so spaces, line breaks and ampersands survive in
                 // the mailto query.
-                Application.OpenURL("mailto:" + _mailAddress + "?subject=" + WWW.EscapeURL(_subject) + "&body=" + WWW.EscapeURL(_body));
+                Application.OpenURL("mailto:" + _mailAddress + "?subject=" + System.Uri.EscapeDataString(_subject) + "&body=" + System.Uri.EscapeDataString(_body));
             }
 
             /// <summary>

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -85,11 +84,6 @@ namespace UnityEngine
                 }
                 return _assetBundle;
             }
-        }
-
-        public static string EscapeURL(string s)
-        {
-            return WebUtility.UrlEncode(s);
         }
 
         public void Dispose()
