@@ -47,10 +47,10 @@ namespace Lorderix.API.Quests
                     // Every quest id must appear in the status map, or the indexer throws
                     // KeyNotFoundException.
                     quest.ClearedStatus = questIdClearedStatusMap[quest.Id];
-                    var stage = Stages.Find(a => a.QuestId == quest.Id);
+                    var stage = Stages == null ? null : Stages.Find(a => a.QuestId == quest.Id);
                     // A quest whose stage is an event stage becomes EventQuest, and if several
                     // match, the last one wins. All other quests go to MainQuests in server order.
-                    if (stage.IsEventStage)
+                    if (stage != null && stage.IsEventStage)
                     {
                         EventQuest = quest;
                     }
