@@ -56,12 +56,12 @@ namespace Lorderix
         }
 
         /// <summary>
-        /// Averages the absolute output samples over the given window. For example, 0.1 s of a
-        /// 44100 Hz clip reads 4410 samples. It throws if clip is null.
+        /// Averages the absolute output samples over the given window, rounded to the closest power
+        /// of two. For example, 0.1 s of a 44100 Hz clip reads 4096 samples. It throws if clip is null.
         /// </summary>
         public float GetCurrentOutputVolume(float seconds)
         {
-            int sampleCount = (int)(seconds * AudioSource.clip.frequency);
+            int sampleCount = Mathf.ClosestPowerOfTwo((int)(seconds * AudioSource.clip.frequency));
             float[] samples = new float[sampleCount];
             AudioSource.GetOutputData(samples, 0);
             return samples.Select(a => Mathf.Abs(a)).Average();

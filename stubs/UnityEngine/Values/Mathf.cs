@@ -24,5 +24,14 @@ namespace UnityEngine
         public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static int ClosestPowerOfTwo(int value)
+        {
+            var lower = 1;
+            while (lower * 2 <= value)
+            {
+                lower *= 2;
+            }
+            return value - lower < lower * 2 - value ? lower : lower * 2;
+        }
     }
 }
