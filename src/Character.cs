@@ -96,9 +96,8 @@ namespace Lorderix
 			string assetName = "image/character/talk/" + id + "/" + expression + ".png.unity3d";
 			Asset asset = AssetManager.SharedInstance.TryGetAssetBundleAsset (assetName);
 
-			if (asset == null) {
-				// The expression must contain a slash; without one, LastIndexOf gives -1 and
-				// Substring throws.
+			if (asset == null && expression.IndexOf ('/') >= 0) {
+				// Only an expression that contains a slash has a folder to look in.
 				int lastIndexOfSlash = expression.LastIndexOf ('/');
 				string folder = expression.Substring (0, lastIndexOfSlash);
 				string name = expression.Substring (lastIndexOfSlash + 1);
