@@ -152,13 +152,12 @@ namespace Lorderix
 
             if (_expressionAssets.Count > 0)
             {
-                // Expression assets come only from this dress, but the dropdown text below lists
-                // every expression of the character, so a dropdown position may not match the
-                // asset at that index.
+                // Expression assets and the dropdown text below both come from this dress, so a
+                // dropdown position matches the asset at that index.
                 ChangeExpressionAsset(0);
 
                 List<string> expressionNames = SingletonInstance<AssetManager>.SharedInstance.AssetBundleNames
-                                    .Where(a => a.StartsWith(imageStartString) && a.Contains("expression"))
+                                    .Where(a => a.StartsWith(imageStartString + dressName) && a.Contains("expression"))
                                     .Select(a => GetExpressionName(a))
                                     .ToList();
                 foreach (var expressionName in expressionNames)
@@ -215,7 +214,7 @@ namespace Lorderix
         {
             _dressAndPoseDropdown.options.Clear();
             _baseDressAndPoseNames = SingletonInstance<AssetManager>.SharedInstance.AssetBundleNames
-                .Where(a => a.StartsWith("image/character/talk/" + _baseCharacterIds[_characterDropdownIndex]) && !(a.Contains("expression")))
+                .Where(a => a.StartsWith("image/character/talk/" + _baseCharacterIds[_characterDropdownIndex] + "/") && !(a.Contains("expression")))
                 .Select(a => GetDressAndPoseName(a))
                 .ToList();
             foreach (var name in _baseDressAndPoseNames)
@@ -264,8 +263,8 @@ namespace Lorderix
                     rect.sizeDelta = new Vector2(info.Type.GetImageWidth((int)texture.width), (int)texture.height);
                 }
             }
-            // A null texture hides this whole controller's GameObject, not only the image.
-            gameObject.SetActive(texture);
+            // A null texture hides only the base image.
+            _baseImage.gameObject.SetActive(texture);
         }
 
         void SetExpression(Sprite sprite, Vector2 pos)
