@@ -55,7 +55,9 @@ namespace Lorderix
 			if (controllerParameter != null) {
 				// A parameter set without this key, or with a name that does not resolve, leaves
 				// the back target null.
-				_nextControllerType = Type.GetType(controllerParameter.GetValue<string>("next_controller_type"));
+				_nextControllerType = controllerParameter.ContainsKey("next_controller_type")
+					? Type.GetType(controllerParameter.GetValue<string>("next_controller_type"))
+					: null;
 				if(controllerParameter.ContainsKey("next_controller_parameter")){
 					_nextControllerParameter = controllerParameter.GetValue<ControllerParameter>("next_controller_parameter");
 				}else{
