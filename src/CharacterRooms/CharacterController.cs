@@ -179,6 +179,8 @@ namespace Lorderix.CharacterRooms
                     _talkView.Show(message.Text);
                 }
 
+                // Delayed motions apply only to the model that played this message.
+                var live2d = _live2d;
                 foreach (var motionAt in message.MotionMap)
                 {
                     // Key 0 is skipped here, as the initial motion is already played when the
@@ -191,7 +193,7 @@ namespace Lorderix.CharacterRooms
 
                     ActionChainManager.Create().Wait(at).Add(() =>
                     {
-                        if (playedMessageTime == _lastPlayedMessageTime)
+                        if (playedMessageTime == _lastPlayedMessageTime && _live2d != null && _live2d == live2d)
                         {
                             _live2d.StartMotionAsync(motionName, MotionPriority.Force, null);
                         }
