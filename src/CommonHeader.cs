@@ -18,13 +18,12 @@ namespace Lorderix
 		private GameObject _menuObject;
 
 		/// <summary>
-		/// Windows refresh only when the service holds a non-null User other than the one last
-		/// shown. Changes made inside the same User object are not picked up here.
+		/// Windows refresh every frame while the service holds a non-null User, so changes made
+		/// inside the same User object are picked up as well.
 		/// </summary>
 		private void LateUpdate()
 		{
-			if (GameKit.SingletonInstance<UserService>.SharedInstance.User != null &&
-			    GameKit.SingletonInstance<UserService>.SharedInstance.User != _user)
+			if (GameKit.SingletonInstance<UserService>.SharedInstance.User != null)
 			{
 				_user = GameKit.SingletonInstance<UserService>.SharedInstance.User;
 				// Each window is optional in the prefab, and a missing reference is skipped.
