@@ -53,7 +53,7 @@ namespace Lorderix
 			if (controllerParameter != null) {
 				deckId = controllerParameter.GetValue("deck_id", deckId);
 				_nextControllerType = Type.GetType(controllerParameter.GetValue<string>("back_controller_type"));
-				_nextControllerParameter = controllerParameter.GetValue<ControllerParameter>("back_controller_parameter");
+				_nextControllerParameter = controllerParameter.GetValue<Dictionary<string, object>>("back_controller_parameter");
 			}
 
 			var request = new ShowRequest (deckId);
