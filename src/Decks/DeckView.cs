@@ -107,8 +107,8 @@ namespace Lorderix.Decks {
         }
 
         /// <summary>
-        /// Redraws everything from _viewDeck. Every slot must hold a card here, since each entry's
-        /// Card is read without a null check.
+        /// Redraws everything from _viewDeck. Empty slots hold null and are skipped wherever an
+        /// entry's Card is read.
         /// </summary>
         private void Refresh() {
             if (string.IsNullOrEmpty(_viewDeck.SynchronizeSkillName)) {
@@ -129,7 +129,7 @@ namespace Lorderix.Decks {
                 // Copied per iteration so each slot's click lambda captures its own index rather
                 // than the shared loop variable.
                 var slot = index;
-                var synchronize = _viewDeck.SynchronizeCharacterIds.Contains(_viewDeck.ViewCards[index].Card.CharacterId);
+                var synchronize = _viewDeck.ViewCards[index] != null && _viewDeck.SynchronizeCharacterIds.Contains(_viewDeck.ViewCards[index].Card.CharacterId);
                 // The deck used by the current quest is locked: slots get no click handler and the
                 // recommend button is disabled.
                 if (isCurrentQuestDeck) {
@@ -157,7 +157,7 @@ namespace Lorderix.Decks {
                 _noneFavoliteMark.onClick.AddListener(() => OnClickedFavoriteButton(_viewDeck.UserDeck.DeckId));
             }
 
-            _currentDeckCardIds = _viewDeck.ViewCards.Select(a => a.Card.Id).ToArray();
+            _currentDeckCardIds = _viewDeck.ViewCards.Where(a => a != null).Select(a => a.Card.Id).ToArray();
 
             _recommendButton.interactable = !isCurrentQuestDeck;
             _saveDeckButton.interactable = IsDeckModified();
@@ -243,7 +243,7 @@ namespace Lorderix.Decks {
                 }
                 // If the chosen card is already in the deck, the two slots swap, so the same card
                 // never appears twice.
-                var deckCardIndex = _viewDeck.ViewCards.FindIndex(deckViewCard => response.ViewCard.UserCard.CardId == deckViewCard.Card.Id);
+                var deckCardIndex = _viewDeck.ViewCards.FindIndex(deckViewCard => deckViewCard != null && response.ViewCard.UserCard.CardId == deckViewCard.Card.Id);
                 if (deckCardIndex >= 0) {
                     _viewDeck.ViewCards[deckCardIndex] = _viewDeck.ViewCards[slot];
                     _viewDeck.ViewCards[slot] = response.ViewCard;
@@ -267,7 +267,7 @@ namespace Lorderix.Decks {
         /// the deck is ignored.
         /// </summary>
         private void ModifyCard(ViewAlbum modifiedAlbum) {
-            var deckCardIndex = _viewDeck.ViewCards.FindIndex(a => a.Card.Id == modifiedAlbum.ViewCardMaster.Card.Id);
+            var deckCardIndex = _viewDeck.ViewCards.FindIndex(a => a != null && a.Card.Id == modifiedAlbum.ViewCardMaster.Card.Id);
             if (deckCardIndex >= 0) {
                 _viewDeck.ViewCards[deckCardIndex] = modifiedAlbum.ViewCard;
                 Refresh();

@@ -31,16 +31,21 @@ namespace Lorderix.Decks {
         private GameObject _synchronizeSkill = null;
 
         /// <summary>
-        /// viewCard must not be null. A null onClick leaves the slot unclickable, because old
-        /// listeners are always removed first.
+        /// A null viewCard shows an empty slot. A null onClick leaves the slot unclickable, because
+        /// old listeners are always removed first.
         /// </summary>
         public void SetCard(ViewCardBattle viewCard, bool synchronize, Action onClick) {
             _synchronizeSkill.SetActive(synchronize);
-            _level.text = viewCard.UserCard.Level.ToString() + "/" + viewCard.UserCard.CurrentMaxLevel.ToString();
-            _at.text = viewCard.OffensePower.ToString("N0");
-            _df.text = viewCard.DefensePower.ToString("N0");
-            _atAndDf.text = viewCard.TotalPower.ToString("N0");
-            _asyncTextureLoader.RequestedAsset = viewCard.RectImageAsset;
+            if (viewCard == null) {
+                _level.text = _at.text = _df.text = _atAndDf.text = string.Empty;
+                _asyncTextureLoader.RequestedAsset = null;
+            } else {
+                _level.text = viewCard.UserCard.Level.ToString() + "/" + viewCard.UserCard.CurrentMaxLevel.ToString();
+                _at.text = viewCard.OffensePower.ToString("N0");
+                _df.text = viewCard.DefensePower.ToString("N0");
+                _atAndDf.text = viewCard.TotalPower.ToString("N0");
+                _asyncTextureLoader.RequestedAsset = viewCard.RectImageAsset;
+            }
             _button.onClick.RemoveAllListeners();
             if (onClick != null) {
                 // Wrapped in a lambda so the listener calls onClick as passed in.
