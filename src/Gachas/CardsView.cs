@@ -204,6 +204,7 @@ namespace Lorderix.Gachas
             AppSceneController.CommunicateServer<GetBallCardsPageResponse>(request, (response) =>
             {
                 _lastPageIndex = response.LastPageIndex;
+                ButtonStateUpdate(_currentPageIndex);
                 Refresh(response.CardPickedupMap);
             });
         }
