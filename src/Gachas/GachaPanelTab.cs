@@ -25,8 +25,9 @@ namespace Lorderix.Gachas
         {
             _tabTitle.text = gacha.TabName;
             _newIcon.gameObject.SetActive(isNew);
-            // The listener is added without clearing earlier ones, so each call to Show stacks
-            // another callback on the same button.
+            // Earlier listeners are cleared before the new one is added, so the button keeps
+            // a single callback however often Show is called.
+            _button.onClick.RemoveAllListeners();
             _button.onClick.AddListener(() => onClick());
         }
 
