@@ -35,6 +35,7 @@ namespace GameKit
 			AsyncTask downloadObserver = AsyncTaskRunner.RunMainThreadCoroutine(ObserveDownloadCoroutine((progress) => onProgress(Mathf.Lerp(0.0f, 0.5f, progress)), client), null);
 			client.LoadNonRx((DownloadClient _) =>
 			{
+				if (client == null) return;
 				AssetBundle assetBundle = client.AssetBundle;
 				client = null;
 				downloadObserver.Stop();
@@ -71,6 +72,7 @@ namespace GameKit
 				{
 					client.Stop();
 					client = null;
+					downloadObserver.Stop();
 				}
 				if (runner != null)
 				{
