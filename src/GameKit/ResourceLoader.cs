@@ -114,13 +114,13 @@ namespace GameKit
       var alivetasks = (float)0.0;
       foreach (var request in ProcessingTasks)
       {
-        // A half-done request adds 0.5 here; with 4 assets and one request at 0.5 still pending,
+        // A half-done request adds 0.5 here; with 4 requests and one at 0.5 still pending,
         // progress is (4 - 0.5) / 4 = 0.875.
         alivetasks += 1.0f - request.Progress;
       }
 
       // An empty asset list makes this 0 / 0, which is NaN for floats rather than an exception.
-      var alltasks = VariantAssets.Count;
+      var alltasks = _totalTaskCount > 0 ? _totalTaskCount : VariantAssets.Count;
       return (alltasks - alivetasks) / alltasks;
     }
 
@@ -179,6 +179,7 @@ namespace GameKit
         }
       }
 
+      _totalTaskCount = processingAssets.Count;
       foreach (var asset in processingAssets)
       {
         LoadAssetBundleAsync(asset, MaxRetryCount);
@@ -200,6 +201,8 @@ namespace GameKit
     }
 
     private AsyncTask _asyncTask = null;
+
+    private int _totalTaskCount = 0;
 
     private IEnumerator AsyncLoadNonRx()
     {
