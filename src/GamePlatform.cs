@@ -30,7 +30,11 @@ namespace Lorderix
                 task.Read((SavedGameTask _readTask) =>
                 {
                     string globalId = _readTask.ReadedValue;
-                    if (_readTask.IsSuccess && !string.IsNullOrEmpty(globalId))
+                    if (!_readTask.IsSuccess)
+                    {
+                        completion(null);
+                    }
+                    else if (!string.IsNullOrEmpty(globalId))
                     {
                         completion(globalId);
                     }
