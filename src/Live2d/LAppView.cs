@@ -71,23 +71,19 @@ namespace Lorderix.Live2d
             var e2 = p3 - p1;
             var deltaPos = p1 - o;
 
-            // Solves p1 + t*e1 + u*e2 = o + s*d for t and u. The cross products with d cancel s,
-            // using the x-y and x-z components.
-            float rX = deltaPos.x * d.y - deltaPos.y * d.x;
-            float mX = e1.x * d.y - e1.y * d.x;
-            float mY = e2.x * d.y - e2.y * d.x;
-            var mZ = e1.x * d.z - e1.z * d.x;
-            var nZ = e2.x * d.z - e2.z * d.x;
-            var qZ = deltaPos.x * d.z - deltaPos.z * d.x;
+            // Solves p1 + t*e1 + u*e2 = o + s*d for t and u. Triple products with d cancel s,
+            // using all three components.
+            var pVec = Vector3.Cross(d, e2);
+            var qVec = Vector3.Cross(e1, deltaPos);
 
-            var D = mY * mZ - mX * nZ;
+            var D = Vector3.Dot(e1, pVec);
             //D == 0ならapp上で描画する平面とrayが平行であるといえる。
             if (D == 0)
             {
                 return Vector2.zero;
             }
-            var t = (rX * nZ - mY * qZ) / D;
-            var u = (mX * qZ - rX * mZ) / D;
+            var t = -Vector3.Dot(deltaPos, pVec) / D;
+            var u = Vector3.Dot(d, qVec) / D;
 
             return ConvertPlaneToCanvasPosition(new Vector2(t, u));
         }
