@@ -103,7 +103,11 @@ namespace Lorderix.Live2d
             var asset = manager.GetAsset(path);
             return asset.GetMainAssetAsync<UnityEngine.TextAsset>(_text =>
                 {
-                    var physics = L2DPhysics.load(_text.text);
+                    live2d.framework.L2DPhysics physics = null;
+                    if (_text)
+                    {
+                        physics = L2DPhysics.load(_text.text);
+                    }
                     completion(physics);
                 });
         }
