@@ -244,7 +244,7 @@ namespace Lorderix
 				_processObserver.IncreaseProcessCount();
 				mocAsset.GetMainAssetAsync<TextAsset>(delegate(TextAsset _text)
 				{
-					Moc = _text.bytes;
+					Moc = _text != null ? _text.bytes : null;
 					_processObserver.DecreaseProcessCount();
 				});
 				int textureNum = ModelSetting.GetTextureNum();
