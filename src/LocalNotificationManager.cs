@@ -64,6 +64,8 @@ namespace Lorderix
 
 		public void Disable()
 		{
+			foreach (var kv in _entries)
+				PushNotificationPlugin.CancelNotification((int)kv.Key);
 			PushNotificationPlugin.ClearAllReceivedNotifications();
 		}
 	}
