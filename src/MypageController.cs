@@ -222,7 +222,13 @@ namespace Lorderix
                                 ActionChainManager.Create()
                                           .Wait(1f)
                                           .Add(new Action(Show))
-                                          .Add(new Action(QuestTutorialShow))
+                                          .Add(new Action(() =>
+                                          {
+                                              if (SingletonInstance<UserService>.SharedInstance.User.CurrentTutorialId >= 18)
+                                              {
+                                                  QuestTutorialShow();
+                                              }
+                                          }))
                                           .Execute();
                             }, Loading.LoadingViewType.FullScreen);
                         }
