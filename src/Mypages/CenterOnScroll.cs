@@ -22,7 +22,7 @@ namespace Lorderix.Mypages
 		/// <summary>
 		/// Lazily falls back to the sibling ScrollRect when none is assigned in the inspector.
 		/// </summary>
-		ScrollRect ScrollRect { get { return _scrollRect ?? (_scrollRect = GetComponent<ScrollRect>()); } }
+		ScrollRect ScrollRect { get { if (_scrollRect == null) { _scrollRect = GetComponent<ScrollRect>(); } return _scrollRect; } }
 		public RectTransform CenterTransform { get { return _centerTransform; } }
 
 		void Start()
