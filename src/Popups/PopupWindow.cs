@@ -164,14 +164,14 @@ namespace Lorderix.Popups
             foreach (var c in _instances)
             {
                 // Every curtain must have a GraphicRaycaster above it, and sorting below reads its
-                // eventCamera, so a canvas without a camera will throw.
+                // eventCamera; a canvas without a camera is treated as frontmost.
                 curtainParents.Add(c, c.GetComponentInParent<UnityEngine.UI.GraphicRaycaster>());
             }
 
             var orderedCurtains = _instances
                 .Where(a => a && a.gameObject.activeInHierarchy)
-                .OrderByDescending(a => curtainParents[a].eventCamera.depth)
-                .ThenBy(a => curtainParents[a].sortOrderPriority)
+                .OrderByDescending(a => curtainParents[a].eventCamera != null ? curtainParents[a].eventCamera.depth : float.MaxValue)
+                .ThenByDescending(a => curtainParents[a].sortOrderPriority)
                 .ThenBy(a => orders[a.transform]);
             return orderedCurtains.ToArray();
         }
