@@ -135,9 +135,9 @@ namespace Lorderix.QuestIndices
 
 			_stageName.text = stage.Name;
 
-			// FindIndex returns -1 when the selected deck id is not in the list, and ShowDeck
-			// would then index out of range.
-			_currentDeckIndex = selectedDeckId.HasValue ? decks.FindIndex(x => x.UserDeck.DeckId == selectedDeckId.Value && selectedDeckId.HasValue) : 0;
+			// FindIndex returns -1 when the selected deck id is not in the list, and the first
+			// deck is then shown instead.
+			_currentDeckIndex = selectedDeckId.HasValue ? Math.Max(0, decks.FindIndex(x => x.UserDeck.DeckId == selectedDeckId.Value && selectedDeckId.HasValue)) : 0;
 
 			ShowDeck(_currentDeckIndex);
 		}
