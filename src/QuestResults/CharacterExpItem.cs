@@ -146,7 +146,7 @@ namespace Lorderix.QuestResults
                     SetExp(level, (int)_timeEasyingValue.Value);
                 }
 
-                if (_timeEasyingValue.Completed)
+                if (_timeEasyingValue.Completed && _timeEasyingValue.Value < _levelExpMap[level])
                 {
                     break;
                 }

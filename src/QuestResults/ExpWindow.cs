@@ -101,7 +101,7 @@ namespace Lorderix.QuestResults
                     SetExp(level, (int)_timeEasyingValue.Value);
                 }
 
-                if (_timeEasyingValue.Completed)
+                if (_timeEasyingValue.Completed && _timeEasyingValue.Value < _mod.LevelExpMap[level])
                 {
                     break;
                 }
