@@ -96,7 +96,7 @@ namespace Lorderix.QuestResults
 
             while (true)
             {
-                if (_timeEasyingValue.Value >= _diff.LoveLevelPtMap[level + 1])
+                if (!IsMaxLevel(level) && _timeEasyingValue.Value >= _diff.LoveLevelPtMap[level + 1])
                 {
                     _loveLevelUpAnimation.gameObject.SetActive(true);
                     _loveLevelUpAnimation.Play("LevelUP");
@@ -111,7 +111,7 @@ namespace Lorderix.QuestResults
                     SetPt(level, (int)_timeEasyingValue.Value);
                 }
 
-                if (_timeEasyingValue.Completed)
+                if (_timeEasyingValue.Completed && (IsMaxLevel(level) || _timeEasyingValue.Value < _diff.LoveLevelPtMap[level + 1]))
                 {
                     break;
                 }
