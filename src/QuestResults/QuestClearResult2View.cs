@@ -47,7 +47,7 @@ namespace Lorderix.QuestResults
                     loveLevelUp.transform.SetParent(_characterLovePtItems[i].transform, false);
                     loveLevelUp.transform.localPosition = new Vector3(-48f, 82f, 0f);
                     loveLevelUp.SetActive(false);
-                    _loveLevelUpAnimations.Add(loveLevelUp.GetComponentInChildren<Animator>());
+                    _loveLevelUpAnimations.Add(loveLevelUp.GetComponentInChildren<Animator>(true));
                 }
                 observer.DecreaseProcessCount();
             });
