@@ -205,6 +205,7 @@ namespace Lorderix.Quests
             {
                 this.Callback();
                 this._getItemObject = GameObject.Instantiate(prefab);
+                var itemObject = this._getItemObject;
                 // The prefab must contain the child path itemget/item.
                 var image = this._getItemObject.transform.Find("itemget/item").gameObject;
                 var asset = structure.ItemImageAsset;
@@ -228,7 +229,7 @@ namespace Lorderix.Quests
 
                     // Skips the setup if a following event already destroyed the object while the
                     // texture was loading.
-                    if (_getItemObject != null)
+                    if (itemObject != null && _getItemObject == itemObject)
                     {
                         var texLoader = image.AddComponent<AsyncTextureLoader>();
                         var imageSetter = image.AddComponent<LoadedImageSetter>();
