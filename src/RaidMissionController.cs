@@ -360,6 +360,7 @@ namespace Lorderix
                         // Only the mission is replaced. Decks and power maps from the first load
                         // are kept.
                         _mission = response.Mission;
+                        _startedTime = Time.realtimeSinceStartup;
                         ShowView();
                     });
                 }
@@ -427,6 +428,7 @@ namespace Lorderix
             CommunicateServer<API.Events.RaidMissions.AttackResponse>(request, response =>
             {
                 _mission = response.Mission;
+                _startedTime = Time.realtimeSinceStartup;
                 // The current BGM is saved before the battle animation so it can be restored when
                 // the animation finishes.
                 var beforeBGM = CommonAudioPlayer.CurrentBGM;
