@@ -23,7 +23,7 @@ namespace Lorderix.RaidMissionIndices
         /// </summary>
         public int ReadableLimitItemCount { get { return 101; } }
         /// <summary>
-        /// Nothing shown here assigns this, so it stays 0 and CanReadMore compares 0 against the
+        /// Rows added since the last clear; CanReadMore compares this against the
         /// limit.
         /// </summary>
         public int CurrentItemCount { get; private set; }
@@ -84,6 +84,7 @@ namespace Lorderix.RaidMissionIndices
                 var item = obj.GetComponent<ActiveMissionItem>();
                 item.Show(mission);
                 _lastLoadingMissionId = mission.Id;
+                CurrentItemCount++;
             }
         }
 
@@ -98,6 +99,7 @@ namespace Lorderix.RaidMissionIndices
         /// </summary>
         private void DestroyAllItems()
         {
+            CurrentItemCount = 0;
             foreach (Transform child in _scrollRect.content)
             {
                 Destroy(child.gameObject);

@@ -26,6 +26,7 @@ namespace Lorderix.Tests
                     Game.Find<ActiveMissionsView>().LoadMore();
                     game.WaitFor(() => Rows<ActiveMissionItem>(active).Count == 4);
                     Assert.Equal("Lv.3", Game.Text(Rows<ActiveMissionItem>(active)[3], "_textMissionLevel"));
+                    Assert.Equal(4, Game.Find<ActiveMissionsView>().CurrentItemCount);
 
                     index.OnClickedFinishedMissionTab();
                     var finished = index.transform.Find("_finishedMissionsView/_scrollRect").GetComponent<ScrollRect>();
