@@ -25,14 +25,23 @@ namespace Lorderix
                 var assemblyName = TypeName.Substring(0, TypeName.IndexOf('.'));
 
                 // Attempt to load the indicated Assembly
-                var assembly = Assembly.Load(assemblyName);
-                if (assembly == null)
-                    return null;
+                Assembly assembly = null;
+                try
+                {
+                    assembly = Assembly.Load(assemblyName);
+                }
+                catch (Exception)
+                {
+                    // No assembly by that name; fall back to the referenced assemblies
+                }
 
                 // Ask that assembly to return the proper Type
-                type = assembly.GetType(TypeName);
-                if (type != null)
-                    return type;
+                if (assembly != null)
+                {
+                    type = assembly.GetType(TypeName);
+                    if (type != null)
+                        return type;
+                }
             }
 
             // If we still haven't found the proper type, we can enumerate all of the 
