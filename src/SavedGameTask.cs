@@ -42,7 +42,7 @@ namespace Lorderix
                 {
                     this.Status = _status;
                     // Must match Write's UTF-16 encoding, or restored text is garbled.
-                    this.ReadedValue = Encoding.Unicode.GetString(_data);
+                    this.ReadedValue = (_data != null) ? Encoding.Unicode.GetString(_data) : null;
                     GameKit.LogUtil.DebugLog("SavedGame Read : " + this.Status);
                     this.taskCompletion(this);
                 });
