@@ -42,7 +42,7 @@ namespace Lorderix.Scripts.Commands
         /// </summary>
         public override void Execute( IContext context, Action callback )
         {
-            Asset.GetMainAssetAsync<Texture>( texture =>
+            Asset?.GetMainAssetAsync<Texture>( texture =>
                 {
                     context.SetBackground( texture, _displayName );
                 } );
