@@ -34,6 +34,11 @@ namespace Lorderix.Scripts.Commands
         /// </summary>
         public override void Execute( IContext context, Action callback )
         {
+            if ( Asset == null )
+            {
+                callback();
+                return;
+            }
             Asset.GetMainAssetAsync<Texture2D>( texture =>
                 {
                     if ( texture )
