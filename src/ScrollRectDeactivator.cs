@@ -69,7 +69,7 @@ namespace Lorderix
 
         void Update()
         {
-            if ( _updateDirty )
+            if ( _updateDirty && _activateMargin != null )
             {
                 UpdateItems( Vector2.zero );
             }
