@@ -116,6 +116,7 @@ namespace Lorderix.Settings
                             {
                                 // No other account data is found, so linking simply turns on.
                                 RefreshGameCenterStatus(true);
+                                GamePlatform.SetAccountConnected(true);
                             }
                             else
                             {
