@@ -52,7 +52,7 @@ namespace Lorderix
 					// Groups paths by directory, e.g. "a/b/x.json" and "a/b/y.json" become key
 					// "a/b" with ["x.json", "y.json"].
 					_paths = storiesResponse.StoryFilePaths
-						.GroupBy(a => Path.GetDirectoryName(a))
+						.GroupBy(a => a.Substring(0, Math.Max(0, a.LastIndexOf('/'))))
 						.ToDictionary(a => a.Key, a => a.Select(path => Path.GetFileName(path)).ToList());
 					_listView.Show(_paths, OnClickedStoryItem);
 					completion(ControllerTransitionStatus.Completed);
