@@ -51,17 +51,17 @@ namespace Lorderix.Structures
             // Members with a role name sort before those without, then by order number; this order
             // only holds while the dictionary is enumerated without removals. Two profiles sharing
             // a character make ToDictionary throw.
-            return Members.OrderBy(a => string.IsNullOrEmpty(a.Key.ClubRoleName) ? 1 : 0).ThenBy(a => a.Key.ClubOrderNum).ToDictionary(a => a.Value, a => a.Key.ClubRoleName);
+            return Members.Where(a => a.Value != null).OrderBy(a => string.IsNullOrEmpty(a.Key.ClubRoleName) ? 1 : 0).ThenBy(a => a.Key.ClubOrderNum).ToDictionary(a => a.Value, a => a.Key.ClubRoleName);
         }
 
         private Dictionary<Character, string> GenerateClassMemberRoleMap()
         {
-            return Members.OrderBy(a => string.IsNullOrEmpty(a.Key.ClassRoleName) ? 1 : 0).ThenBy(a => a.Key.ClassOrderNum).ToDictionary(a => a.Value, a => a.Key.ClassRoleName);
+            return Members.Where(a => a.Value != null).OrderBy(a => string.IsNullOrEmpty(a.Key.ClassRoleName) ? 1 : 0).ThenBy(a => a.Key.ClassOrderNum).ToDictionary(a => a.Value, a => a.Key.ClassRoleName);
         }
 
         private Dictionary<Character, string> GenerateCommitteeMemberRoleMap()
         {
-            return Members.OrderBy(a => string.IsNullOrEmpty(a.Key.CommitteeRoleName) ? 1 : 0).ThenBy(a => a.Key.CommitteeOrderNum).ToDictionary(a => a.Value, a => a.Key.CommitteeRoleName);
+            return Members.Where(a => a.Value != null).OrderBy(a => string.IsNullOrEmpty(a.Key.CommitteeRoleName) ? 1 : 0).ThenBy(a => a.Key.CommitteeOrderNum).ToDictionary(a => a.Value, a => a.Key.CommitteeRoleName);
         }
     }
 }
