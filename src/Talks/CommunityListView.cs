@@ -49,10 +49,14 @@ namespace Lorderix.Talks
 
 		public void Show (List<UserCommunity> followingCommunities, List<Community> communities)
 		{
-			// Surplus rows leave the list but their GameObjects are not destroyed, so they stay
+			// Surplus rows leave the list and their GameObjects are destroyed, so they do not stay
 			// under the content.
 			if (_communityListItems.Count > communities.Count)
 			{
+				for (int i = communities.Count; i < _communityListItems.Count; i++)
+				{
+					Destroy(_communityListItems[i].gameObject);
+				}
 				_communityListItems.RemoveRange(communities.Count, _communityListItems.Count - communities.Count);
 			}
 
