@@ -55,6 +55,7 @@ namespace Lorderix.Tutorials
         {
 
             var rectTransform = _button.GetComponent<RectTransform>();
+            var pressed = false;
             var entry = new EventTrigger.Entry();
             entry.eventID = EventTriggerType.PointerDown;
             entry.callback.AddListener((a) =>
@@ -65,10 +66,11 @@ namespace Lorderix.Tutorials
 
                 var mousePos = canvas.worldCamera.ScreenToWorldPoint(eventData.pointerCurrentRaycast.screenPosition);
                 var localMousePos = canvas.transform.InverseTransformPoint(mousePos);
-                // An up event outside the target is not forwarded, so the button may not see the
-                // release of a press that drifted off it.
+                // An up event outside the target is still forwarded when its press was, so the
+                // button sees the release of a press that drifted off it.
                 if (rect.Contains(localMousePos))
                 {
+                    pressed = true;
                     _button.OnPointerDown(eventData);
                 }
             });
@@ -82,8 +84,9 @@ namespace Lorderix.Tutorials
                 rect.center = canvas.transform.InverseTransformPoint(_button.transform.position);
                 var mousePos = canvas.worldCamera.ScreenToWorldPoint(eventData.pointerCurrentRaycast.screenPosition);
                 var localMousePos = canvas.transform.InverseTransformPoint(mousePos);
-                if (rect.Contains(localMousePos))
+                if (pressed || rect.Contains(localMousePos))
                 {
+                    pressed = false;
                     _button.OnPointerUp(eventData);
                 }
             });
