@@ -21,8 +21,8 @@ namespace Lorderix
 	protected override void AfterInitialize (Dictionary<string, object> dictionary)
 	{
 	    base.AfterInitialize (dictionary);
-	    // Every slot is parsed, so a null entry throws here rather than becoming null.
-	    CardIds = CardIdsBase.ConvertAll (a => (int?)int.Parse (a.ToString ()));
+	    // Every slot is parsed, and a null entry becomes null.
+	    CardIds = CardIdsBase.ConvertAll (a => a == null ? (int?)null : (int?)int.Parse (a.ToString ()));
 	}
 
 		#endregion
