@@ -30,7 +30,7 @@ namespace Lorderix
                 string urlstr = null;
                 if (mes.args.ContainsKey("url"))
                 {
-                    urlstr = mes.args["url"].Replace('-', '+').Replace('_', '/');
+                    urlstr = mes.args["url"];
                 }
                 else if (mes.args.ContainsKey("base64encoded_url"))
                 {
@@ -72,6 +72,7 @@ namespace Lorderix
             UniWebView.insets.top = UniWebView.insets.top * UniWebViewHelper.screenHeight / 640;
 
             UniWebView.AddUrlScheme("message");
+            UniWebView.OnReceivedMessage -= OnClickedWebViewLink;
             UniWebView.OnReceivedMessage += OnClickedWebViewLink;
         }
 
