@@ -389,7 +389,7 @@ namespace Lorderix.Tests
                     TapUntil(game, quest, "CharacterEventView/_screenClickTarget", () => Game.Find<QuestEventSampleController>() != null);
 
                     // the touch events' tab
-                    game.WaitFor(() => Game.Find<QuestController>() == null);
+                    game.WaitFor(() => Game.Find<QuestController>() == null && UnityEngine.Object.FindObjectsOfType<QuestEventSamples.QuestEventListItem>().Any(i => i.Text == "ミナの相談"));
                     Game.Find<QuestEventSampleController>().transform.Find("toggles1").GetComponent<UnityEngine.UI.Toggle>().isOn = true;
                     StartSample(game, "ミナとハイタッチ");
                     quest = Game.Find<QuestController>();
