@@ -28,10 +28,10 @@ namespace Lorderix.CommonHeaders
 			else
 			{
 				var diff = user.BpWillBeMaxTime - DateTime.Now;
-				var sec = diff.Minutes + (diff.Seconds > 0 ? 1 : 0);
-				var min = diff.Hours + sec / 60;
-				sec %= 60;
-				_timer.text = String.Format("{0:D2}", min) + ":" + String.Format("{0:D2}", sec);
+				var minutes = diff.Minutes + (diff.Seconds > 0 ? 1 : 0);
+				var hours = diff.Hours + minutes / 60;
+				minutes %= 60;
+				_timer.text = String.Format("{0:D2}", hours) + ":" + String.Format("{0:D2}", minutes);
 				for (var i = 0; i < _lampImageObjects.Length; i++)
 				{
 					// Lamp i is lit when i < Bp. With 5 lamps and Bp 3, the first three are lit.
