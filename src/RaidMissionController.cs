@@ -329,24 +329,24 @@ namespace Lorderix
                 var remainingSeconds = Math.Max(_mission.RemainingSecondsToExpiredAt - passedTime, 0);
                 // Worked example: 3725 seconds gives 62 minutes. The values below are then 2 and
                 // 1, which displays as 1時間2分.
-                var remiainingMinutes = remainingSeconds / 60;
-                var remiainingHour = (remiainingMinutes % 60);
-                var remiainingDay = remiainingMinutes / 60;
+                var remainingMinutes = remainingSeconds / 60;
+                var minutesInHour = (remainingMinutes % 60);
+                var remainingHours = remainingMinutes / 60;
                 // The text is rebuilt only when the minutes-within-hour value changes, not every
                 // frame.
-                if (_prevRemainingMinutes != remiainingHour)
+                if (_prevRemainingMinutes != minutesInHour)
                 {
                     var sb = new StringBuilder();
                     sb.Append("残り　");
                     // The larger unit is shown only when it is above zero, so 45 minutes displays
                     // as just 45分.
-                    if (remiainingDay > 0)
+                    if (remainingHours > 0)
                     {
-                        sb.AppendFormat("{0}時間", remiainingDay.ToString());
+                        sb.AppendFormat("{0}時間", remainingHours.ToString());
                     }
-                    sb.AppendFormat("{0}分", remiainingHour.ToString());
+                    sb.AppendFormat("{0}分", minutesInHour.ToString());
                     _remainingTimeText.text = sb.ToString();
-                    _prevRemainingMinutes = remiainingHour;
+                    _prevRemainingMinutes = minutesInHour;
                 }
 
                 // The flag makes the expiry refetch happen once. Without it, every frame at zero
