@@ -260,7 +260,7 @@ namespace Lorderix
                 if (info != null)
                 {
                     var rect = _baseImage.gameObject.GetComponent<RectTransform>();
-                    rect.sizeDelta = new Vector2(info.Type.GetImageWidth((int)texture.width), (int)texture.height);
+                    rect.sizeDelta = new Vector2(info.Type.GetImageWidth(texture.width), texture.height);
                 }
             }
             // A null texture hides only the base image.

@@ -111,7 +111,7 @@ namespace GameKit
     }
     public float GetProgress()
     {
-      var alivetasks = (float)0.0;
+      var alivetasks = 0f;
       foreach (var request in ProcessingTasks)
       {
         // A half-done request adds 0.5 here; with 4 requests and one at 0.5 still pending,
