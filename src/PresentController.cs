@@ -168,7 +168,7 @@ namespace Lorderix
 
                 // After removal the page may no longer exist. Example: 5 gifts at 2 per page gives
                 // 3 pages; receiving the single gift on page 3 leaves 2, so the index moves back
-                // to 1. With no gifts left the index becomes -1 and ChangePage then ignores it.
+                // to 1. With no gifts left there is still one page, so the empty first page is drawn.
                 if (_currentPage >= PageCount)
                 {
                     _currentPage = PageCount - 1;
@@ -211,7 +211,7 @@ namespace Lorderix
         }
 
         /// <summary>
-        /// Shows the page as one-based, so with no pages the label reads "1/0". The paging frame
+        /// Shows the page as one-based, so with no gifts the label reads "1/1". The paging frame
         /// appears only when there is more than one page.
         /// </summary>
         public void RefreshPageCountLabel()
