@@ -166,7 +166,7 @@ namespace GameServer
             {
                 { "my_missions", finished.Where(m => (string)m["user_id"] == TalkPlayerId).Select(m => (object)RaidListRow(m)).ToList() },
                 {
-                    "fried_missions", finished.Where(m => (string)m["user_id"] != TalkPlayerId && RaidDamages(m).ContainsKey(TalkPlayerId))
+                    "friend_missions", finished.Where(m => (string)m["user_id"] != TalkPlayerId && RaidDamages(m).ContainsKey(TalkPlayerId))
                         .Select(m => (object)RaidListRow(m)).ToList()
                 },
             };

@@ -12,7 +12,7 @@ namespace Lorderix.API.Events.RaidMissions
         private static class ValueKey
         {
             public const string MyMissions = "my_missions";
-            public const string FriendMissions = "fried_missions";
+            public const string FriendMissions = "friend_missions";
         }
 
         public List<IFinishedRaidMission> Missions { get; private set; }
