@@ -103,10 +103,8 @@ namespace Lorderix.EventRankings {
             this._currentRankTabIndex = 1;
             this._currentRankingStartPage = 1;
             this._currentRankingEndPage = 1;
-            // This reads _currentCategoryTabType, so it has to run after that field is set. The
-            // next line sets it, so the value here comes from the previous tab.
-            this._currentIsFirstHalfChapter = IsFirstHalfChapter();
             this._currentCategoryTabType = CategoryTabType.Ranking;
+            this._currentIsFirstHalfChapter = IsFirstHalfChapter();
 
             this._userCountPerTab = userCountPerTab;
             this._userCountPerPage = userCountPerPage;
